@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace AI
+{
+    public class AI_Transcript
+    {
+        public double confidence;
+        public string transcript = string.Empty;
+    }
+}

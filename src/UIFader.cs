@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Phonics
+{
+    /// <summary>
+    /// UIFader.
+    /// </summary>
+    public class UIFader : UIBase
+    {
+    }
+}

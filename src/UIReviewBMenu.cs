@@ -1,0 +1,24 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Phonics
+{
+    /// <summary>
+    /// Forwards the exit button to onClick.
+    /// </summary>
+    public class UIReviewBMenu : UIBase
+    {
+        public enum Click
+        {
+            EXIT
+        }
+
+        public Action<Click> onClick { get; set; } = null;
+
+        public void OnExitBtnClick()
+        {
+            onClick?.Invoke(Click.EXIT);
+        }
+    }
+}
