@@ -73,7 +73,7 @@ namespace Phonics
             Debug.Log("SceneLobby.CreateUnits.0");
             // Builds each unit in table order: the review item first, then the words, then the
             // books. Ids that are missing from their tables are skipped quietly.
-            var unitResDatas = App.Inst.tableMgr.Find<UnitResDataTable>().GetUnitResData();
+            var unitResDatas = new List<UnitResData>(App.Inst.tableMgr.Find<UnitResDataTable>().GetUnitResData());
             for(int i=0; i<unitResDatas.Count; ++i)
             {
                 var unitResData = unitResDatas[i];

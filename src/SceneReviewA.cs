@@ -159,7 +159,7 @@ namespace Phonics {
                 bool exitForcingly = false;
                 // 리뷰 값 불러오기
                 var playTime = cParam.reviewRes.GetPlayTime();
-                var timer = playTime;
+                float timer = playTime;
 
                 var hp = cParam.reviewRes.GetMyHp();
                 var damage = cParam.reviewRes.GetMyDamage();
@@ -170,9 +170,9 @@ namespace Phonics {
                 var bonusStarCount = cParam.reviewRes.GetBonusStarCount();
                 var zombieSpeed = cParam.reviewRes.Get_For_A_MovingSpeed();
 
-                // The load callback records LOADED or FINISH_ERROR in curStatus. Every path below
+                // The load callback records RUN or FINISH_ERROR in curStatus. Every path below
                 // assigns curStatus again before it is published.
-                yield return StartCoroutine(cParam.Load(_imageAB,_voiceAB,(isSuccess) => {curStatus = isSuccess ?Status.LOADED:Status.FINISH_ERROR;}));
+                yield return StartCoroutine(cParam.Load(_imageAB,_voiceAB,(isSuccess) => {curStatus = isSuccess ?Status.RUN:Status.FINISH_ERROR;}));
 
                 var wordList = new List<string>();
                 if(cParam.subWordReses != null) {
@@ -237,7 +237,7 @@ namespace Phonics {
                             // choice returns to play.
                             uiReviewMgr.exit.onClick = (_click) => {
                                 isExitFinished = true;
-                                if(_click == UIReviewAExit.Click.EXIT)
+                                if(_click == UIReviewAExit.Click.YES)
                                     exitForcingly = true;
                             };
 

@@ -310,7 +310,7 @@ namespace Phonics
                     // recording or during the exit prompt is ignored.
                     uiReviewMgr.menu.onClick = (_click) =>
                     {
-                        if (_click == UIReviewBMenu.Click.GIVEUP)
+                        if (_click == UIReviewBMenu.Click.EXIT)
                         {
                             if (curMode == Mode.PLAY)
                             {
@@ -320,7 +320,7 @@ namespace Phonics
                     };
                     uiReviewMgr.walkieTalky.onClick = (_click) =>
                     {
-                        if (_click == UIReviewBWalkieTalky.Click.LONG_PRESS)
+                        if (_click == UIReviewBWalkieTalky.Click.ACTIVATING)
                         {
                             // A long press switches to RECORD from any mode, including while the
                             // exit prompt is open. The switch is only acted on at the next pass

@@ -111,13 +111,11 @@ namespace Phonics
             App.Inst.SetActivatedSceneMgr(null);
             yield return SceneManager.UnloadSceneAsync(scenePath);
             sceneAB.Unload(true);
-            // Study, book and review all go to the lobby with an empty score key. The lobby
+            // A finished log-in goes to the lobby with an empty score key. The lobby
             // decides where to go from the selected unit info, not from this status.
             switch (sceneStatus)
             {
-                case SceneBase.Status.FINISH_GO_TO_STUDY:
-                case SceneBase.Status.FINISH_GO_TO_BOOK:
-                case SceneBase.Status.FINISH_GO_TO_REVIEW:
+                case SceneBase.Status.FINISH_GO_TO_NEXT:
                     {
                         //Call next scene.
                         App.Inst.sceneStateMgr.ChangeState<SceneState_Lobby>(SceneState_Lobby.MakeParameter(this.GetType().Name, string.Empty));

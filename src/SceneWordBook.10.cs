@@ -1,4 +1,4 @@
-using DataMgr;
+using static Phonics.DataMgr;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Collections;
@@ -32,7 +32,7 @@ namespace Phonics
             Status status = Status.RUN;
             yield return StartCoroutine(parameter.Load(_imageAB, _voiceAB, (_isSuccess) =>
             {
-                status = _isSuccess ? Status.FINISH_GO_TO_NEXT : Status.FINISH_GO_TO_ERROR;
+                status = _isSuccess ? Status.FINISH_GO_TO_NEXT : Status.FINISH_ERROR;
             }));
 
             if (status != Status.FINISH_GO_TO_NEXT)
@@ -105,7 +105,7 @@ namespace Phonics
 
             List<ShuffleInfo> quizWords = new List<ShuffleInfo>();
             // The correct tile carries the gap's index so a drop can be matched against the
-            // question mark with the same letterIndex. Wrong tiles use -1, which matches no
+            // question mark with the same index. Wrong tiles use -1, which matches no
             // question mark, so dropping one always counts as wrong.
             quizWords.Add(new ShuffleInfo { correctWordIndex = correctWordIndex, word = correctWord });
             foreach (string wrongWord in wrongWords)
@@ -522,10 +522,10 @@ namespace Phonics
                                             string letter = _answer.GetAnswerLetter();
                                             int answerIndex = _answer.GetAnswerIndex();
                                             // Only a tile whose index equals a question mark's
-                                            // letterIndex can be correct. Even then, its centre
+                                            // index can be correct. Even then, its centre
                                             // position must also lie inside that mark's world
                                             // rectangle; otherwise the drop is wrong.
-                                            System.Predicate<UIWordBookQuizQuestion.QuestionMarkInfo> chx = x => (answerIndex == x.letterIndex);
+                                            System.Predicate<UIWordBookQuizQuestion.QuestionMarkInfo> chx = x => (answerIndex == x.index);
                                             UIWordBookQuizQuestion.QuestionMarkInfo questionMarkInfo = uiMgr.quiz1.progress.question.GetQuestionMarks().Find(chx);
                                             if (questionMarkInfo != null)
                                             {
@@ -563,7 +563,7 @@ namespace Phonics
                         {
                             switch (_click)
                             {
-                                case UIWordBookQuizPicture.Click.SPEAKER:
+                                case UIWordBookQuizPicture.Click.CLICK:
                                     {
                                         AudioClip quizClip = parameter.FindAudioClip(quizAudio);
                                         if (quizClip != null)

@@ -436,10 +436,10 @@ namespace Phonics {
                                     string correctLetter = _answer.GetAnswerLetter();
                                     int correctIndex = _answer.GetAnswerIndex();
                                     // A drop counts only if some question mark carries the same
-                                    // answerIndex as the dragged letter. Wrong letters carry -1,
+                                    // index as the dragged letter. Wrong letters carry -1,
                                     // so they match no blank unless a question mark also holds -1.
                                     UIWordBookQuizQuestion.QuestionMarkInfo targetQuestionMark = uiMgr.quiz2.progress.question.GetQuestionMarks().Find(_x => {
-                                        return (_x.answerIndex == correctIndex) ? true : false;
+                                        return (_x.index == correctIndex) ? true : false;
                                     });
                                     if (targetQuestionMark != null) {
                                         Vector3 minUI, maxUI;
@@ -470,7 +470,7 @@ namespace Phonics {
 
                         uiMgr.quiz2.progress.picture.onClick = (UIWordBookQuizPicture.Click _click) => {
                             switch (_click) {
-                                case UIWordBookQuizPicture.Click.PLAY:
+                                case UIWordBookQuizPicture.Click.CLICK:
                                 AudioClip quizPictureAudioClip = parameter.FindAudioClip(quizAudio);
                                 if (quizPictureAudioClip != null)
                                     audioMgr.PlayVoice(quizPictureAudioClip, _speechSpeed);

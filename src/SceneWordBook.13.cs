@@ -34,7 +34,7 @@ namespace Phonics
             // never touches the UI or installs any handler.
             yield return StartCoroutine(parameter.Load(_imageAB, _voiceAB, _isSuccess =>
             {
-                loadStatus = (_isSuccess) ? Status.FINISH_GO_TO_NEXT : Status.ERROR_CANT_LOAD_FILE;
+                loadStatus = (_isSuccess) ? Status.FINISH_GO_TO_NEXT : Status.FINISH_ERROR;
             }));
             if (loadStatus != Status.FINISH_GO_TO_NEXT)
             {
@@ -92,7 +92,6 @@ namespace Phonics
             }
 
             // 3.ui를 갱신한다.
-            {
                 // 3.0.top menu
                 uiMgr.topMenu.SetUnitTitleAndCCDisplayName(parameter.unitResData.GetTitle(), parameter.wordCCResData.GetWordDisplayName());
                 uiMgr.topMenu.SetStarCount(App.Inst.dataMgr.starCount, true);
@@ -178,7 +177,6 @@ namespace Phonics
                 {
                     dirCount--;
                 });
-            }
 
             while (dirCount > 0)
             {

@@ -416,7 +416,7 @@ namespace Phonics
                         AudioController.Play("next");
                         switch (_click)
                         {
-                            case UIWordBookPlaySound.Click.PLAY:
+                            case UIWordBookPlaySound.Click.PLAY_SOUND:
                                 {
                                     uiMgr.playSound.playSoundBtn.isOn = true;
                                 }

@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Phonics
 {
-    public sealed class SceneWordBook : SceneBase
+    public sealed partial class SceneWordBook : SceneBase
     {
         /// <summary>
         /// Coroutine for one book step: load assets, show the staff view, loop listen/record/score
@@ -51,7 +51,6 @@ namespace Phonics
             // part starts.
             status = Status.RUN;
 
-            {
                 App.Inst.uiCommonMgr.menuMain.Hide();
                 App.Inst.uiCommonMgr.menuAbout.Hide();
                 App.Inst.uiCommonMgr.menuVolume.Hide();
@@ -210,7 +209,6 @@ namespace Phonics
                         --dirCount;
                     }
                 );
-            }
 
             while (0 != dirCount)
             {
@@ -652,7 +650,7 @@ namespace Phonics
 
                             switch (_click)
                             {
-                                case UIWordBookPlaySound.Click.PLAY:
+                                case UIWordBookPlaySound.Click.PLAY_SOUND:
                                 {
                                     uiMgr.playSound.playSoundBtn.isOn = true;
                                 }
@@ -759,7 +757,7 @@ namespace Phonics
 
                             switch (_click)
                             {
-                                case UIWordBookRecordSound.Click.RECORD:
+                                case UIWordBookRecordSound.Click.RECORD_SOUND:
                                 {
                                     uiMgr.recordSound.recordSoundBtn.isOn = true;
                                 }

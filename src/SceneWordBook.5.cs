@@ -11,16 +11,11 @@ namespace Phonics
 	/// Drives one word-book lesson step; the result is reported through a callback rather than
 	/// returned, so the caller decides which scene follows.
 	/// </summary>
-	public sealed class SceneWordBook : SceneBase
+	public sealed partial class SceneWordBook : SceneBase
 	{
-		public AudioMgr audioMgr;
-		public UIWordBookMgr uiMgr;
-		bool hasVideo = false;
 
 		// 결과
-		SceneBase.Status status = SceneBase.Status.RUN;
 
-		float _speechSpeed = 1.0f;
 
 		IEnumerator Sequence_MainWordEightCut(DataMgr.MainWord_EightCutViewParameter parameter, string scoreKey, DataMgr.ScoreInfo scoreInfo, Action<Status> onResult)
 		{
@@ -34,7 +29,7 @@ namespace Phonics
 			yield return StartCoroutine(
 				parameter.Load(_imageAB, _voiceAB, (bool _isSuccess) =>
 				{
-					status = _isSuccess ? SceneBase.Status.FINISH_GO_TO_NEXT : SceneBase.Status.FINISH_GO_TO_ERROR;
+					status = _isSuccess ? SceneBase.Status.FINISH_GO_TO_NEXT : SceneBase.Status.FINISH_ERROR;
 				}
 				));
 
@@ -368,7 +363,7 @@ namespace Phonics
 
 						switch (_click)
 						{
-							case UIWordBookPlaySound.Click.PLAY:
+							case UIWordBookPlaySound.Click.PLAY_SOUND:
 								uiMgr.playSound.playSoundBtn.isOn = true;
 								break;
 						}

@@ -15,7 +15,7 @@ namespace Phonics
         /// Runs one word-book step: loads assets, shows four example words, and loops until a
         /// listen-through, exit, logout, next or save failure sets result to something other than
         /// RUN. onResult is invoked once at the end with that status, or early with
-        /// FINISH_GO_TO_ERROR if loading fails.
+        /// FINISH_ERROR if loading fails.
         /// </summary>
         IEnumerator Sequence_MainWordStaffPlayView(
             DataMgr.MainWord_StaffPlayViewParameter parameter,
@@ -45,7 +45,7 @@ namespace Phonics
                     SceneBase._voiceAB,
                     isSuccess => 
                     {
-                        result = isSuccess ? Status.RUN : Status.FINISH_GO_TO_ERROR;
+                        result = isSuccess ? Status.RUN : Status.FINISH_ERROR;
                     }));
 
             if(result != Status.RUN)
@@ -469,7 +469,7 @@ namespace Phonics
 
                         switch(click)
                         {
-                            case UIWordBookPlaySound.Click.PLAY:
+                            case UIWordBookPlaySound.Click.PLAY_SOUND:
                                 uiMgr.playSound.playSoundBtn.isOn = true;
                                 break;
                         }
@@ -490,7 +490,7 @@ namespace Phonics
 
                                 switch(_click)
                                 {
-                                    case UIWordBookStaffPlayMainWordWord.Click.PLAY:
+                                    case UIWordBookStaffPlayMainWordWord.Click.WORD_CLICK:
                                         {
                                             if(waitDir > 0)
                                             {

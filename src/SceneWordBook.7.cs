@@ -30,9 +30,9 @@ namespace Phonics
             {
                 // FINISH_GO_TO_NEXT is reused here only as the load-success marker. It is reset to
                 // RUN below so the main loop does not exit immediately.
-                status = _isSuccess ? Status.FINISH_GO_TO_NEXT : Status.FINISH_GO_TO_ERROR;
+                status = _isSuccess ? Status.FINISH_GO_TO_NEXT : Status.FINISH_ERROR;
             }));
-            // On a failed load, onResult gets FINISH_GO_TO_ERROR. Nothing has been shown and no
+            // On a failed load, onResult gets FINISH_ERROR. Nothing has been shown and no
             // handlers are registered, so no teardown is done.
             if (status != Status.FINISH_GO_TO_NEXT)
             {
@@ -200,7 +200,7 @@ namespace Phonics
                     {
                         // Adds a placeholder for a missing letter so that staff indices stay
                         // aligned with graph indices.
-                        uiMgr.staffRecord.staff.word.AddLetters(Vector3.zero, null);
+                        uiMgr.staffRecord.staff.word.AddLetters(Vector3.zero, null, null);
                     }
                 }
             }
@@ -298,7 +298,7 @@ namespace Phonics
                             AudioController.Play("haksubeul");
                             // The message box title doubles as the id that the YES handler checks.
                             // It must match the "LOG_OUT" and "QUIT" strings compared below.
-                            App.Inst.uiCommonMgr.messageBox.SetMessage(_title: "LOG_OUT", _message: "지금 로그아웃을 하시면\n다시 시작하셔야 합니다.", _desc: "로그아웃 하시겠습니까?");
+                            App.Inst.uiCommonMgr.messageBox.SetMessage(id: "LOG_OUT", desc: "지금 로그아웃을 하시면\n다시 시작하셔야 합니다.", message: "로그아웃 하시겠습니까?");
                             App.Inst.uiCommonMgr.messageBox.Show(() =>
                             {
                             });
@@ -306,7 +306,7 @@ namespace Phonics
                         break;
                     case UIMenuMain.Click.QUIT:
                         {
-                            App.Inst.uiCommonMgr.messageBox.SetMessage(_title: "QUIT", _message: "지금 종료하시면\n다시 시작하셔야 합니다.", _desc: "종료하시겠습니까?");
+                            App.Inst.uiCommonMgr.messageBox.SetMessage(id: "QUIT", desc: "지금 종료하시면\n다시 시작하셔야 합니다.", message: "종료하시겠습니까?");
                             App.Inst.uiCommonMgr.messageBox.Show(() =>
                             {
                             });

@@ -19,7 +19,7 @@ namespace Phonics {
 			this.status = SceneBase.Status.RUN;
 			yield return base.StartCoroutine(parameter.Load(SceneBase._imageAB, SceneBase._voiceAB, delegate (bool _isSuccess)
 			{
-				this.status = (_isSuccess ? SceneBase.Status.FINISH_GO_TO_NEXT : SceneBase.Status.FINISH_GO_TO_ERROR);
+				this.status = (_isSuccess ? SceneBase.Status.FINISH_GO_TO_NEXT : SceneBase.Status.FINISH_ERROR);
 			}));
 			// A failed load reports the error status straight away and skips all UI setup and
 			// teardown, and parameter.Unload is not called on this path.
@@ -366,7 +366,7 @@ namespace Phonics {
 						this.uiMgr.playSound.onClick = delegate (UIWordBookPlaySound.Click _click)
 						{
 							AudioController.Play("next");
-							if (_click == UIWordBookPlaySound.Click.PLAY)
+							if (_click == UIWordBookPlaySound.Click.PLAY_SOUND)
 							{
 								this.uiMgr.playSound.playSoundBtn.isOn = true;
 							}

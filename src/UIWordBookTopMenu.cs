@@ -109,7 +109,7 @@ namespace Phonics {
     /// When animated, the text and onFinished wait until the star animation ends; every multiple of
     /// 500, including zero, also spawns a celebration particle under the root.
     /// </summary>
-    public void SetStarCount(int count, bool isImmediately, Action onFinished) {
+    public void SetStarCount(int count, bool isImmediately = true, Action onFinished = null) {
       if (isImmediately) {
         starCount.text = string.Format("{0}", count);
       } else {

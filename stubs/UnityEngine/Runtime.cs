@@ -1,0 +1,178 @@
+// Stand-in for Unity's runtime services: Time, Application, Debug, PlayerPrefs (a JSON file under
+// persistentDataPath), Input (keys pressed by the player's commands), Resources (files under the build output's
+// Resources folder), Screen, Camera, Canvas, Sprite and textures (blank placeholders), Animator and Animation
+// (they record what they are told).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float time, deltaTime = 1f / 60f, unscaledTime, timeScale = 1f;
+        public static float unscaledDeltaTime => 1f / 60f;
+        public static int frameCount => Engine.frameCount;
+        public static float realtimeSinceStartup => unscaledTime;
+    }
+
+    public static class Application
+    {
+        public static int targetFrameRate;
+        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+        public static string persistentDataPath = Environment.GetEnvironmentVariable("PHONICS_DATA_PATH")
+            ?? Path.Combine(Path.GetTempPath(), "phonics-data");
+        public static string dataPath => AppContext.BaseDirectory;
+        public static string version = "1.0.0";
+        public static RuntimePlatform platform => RuntimePlatform.WindowsPlayer;
+        public static bool isEditor => false;
+        public static void Quit() { Debug.Log("Application.Quit"); Engine.Quit(); }
+        public static void OpenURL(string url) => Debug.Log("Application.OpenURL  " + url);
+    }
+
+    public enum RuntimePlatform { WindowsPlayer, WindowsEditor, Android, IPhonePlayer, OSXPlayer, LinuxPlayer }
+
+    public static class Debug
+    {
+        public static event Action<string> logged;
+        public static void Log(object message)
+        {
+            var line = message?.ToString() ?? "Null";
+            Console.Out.WriteLine(line);
+            logged?.Invoke(line);
+        }
+        public static void Log(object message, Object context) => Log(message);
+        public static void LogWarning(object message) => Log("Warning: " + message);
+        public static void LogWarning(object message, Object context) => LogWarning(message);
+        public static void LogError(object message) => Log("Error: " + message);
+        public static void LogError(object message, Object context) => LogError(message);
+        public static void LogException(Exception e) => Log("Exception: " + e);
+        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
+        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
+    }
+
+    public static class PlayerPrefs
+    {
+        static Dictionary<string, object> values;
+        static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
+        static Dictionary<string, object> Values
+        {
+            get
+            {
+                if (values == null)
+                    values = File.Exists(FilePath) ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(FilePath)) : new Dictionary<string, object>();
+                return values;
+            }
+        }
+        static void Set(string key, object value) { Values[key] = value; Save(); }
+        public static void Save()
+        {
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values, Formatting.Indented));
+        }
+        public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) ? Convert.ToString(v) : defaultValue;
+        public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) ? Convert.ToInt32(v) : defaultValue;
+        public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out var v) ? Convert.ToSingle(v) : defaultValue;
+        public static void SetString(string key, string value) => Set(key, value);
+        public static void SetInt(string key, int value) => Set(key, value);
+        public static void SetFloat(string key, float value) => Set(key, value);
+        public static bool HasKey(string key) => Values.ContainsKey(key);
+        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
+        public static void DeleteAll() { Values.Clear(); Save(); }
+        public static void Reload() => values = null;
+    }
+
+    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, KeypadEnter = 271, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276 }
+
+    public static class Input
+    {
+        public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+        public static bool multiTouchEnabled = true;
+        public static Vector3 mousePosition;
+        public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
+        public static bool GetKey(KeyCode key) => keysDown.Contains(key);
+        public static bool GetMouseButtonDown(int button) => false;
+        public static int touchCount => 0;
+    }
+
+    public class TextAsset : Object
+    {
+        public string text { get; }
+        public byte[] bytes { get; }
+        public TextAsset(string text) { this.text = text; bytes = System.Text.Encoding.UTF8.GetBytes(text); }
+    }
+
+    public static class Resources
+    {
+        public static Object Load(string path)
+        {
+            var dir = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path) ?? "");
+            var file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
+            return file == null ? null : new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
+        }
+        public static T Load<T>(string path) where T : Object => Load(path) as T;
+    }
+
+    public static class Screen
+    {
+        public static int width = 1920, height = 1080;
+    }
+
+    public class Camera : Behaviour
+    {
+        public static Camera main => Object.FindObjectOfType<Camera>();
+        public float orthographicSize = 5f;
+        public Vector3 ScreenToWorldPoint(Vector3 p) => p;
+        public Vector3 WorldToScreenPoint(Vector3 p) => p;
+    }
+
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+
+    public class Canvas : Behaviour
+    {
+        public RenderMode renderMode;
+        public Camera worldCamera;
+        public int sortingOrder;
+        public bool overrideSorting;
+    }
+
+    public class Texture : Object
+    {
+        public int width, height;
+    }
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    }
+    public class Sprite : Object
+    {
+        public Texture2D texture = new Texture2D(1, 1);
+        public Rect rect => new Rect(0, 0, texture.width, texture.height);
+    }
+    public class Material : Object { }
+    public class Font : Object { }
+
+    public class Animator : Behaviour
+    {
+        public readonly List<string> triggers = new List<string>();
+        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        public float speed = 1f;
+        public void SetTrigger(string name) { triggers.Add(name); }
+        public void ResetTrigger(string name) { triggers.Remove(name); }
+        public void SetBool(string name, bool value) => parameters[name] = value;
+        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && (bool)v;
+        public void SetInteger(string name, int value) => parameters[name] = value;
+        public void SetFloat(string name, float value) => parameters[name] = value;
+        public void Play(string stateName) => triggers.Add(stateName);
+    }
+
+    public class Animation : Behaviour
+    {
+        public bool isPlaying { get; private set; }
+        public bool Play() { isPlaying = true; return true; }
+        public bool Play(string name) => Play();
+        public void Stop() { isPlaying = false; }
+    }
+}
