@@ -45,7 +45,7 @@ namespace Phonics
                 return;
             }
 
-            this.ChangeState<SceneState_Title>(SceneState_Title.MakeParameter());
+            this.ChangeState<SceneState_EntryPoint>(SceneState_EntryPoint.MakeParameter());
         }
 
         public void Delete()

@@ -336,7 +336,8 @@ namespace UnityEngine
             {
                 var top = stack.Peek();
                 bool more;
-                more = top.MoveNext();
+                try { more = top.MoveNext(); }
+                catch (Exception e) { Debug.LogException(e); Stop(); return; }
                 if (done) return;
                 if (!more)
                 {
