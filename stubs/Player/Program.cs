@@ -122,7 +122,15 @@ static class Player
     {
         var parts = path.Split('/');
         var root = Engine.Roots().FirstOrDefault(r => r.name == parts[0] && r.activeInHierarchy) ?? Engine.Roots().FirstOrDefault(r => r.name == parts[0]);
-        var t = parts.Length == 1 ? root?.transform : root?.transform.Find(string.Join("/", parts.Skip(1)));
+        var t = root?.transform;
+        // A part NAME#N is the N-th (from 1) of the children that share that name. A PATH holds no spaces, so a
+        // name's leading and trailing spaces are left out when matching.
+        foreach (var part in parts.Skip(1))
+        {
+            int hash = part.LastIndexOf('#'), n = 1;
+            string name = hash > 0 && int.TryParse(part.Substring(hash + 1), out n) ? part.Substring(0, hash) : part;
+            t = t?.Cast<Transform>().Where(c => c.gameObject.name.Trim() == name).Skip(Math.Max(n, 1) - 1).FirstOrDefault();
+        }
         if (t == null) throw new Exception("no object " + path);
         if (!t.gameObject.activeInHierarchy) throw new Exception("not active: " + path);
         return t.gameObject;

@@ -56,7 +56,8 @@ namespace UnityEngine
     }
 
     // Builds a stand-in scene file: the first line names the root object's component; `path = value` sets a
-    // serialized field; `+ Name = Type` adds another root object; `path += Type` adds a child holding that component.
+    // serialized field; `+ Name = Type` adds another root object; `path += Type` adds a child holding that component;
+    // `path &= Type` adds that component to the object at path itself; `path.name = Name` renames that object.
     public static class SceneFile
     {
         public static List<GameObject> Build(string file)
@@ -82,6 +83,14 @@ namespace UnityEngine
                         var parts = line.Substring(2).Split('=', 2);
                         roots.Add(NewObject(parts[0].Trim(), FindType(parts[1].Trim()), null, new List<Component>()));
                     }
+                    else if (line.Contains("&="))
+                    {
+                        var parts = line.Split("&=", 2);
+                        var at = Resolve(roots, parts[0].Trim());
+                        var go = at is GameObject g ? g : ((Component)at).gameObject;
+                        var c = go.AddComponent(FindType(parts[1].Trim()));
+                        Fill(c, Ancestors(go), 0);
+                    }
                     else if (line.Contains("+="))
                     {
                         var parts = line.Split("+=", 2);
@@ -95,8 +104,8 @@ namespace UnityEngine
                         var parts = line.Split('=', 2);
                         var path = parts[0].Trim();
                         int dot = path.LastIndexOf('.');
-                        var target = Resolve(roots, dot < 0 ? "" : path.Substring(0, dot));
-                        SetField(target, dot < 0 ? path : path.Substring(dot + 1), parts[1].Trim());
+                        var target = Resolve(roots, dot < 0 ? "" : path.Substring(0, dot), out var host);
+                        SetField(target, dot < 0 ? path : path.Substring(dot + 1), parts[1].Trim(), host);
                     }
                 }
             }
@@ -138,9 +147,9 @@ namespace UnityEngine
         static bool IsAsset(Type t) => typeof(Object).IsAssignableFrom(t) && !typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject) && t != typeof(Object);
 
         // Fills serialized fields the way a saved Unity scene would.
-        static void Fill(object obj, List<Component> ancestors, int depth)
+        static void Fill(object obj, List<Component> ancestors, int depth, GameObject owner = null)
         {
-            var go = (obj as Component)?.gameObject;
+            var go = (obj as Component)?.gameObject ?? owner;
             foreach (var f in Engine.Fields(obj.GetType()))
             {
                 bool engineType = f.DeclaringType.Assembly == typeof(Object).Assembly;
@@ -165,7 +174,7 @@ namespace UnityEngine
                 else if (!engineType && ft.IsClass && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
                 {
                     var inner = Activator.CreateInstance(ft);
-                    Fill(inner, ancestors, depth + 1);
+                    Fill(inner, ancestors, depth + 1, go);
                     f.SetValue(obj, inner);
                 }
             }
@@ -173,15 +182,26 @@ namespace UnityEngine
 
         static Object Named(Object o, string name) { o.name = name; return o; }
 
-        // A path of field names (or child object names, or at the top a root object's name) from the first root.
-        static object Resolve(List<GameObject> roots, string path)
+        // A path of field names (or child object names, list indices, or at the top a root object's name) from the
+        // first root. host: the object last passed, or for an element of a list of plain objects the child that
+        // holds its objects.
+        static object Resolve(List<GameObject> roots, string path) => Resolve(roots, path, out _);
+
+        static object Resolve(List<GameObject> roots, string path, out GameObject host)
         {
             object at = roots[0];
+            host = roots[0];
             if (path == "") return at;
+            string field = "";
             foreach (var part in path.Split('.'))
             {
                 object next = null;
-                if (at is GameObject g)
+                if (at is IList list && int.TryParse(part, out int index))
+                {
+                    next = list[index];
+                    host = host.transform.Find(field + index)?.gameObject ?? host;
+                }
+                else if (at is GameObject g)
                 {
                     foreach (var c in g.components)
                     {
@@ -198,12 +218,20 @@ namespace UnityEngine
                     if (next == null && at is Component comp) next = comp.transform.Find(part)?.gameObject;
                 }
                 at = next ?? throw new Exception("SceneFile: no " + part + " in " + path);
+                if (at is GameObject ag) host = ag;
+                else if (at is Component ac) host = ac.gameObject;
+                field = part;
             }
             return at;
         }
 
-        static void SetField(object target, string name, string value)
+        static void SetField(object target, string name, string value, GameObject host)
         {
+            if (name == "name" && (target is GameObject || target is Component) && !HasField(target, name))
+            {
+                ((target as Component)?.gameObject ?? (GameObject)target).name = value;
+                return;
+            }
             if (!HasField(target, name)) name = "m_" + char.ToUpper(name[0]) + name.Substring(1);
             object owner = target;
             FieldInfo f = null;
@@ -214,7 +242,7 @@ namespace UnityEngine
             }
             else f = Engine.Fields(target.GetType()).FirstOrDefault(x => x.Name == name);
             if (f == null) throw new Exception("SceneFile: no field " + name + " on " + target);
-            var go = (owner as Component)?.gameObject ?? target as GameObject;
+            var go = (owner as Component)?.gameObject ?? target as GameObject ?? host;
             f.SetValue(owner, Parse(f.FieldType, value, f.Name, go));
         }
 
@@ -245,6 +273,18 @@ namespace UnityEngine
                 {
                     var child = NewObject(fieldName + i, elem == typeof(GameObject) ? null : elem, go.transform, Ancestors(go));
                     result.Add(elem == typeof(GameObject) ? (object)child : child.GetComponent(elem));
+                }
+            }
+            // A list of plain serializable objects by count: each filled as a scene would, its objects under a child
+            // named after the field and its index.
+            else if (!isObject && elem.IsClass && elem.IsSerializable && !typeof(Object).IsAssignableFrom(elem) && items.Length == 1 && int.TryParse(items[0], out int n))
+            {
+                result = new List<object>();
+                for (int i = 0; i < n; i++)
+                {
+                    var inner = Activator.CreateInstance(elem);
+                    Fill(inner, Ancestors(go), 1, NewObject(fieldName + i, null, go.transform, Ancestors(go)));
+                    result.Add(inner);
                 }
             }
             else result = items.Select(s => Parse(elem, s, fieldName, go)).ToList();

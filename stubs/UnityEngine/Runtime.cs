@@ -168,10 +168,12 @@ namespace UnityEngine
         public void Play(string stateName) => triggers.Add(stateName);
     }
 
+    // No animation clips are loaded here: as in Unity for an Animation without a clip, Play plays nothing and
+    // returns false, and isPlaying stays false.
     public class Animation : Behaviour
     {
         public bool isPlaying { get; private set; }
-        public bool Play() { isPlaying = true; return true; }
+        public bool Play() => false;
         public bool Play(string name) => Play();
         public void Stop() { isPlaying = false; }
     }
