@@ -71,9 +71,9 @@ static class Player
             case "waitfor":
                 {
                     float limit = 30f;
-                    var text = rest(1);
+                    var text = line.Substring(words[0].Length).Trim();
                     if (words.Length > 2 && float.TryParse(words[^1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var s))
-                    { limit = s; text = string.Join(" ", words.Skip(1).Take(words.Length - 2)); }
+                    { limit = s; text = text.Substring(0, text.Length - words[^1].Length).Trim(); }
                     for (int frame = 0; ; frame++)
                     {
                         int at = log.FindIndex(l => l.Contains(text));

@@ -46,7 +46,12 @@ namespace UnityEngine
 
         public bool isPlaying => clip != null && startedAt >= 0 && (loop || Time.time - startedAt < clip.length);
         public float time => startedAt < 0 || clip == null ? 0f : (Time.time - startedAt) % Math.Max(clip.length, 1e-6f);
-        public void Play() { startedAt = Time.time; }
+        // What a player would let one hear is told in the log, as the AudioController stand-in does.
+        public void Play()
+        {
+            startedAt = Time.time;
+            Debug.Log("AudioSource.Play  clip: " + (clip != null ? clip.name : "none"));
+        }
         public void Stop() { startedAt = -1f; }
         public void Pause() { startedAt = -1f; }
         public void PlayOneShot(AudioClip c) { }
