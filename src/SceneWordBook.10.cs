@@ -620,8 +620,7 @@ namespace Phonics
                                 yield return new WaitUntil(() => { return audioMgr.IsPlayVoice() == false; });
                             }
 
-                            // This checks quiz2's question rather than quiz1's.
-                            if (uiMgr.quiz2.progress.question.HasQuestionMark() == false)
+                            if (uiMgr.quiz1.progress.question.HasQuestionMark() == false)
                             {
                                 AudioClip quizClip = parameter.FindAudioClip(quizAudio);
                                 if (quizClip != null)

@@ -16,7 +16,8 @@ namespace Recognissimo
     {
         const int SampleRate = 16000;
 
-        // The words the speaker is expected to say; empty for the model's whole language model.
+        // The words the speaker is expected to say; empty for the model's whole language model. Entries that are
+        // not plain words ("a(2)", "-at") are left out of the grammar.
         public List<string> vocabulary = new List<string>();
 
         // The words heard in the samples (interleaved channels at the given rate), lower case; "" for none.

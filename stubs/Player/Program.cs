@@ -140,6 +140,13 @@ static class Player
 
     static void Click(GameObject go, string method, string[] args)
     {
+        // A disabled or non-interactable Button lets no tap through to the handler it is bound to, as in Unity.
+        var button = go.GetComponent<Button>();
+        if (button != null && (!button.enabled || !button.interactable))
+        {
+            Console.WriteLine("Player: the button does not take taps now: " + go.name);
+            return;
+        }
         if (method != null)
         {
             foreach (var c in go.GetComponents<MonoBehaviour>())
@@ -152,9 +159,8 @@ static class Player
             }
             throw new Exception("no public " + method + " with " + args.Length + " argument(s) on " + go.name);
         }
-        var button = go.GetComponent<Button>();
         var toggle = go.GetComponent<Toggle>();
-        if (button != null) { if (button.interactable) button.onClick.Invoke(); return; }
+        if (button != null) { button.onClick.Invoke(); return; }
         if (toggle != null) { toggle.isOn = !toggle.isOn; return; }
         var e = Pointer(go);
         foreach (var h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(e);
@@ -173,10 +179,12 @@ static class Player
     static void Drag(GameObject go, GameObject target)
     {
         var e = Pointer(go);
+        Input.mousePosition = e.position;
         foreach (var h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(e);
         foreach (var h in go.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(e);
         Frames(1);
         e = Pointer(target);
+        Input.mousePosition = e.position;
         foreach (var h in go.GetComponents<IDragHandler>()) h.OnDrag(e);
         Frames(1);
         foreach (var h in go.GetComponents<IEndDragHandler>()) h.OnEndDrag(e);

@@ -58,11 +58,16 @@ namespace UnityEngine
     // Builds a stand-in scene file: the first line names the root object's component; `path = value` sets a
     // serialized field; `+ Name = Type` adds another root object; `path += Type` adds a child holding that component;
     // `path &= Type` adds that component to the object at path itself; `path.name = Name` renames that object.
+    // An object value `@path` is an object this file already built (the path as on the left of `=`).
     public static class SceneFile
     {
+        static List<GameObject> building;
+
         public static List<GameObject> Build(string file)
         {
             var roots = new List<GameObject>();
+            var wasBuilding = building;
+            building = roots;
             var built = new List<GameObject>();
             Engine.suspendLifeCycle++;
             string wasScene = Engine.buildingScene;
@@ -109,7 +114,7 @@ namespace UnityEngine
                     }
                 }
             }
-            finally { Engine.suspendLifeCycle--; Engine.buildingScene = wasScene; }
+            finally { Engine.suspendLifeCycle--; Engine.buildingScene = wasScene; building = wasBuilding; }
             foreach (var r in roots) built.AddRange(r.transform.SelfAndDescendants().Select(t => t.gameObject));
             Engine.WakeAll(built);
             return roots;
@@ -257,9 +262,10 @@ namespace UnityEngine
                 var nums = items.Select(s => (object)float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
                 return Activator.CreateInstance(t, nums);
             }
+            if (IsAsset(t) && !t.IsAbstract) return t == typeof(AudioClip) ? AudioClip.Silence(value, 1f) : Named((Object)Activator.CreateInstance(t, true), value);
             if (t == typeof(GameObject) || t == typeof(Object) || typeof(Component).IsAssignableFrom(t))
             {
-                var prefab = Prefab(value);
+                var prefab = value.StartsWith("@") ? Engine.TransformOf((Object)Resolve(building, value.Substring(1))).gameObject : Prefab(value);
                 return t == typeof(GameObject) || t == typeof(Object) ? (object)prefab : prefab.GetComponent(t);
             }
             Type elem = t.IsArray ? t.GetElementType() : t.IsGenericType ? t.GetGenericArguments()[0] : null;

@@ -115,7 +115,8 @@ namespace UnityEngine
                 invokes.Remove(inv);
                 if (inv.owner == null) continue;
                 if (inv.repeat >= 0) invokes.Add((inv.owner, inv.method, inv.at + Math.Max(inv.repeat, 1f / 60f), inv.repeat));
-                inv.owner.GetType().GetMethod(inv.method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(inv.owner, null);
+                // As Unity does, Invoke calls the method of that name that takes no parameters (there may be overloads).
+                inv.owner.GetType().GetMethod(inv.method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(inv.owner, null);
             }
             foreach (var d in pendingDestroy.ToArray())
                 if (Time.time >= d.at) { pendingDestroy.Remove(d); DestroyNow(d.obj); }

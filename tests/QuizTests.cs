@@ -1,0 +1,62 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Phonics.Tests
+{
+    public class QuizTests
+    {
+        const string LogIn = "waitfor SceneTitle.PlaySequence.2\nclick SceneTitle/uiTitleMgr/menu OnGoBtnClick\nwait 1\n"
+            + "type SceneTitle/uiTitleMgr/logIn/id kid01\ntype SceneTitle/uiTitleMgr/logIn/password pass01\n"
+            + "click SceneTitle/uiTitleMgr/logIn OnLogInBtnClick\nwaitfor SceneLobby.PlaySequence.3 20\nwait 0.5\n"
+            + "click SceneLobby/uiLobbyMgr/units/unitItemScrollRect/content/U01/unitItemScrollRect/content/WCC_U01 OnClick\n"
+            + "click SceneLobby/uiLobbyMgr/curriculums/curriculumItemScrollRect/content/";
+
+        // Enters the row, taps the picture, drops tile 0 off the word (a wrong drop, whatever its letter), then
+        // every tile on the word row: the tiles are shuffled, so the wrong ones go back and the right ones fill.
+        static string Play(string row, string quiz, int tiles, string nextLesson)
+        {
+            string q = "SceneWordBook/uiMgr/" + quiz + "/progress/";
+            return LogIn + row + " OnClick\nwaitfor clip: ment_Quiz 30\nwait 1.5\nclick " + q + "picture OnPictureClick\n"
+                + "drag " + q + "answers0 " + q + "picture\nwait 0.5\n"
+                + string.Concat(Enumerable.Range(0, tiles).Select(i => "drag " + q + "answers" + i + " " + q + "question\nwait 2\n"))
+                + "wait 6\nscreen\nclick SceneWordBook/uiMgr/next OnNextBtnClick\nwaitfor " + nextLesson + " 10\n";
+        }
+
+        static void AssertPlayed(string output, string quiz, string word, int gaps)
+        {
+            Assert.Contains("OnPictureClick\nAudioSource.Play  clip: " + word, output);
+            Assert.Equal(gaps, Regex.Matches(output, "id: acti_correct").Count);
+            foreach (var line in new[] { "Show_Bounce.0  name: result", "Show.1  name: resultMsg", "clip: ment_Great", "Show.1  name: next", "clip: ment_Good" })
+                Assert.Contains(line, output);
+            Assert.Contains(quiz + "/result/word  \"" + word + "\"", output);
+            Assert.Contains("modeInfos0/stars0  (on)", output);
+            Assert.Contains("topMenu/starCount  \"1\"", output);
+            Assert.DoesNotContain("waitfor failed", output);
+            Assert.DoesNotContain("Exception", output);
+        }
+
+        [Fact]
+        public void Quiz1FillsTheMissingLetter()
+        {
+            using (var game = new Game())
+            {
+                var output = game.Play(Play("SW_RAT", "quiz1", 3, "Sequence_SubWordQuiz2View.0"));
+                AssertPlayed(output, "quiz1", "rat", 1);
+                Assert.True(Regex.Matches(output, "Sequence_SubWordQuiz1View.2").Count >= 2);
+            }
+        }
+
+        [Fact]
+        public void Quiz2FillsBothGaps()
+        {
+            using (var game = new Game())
+            {
+                var output = game.Play(Play("SW_SAT", "quiz2", 8, "Sequence_SubWordSubWordView.0"));
+                AssertPlayed(output, "quiz2", "sat", 2);
+                Assert.Contains("question/letter/letter  \"s\"\nSceneWordBook/uiMgr/quiz2/progress/question/letter/letter  \"a\"\n"
+                    + "SceneWordBook/uiMgr/quiz2/progress/question/letter/letter  \"t\"", output);
+            }
+        }
+    }
+}
