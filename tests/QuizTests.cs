@@ -6,11 +6,11 @@ namespace Phonics.Tests
 {
     public class QuizTests
     {
-        const string LogIn = "waitfor SceneTitle.PlaySequence.2\nclick SceneTitle/uiTitleMgr/menu OnGoBtnClick\nwait 1\n"
+        const string Lobby = "waitfor SceneTitle.PlaySequence.2\nclick SceneTitle/uiTitleMgr/menu OnGoBtnClick\nwait 1\n"
             + "type SceneTitle/uiTitleMgr/logIn/id kid01\ntype SceneTitle/uiTitleMgr/logIn/password pass01\n"
             + "click SceneTitle/uiTitleMgr/logIn OnLogInBtnClick\nwaitfor SceneLobby.PlaySequence.3 20\nwait 0.5\n"
-            + "click SceneLobby/uiLobbyMgr/units/unitItemScrollRect/content/U01/unitItemScrollRect/content/WCC_U01 OnClick\n"
-            + "click SceneLobby/uiLobbyMgr/curriculums/curriculumItemScrollRect/content/";
+            + "click SceneLobby/uiLobbyMgr/units/unitItemScrollRect/content/U01/unitItemScrollRect/content/WCC_U01 OnClick\n";
+        const string LogIn = Lobby + "click SceneLobby/uiLobbyMgr/curriculums/curriculumItemScrollRect/content/";
 
         // Enters the row, taps the picture, drops tile 0 off the word (a wrong drop, whatever its letter), then
         // every tile on the word row: the tiles are shuffled, so the wrong ones go back and the right ones fill.
@@ -23,8 +23,12 @@ namespace Phonics.Tests
                 + "wait 6\nscreen\nclick SceneWordBook/uiMgr/next OnNextBtnClick\nwaitfor " + nextLesson + " 10\n";
         }
 
-        static void AssertPlayed(string output, string quiz, string word, int gaps)
+        // The round's score and star are on the server: a new log-in finds them.
+        static void AssertPlayed(Game game, string output, string quiz, string word, int gaps, string key)
         {
+            var again = game.Play(Lobby + "screen\nclick SceneLobby/uiLobbyMgr/curriculums/curriculumItemScrollRect/content/" + key.Split('@')[3] + " OnClick\nwaitfor GetScoreInfo.0 20\nquit\n");
+            Assert.Contains("GetScoreInfo.1  key: " + key, again);
+            Assert.Contains("topMenu/starCount  \"1\"", again);
             Assert.Contains("OnPictureClick\nAudioSource.Play  clip: " + word, output);
             Assert.Equal(gaps, Regex.Matches(output, "id: acti_correct").Count);
             foreach (var line in new[] { "Show_Bounce.0  name: result", "Show.1  name: resultMsg", "clip: ment_Great", "Show.1  name: next", "clip: ment_Good" })
@@ -42,7 +46,7 @@ namespace Phonics.Tests
             using (var game = new Game())
             {
                 var output = game.Play(Play("SW_RAT", "quiz1", 3, "Sequence_SubWordQuiz2View.0"));
-                AssertPlayed(output, "quiz1", "rat", 1);
+                AssertPlayed(game, output, "quiz1", "rat", 1, "U01@WCC_U01@7@SW_RAT@0@SW_Q1V");
                 Assert.True(Regex.Matches(output, "Sequence_SubWordQuiz1View.2").Count >= 2);
             }
         }
@@ -53,7 +57,7 @@ namespace Phonics.Tests
             using (var game = new Game())
             {
                 var output = game.Play(Play("SW_SAT", "quiz2", 8, "Sequence_SubWordSubWordView.0"));
-                AssertPlayed(output, "quiz2", "sat", 2);
+                AssertPlayed(game, output, "quiz2", "sat", 2, "U01@WCC_U01@8@SW_SAT@0@SW_Q2V");
                 Assert.Contains("question/letter/letter  \"s\"\nSceneWordBook/uiMgr/quiz2/progress/question/letter/letter  \"a\"\n"
                     + "SceneWordBook/uiMgr/quiz2/progress/question/letter/letter  \"t\"", output);
             }

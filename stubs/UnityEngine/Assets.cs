@@ -58,7 +58,8 @@ namespace UnityEngine
     // Builds a stand-in scene file: the first line names the root object's component; `path = value` sets a
     // serialized field; `+ Name = Type` adds another root object; `path += Type` adds a child holding that component;
     // `path &= Type` adds that component to the object at path itself; `path.name = Name` renames that object.
-    // An object value `@path` is an object this file already built (the path as on the left of `=`).
+    // An object value `@path` is an object this file already built (the path as on the left of `=`); an asset value
+    // (Sprite, AudioClip, ..., or each of a list of them) names a blank placeholder.
     public static class SceneFile
     {
         static List<GameObject> building;
