@@ -495,7 +495,7 @@ namespace Phonics {
                             uiMgr.quiz2.progress.answers[i].EnableDragging(false);
                         }
 
-                        uiMgr.quiz1.progress.picture.onClick = null;
+                        uiMgr.quiz2.progress.picture.onClick = null;
 
                         if (correctAnswer != null && targetQustionMarkInfo != null) {
 

@@ -238,6 +238,7 @@ namespace UnityEngine
                 ((target as Component)?.gameObject ?? (GameObject)target).name = value;
                 return;
             }
+            if (target is Component tc && !HasField(tc, name)) target = tc.gameObject;
             if (!HasField(target, name)) name = "m_" + char.ToUpper(name[0]) + name.Substring(1);
             object owner = target;
             FieldInfo f = null;
