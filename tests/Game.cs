@@ -12,6 +12,10 @@ namespace Phonics.Tests
     public sealed class Game : IDisposable
     {
         public static readonly string Root = FindRoot();
+        // The title's log-in as kid01, up to the lobby.
+        public const string LogIn = "waitfor SceneTitle.PlaySequence.2\nclick SceneTitle/uiTitleMgr/menu OnGoBtnClick\nwait 1\n"
+            + "type SceneTitle/uiTitleMgr/logIn/id kid01\ntype SceneTitle/uiTitleMgr/logIn/password pass01\n"
+            + "click SceneTitle/uiTitleMgr/logIn OnLogInBtnClick\nwaitfor SceneLobby.PlaySequence.3 20\nwait 0.5\n";
         public readonly string dataPath = Path.Combine(Path.GetTempPath(), "phonics-test-" + Guid.NewGuid().ToString("N"));
         public readonly int port;
         readonly Process server;

@@ -7,9 +7,7 @@ namespace Phonics.Tests
     public class LessonTests
     {
         const string WB = "SceneWordBook/uiMgr/";
-        const string Lobby = "waitfor SceneTitle.PlaySequence.2\nclick SceneTitle/uiTitleMgr/menu OnGoBtnClick\nwait 1\n"
-            + "type SceneTitle/uiTitleMgr/logIn/id kid01\ntype SceneTitle/uiTitleMgr/logIn/password pass01\n"
-            + "click SceneTitle/uiTitleMgr/logIn OnLogInBtnClick\nwaitfor SceneLobby.PlaySequence.3 20\nwait 0.5\n";
+        const string Lobby = Game.LogIn;
 
         // Logs in, opens the unit item and picks the curriculum row; waits until the lesson has started.
         static string Enter(string item, string row, string started) => Lobby

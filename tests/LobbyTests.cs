@@ -6,9 +6,7 @@ namespace Phonics.Tests
 {
     public class LobbyTests
     {
-        const string LogIn = "waitfor SceneTitle.PlaySequence.2\nclick SceneTitle/uiTitleMgr/menu OnGoBtnClick\nwait 1\n"
-            + "type SceneTitle/uiTitleMgr/logIn/id kid01\ntype SceneTitle/uiTitleMgr/logIn/password pass01\n"
-            + "click SceneTitle/uiTitleMgr/logIn OnLogInBtnClick\nwaitfor SceneLobby.PlaySequence.3 20\nwait 0.5\n";
+        const string LogIn = Game.LogIn;
         const string Units = "click SceneLobby/uiLobbyMgr/units/unitItemScrollRect/content/";
         const string Rows = "click SceneLobby/uiLobbyMgr/curriculums/curriculumItemScrollRect/content/";
         const string Menu = "click SceneLobby/uiLobbyMgr/topMenu OnMenuBtnClick\nclick App/uiCommonMgr/menuMain On";

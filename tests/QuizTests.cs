@@ -7,9 +7,7 @@ namespace Phonics.Tests
     // The two quiz lessons, entered from the lobby and played with drag.
     public class QuizTests
     {
-        const string Lobby = "waitfor SceneTitle.PlaySequence.2\nclick SceneTitle/uiTitleMgr/menu OnGoBtnClick\nwait 1\n"
-            + "type SceneTitle/uiTitleMgr/logIn/id kid01\ntype SceneTitle/uiTitleMgr/logIn/password pass01\n"
-            + "click SceneTitle/uiTitleMgr/logIn OnLogInBtnClick\nwaitfor SceneLobby.PlaySequence.3 20\nwait 0.5\n"
+        const string Lobby = Game.LogIn
             + "click SceneLobby/uiLobbyMgr/units/unitItemScrollRect/content/U01/unitItemScrollRect/content/WCC_U01 OnClick\n";
         const string Rows = "click SceneLobby/uiLobbyMgr/curriculums/curriculumItemScrollRect/content/";
 

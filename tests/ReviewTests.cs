@@ -10,9 +10,7 @@ namespace Phonics.Tests
     public class ReviewTests
     {
         // Log in and open unit 1's review row (RV_U01_A, RV_U01_B).
-        static string Enter(string row) => "waitfor SceneTitle.PlaySequence.2\nclick SceneTitle/uiTitleMgr/menu OnGoBtnClick\nwait 1\n"
-            + "type SceneTitle/uiTitleMgr/logIn/id kid01\ntype SceneTitle/uiTitleMgr/logIn/password pass01\n"
-            + "click SceneTitle/uiTitleMgr/logIn OnLogInBtnClick\nwaitfor SceneLobby.PlaySequence.3 20\nwait 0.5\n"
+        static string Enter(string row) => Game.LogIn
             + "click SceneLobby/uiLobbyMgr/units/unitItemScrollRect/content/U01/unitItemScrollRect/content/RVCC_U01 OnClick\n"
             + "click SceneLobby/uiLobbyMgr/curriculums/curriculumItemScrollRect/content/" + row + " OnClick\n";
 

@@ -8,9 +8,7 @@ namespace Phonics.Tests
     // pocketsphinx answers the words, AI.SpeechRecognitionAnalysis scores them; grade, ment, stars and the saved score.
     public class SpeechTests
     {
-        const string Lobby = "waitfor SceneTitle.PlaySequence.2\nclick SceneTitle/uiTitleMgr/menu OnGoBtnClick\nwait 1\n"
-            + "type SceneTitle/uiTitleMgr/logIn/id kid01\ntype SceneTitle/uiTitleMgr/logIn/password pass01\n"
-            + "click SceneTitle/uiTitleMgr/logIn OnLogInBtnClick\nwaitfor SceneLobby.PlaySequence.3 20\nwait 0.5\n";
+        const string Lobby = Game.LogIn;
 
         // Logs in, opens the unit item and the row; waits for the lesson's entry ment.
         static string Enter(string item, string row, string view) => Lobby
