@@ -31,7 +31,7 @@ static class Player
             if (args[i] == "--data") Application.persistentDataPath = args[++i];
             else input = new StreamReader(args[i]);
         }
-        Debug.logged += line => log.Add(line);
+        Debug.logged += line => { lock (log) log.Add(line); };
         SceneFile.Build(Path.Combine(AppContext.BaseDirectory, "Boot.scene"));
         Frames(1);
         string line;
@@ -76,8 +76,11 @@ static class Player
                     { limit = s; text = text.Substring(0, text.Length - words[^1].Length).Trim(); }
                     for (int frame = 0; ; frame++)
                     {
-                        int at = log.FindIndex(l => l.Contains(text));
-                        if (at >= 0) { log.RemoveRange(0, at + 1); return true; }
+                        lock (log)
+                        {
+                            int at = log.FindIndex(l => l.Contains(text));
+                            if (at >= 0) { log.RemoveRange(0, at + 1); return true; }
+                        }
                         if (frame >= limit * 60 || Engine.quitRequested)
                         {
                             Console.WriteLine("Player: waitfor failed: " + text);

@@ -244,7 +244,7 @@ namespace UnityEngine
                 var dt = (Transform)dst;
                 dt.localPosition = st.localPosition; dt.localScale = st.localScale; dt.localRotation = st.localRotation;
                 if (st is RectTransform sr && dt is RectTransform dr)
-                { dr.anchoredPosition = sr.anchoredPosition; dr.sizeDelta = sr.sizeDelta; dr.anchorMin = sr.anchorMin; dr.anchorMax = sr.anchorMax; dr.pivot = sr.pivot; }
+                { dr.sizeDelta = sr.sizeDelta; dr.anchorMin = sr.anchorMin; dr.anchorMax = sr.anchorMax; dr.pivot = sr.pivot; }
                 return;
             }
             foreach (var f in Fields(src.GetType()))

@@ -37,11 +37,15 @@ namespace UnityEngine
     public static class Debug
     {
         public static event Action<string> logged;
+        static readonly object gate = new object();
         public static void Log(object message)
         {
             var line = message?.ToString() ?? "Null";
-            Console.Out.WriteLine(line);
-            logged?.Invoke(line);
+            lock (gate)
+            {
+                Console.Out.WriteLine(line);
+                logged?.Invoke(line);
+            }
         }
         public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Log("Warning: " + message);
