@@ -49,15 +49,18 @@ namespace Phonics.Tests
         }
 
         [Fact]
-        public void ReviewBHitsByVoiceSavesStarsAndResult()
+        public void ReviewBMissesOnSilenceHitsByVoiceSavesStarsAndResult()
         {
             using (var game = new Game())
             {
-                var output = game.Play(Enter("RV_U01_B") + "waitfor image_pong 10\nwait 1\nmic " + Path.Combine(Game.Root, "tests/data/cat.wav")
+                var output = game.Play(Enter("RV_U01_B") + "waitfor image_pong 10\nwait 1\nmic silence\n"
+                    + "click SceneReviewB/uiReviewMgr/walkieTalky OnDeactivatedBtnClick\nwaitfor SceneReviewB.PlaySequence.3.2 10\nwait 1\nmic " + Path.Combine(Game.Root, "tests/data/cat.wav")
                     + "\nclick SceneReviewB/uiReviewMgr/walkieTalky OnDeactivatedBtnClick\nwaitfor SceneReviewB.PlaySequence.3.2 10\nwait 2\nscreen\n"
                     + "waitfor name: result 60\nscreen\nclick SceneReviewB/uiReviewMgr/result OnExitBtnClick\nwaitfor state: SceneState_Lobby 10\nwait 1\nscreen\n");
                 Assert.Contains("resTxt: cat", output);
                 Assert.Contains("id: review_corr", output);
+                Assert.Contains("t_bestVLog.score: 86.66", output);
+                Assert.Contains("id: review_wrong", output);
                 Assert.Contains("uiReviewMgr/score/score  \"3\"", output);
                 Assert.Contains("id: damage", output);
                 Assert.Contains("result/grade  \"...\"", output);
