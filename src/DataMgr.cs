@@ -2302,7 +2302,7 @@ namespace Phonics
 
                 if (scoreInfo.GetEvaluateScore() < 0f)
                 {
-                    fullScore += (((float)scoreInfo.GetRepeatCount()) * 30.0f / (float)scoreInfo.GetMaxRepeatCount()) + 70.0f;
+                    fullScore += ((((float)scoreInfo.GetRepeatCount()) * 30.0f / (float)scoreInfo.GetMaxRepeatCount()) + 70.0f) * scoreInfo.GetMaxRepeatCount();
                     maxRpCnt += scoreInfo.GetMaxRepeatCount();
                     existScore = true;
                 }
@@ -2323,7 +2323,7 @@ namespace Phonics
                 float score = 0f;
                 if (maxRpCnt + normMaxRp > 0)
                 {
-                    score = ((float)fullScore * maxRpCnt + evalScore) / (maxRpCnt + normMaxRp);
+                    score = (fullScore + evalScore) / (maxRpCnt + normMaxRp);
                 }
 
                 return this.CalculateScoreGrade(score);

@@ -112,10 +112,9 @@ namespace Phonics {
 			// timecounter is 0 or 1, so the clock only advances while play is running.
 			currenttime += Time.deltaTime * timecounter;
 			i = 60 - (int)currenttime;
-			// Past 60 s endGame fires every frame until subscribers tear the scene down; it throws
-			// if nobody is subscribed.
+			// Past 60 s endGame fires every frame while anyone is subscribed.
 			if (currenttime > 60) {
-				endGame.Invoke();
+				endGame?.Invoke();
 				return;
 			}
 

@@ -246,8 +246,8 @@ namespace Phonics
             uiLobbyMgr.topMenu.UpdateAppName();
             uiLobbyMgr.topMenu.UpdateUserName();
             uiLobbyMgr.topMenu.UpdateStarCount();
-            // Notices are added with their list index as the id; the shown code never clears
-            // earlier ones, so a replay adds them again.
+            // Notices are added with their list index as the id, after the earlier ones are cleared.
+            App.Inst.uiCommonMgr.menuMessage.ClearMenuMessageItems();
             for(int i= 0; i < App.Inst.dataMgr.noticeInfos.Count; i++)
             {
                 NoticeInfo noticeInfo = App.Inst.dataMgr.noticeInfos[i];

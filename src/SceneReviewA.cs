@@ -139,6 +139,25 @@ namespace Phonics {
             // FINISH_ERROR.
             if(parameter != null && parameter is DataMgr.Review_A_ViewParameter) {
                 var cParam = parameter as DataMgr.Review_A_ViewParameter;
+                var key = App.Inst.dataMgr.MakeScoreInfoKey(cParam.unitResData.id, cParam.reviewCCResData.id, cParam.curriculumInfo, cParam.viewTypeIndex, cParam.curriculumInfo.viewTypes[cParam.viewTypeIndex]);
+                var scoreInfo = App.Inst.dataMgr.GetScoreInfo(key);
+                var reqIsSuccess = false;
+
+                // 점수정보 있으면 지워버림
+                if(scoreInfo.GetRepeatCount() == scoreInfo.GetMaxRepeatCount()) {
+                    scoreInfo.SetRepeatCount(0);
+                    scoreInfo.SetEvaluateScore(0);
+                    App.Inst.dataMgr.SetScoreInfo(key, scoreInfo);
+                    ++dirCount;
+                    StartCoroutine(SaveData(key, scoreInfo, (_isSuccess) => { --dirCount; reqIsSuccess = _isSuccess; }));
+                    while(dirCount != 0) yield return null;
+                    if(!reqIsSuccess) {
+                        _corPlaySequence = null;
+                        CurStatus = SceneBase.Status.FINISH_GO_TO_TITLE;
+                        CurStatusParameter = null;
+                        yield break;
+                    }
+                }
 
                 var curMode = Mode.PLAY;
 
@@ -280,7 +299,7 @@ namespace Phonics {
 
                         AudioController.Play("popup");
                         string grade="",gradeDesc="";
-                        CalculateGrade(score_maxscore, score_totalscore,out grade,out gradeDesc);
+                        var rateScore = CalculateGrade(score_maxscore, score_totalscore,out grade,out gradeDesc);
                         uiReviewMgr.result.SetGrade(grade,gradeDesc);
 
                         ++dirCount;
@@ -306,6 +325,16 @@ namespace Phonics {
                         ++dirCount;
                         uiReviewMgr.result.Hide(() => { --dirCount; });
                         while(dirCount != 0) yield return null;
+
+                        // 게임 Play 결과 값 저장하기
+                        scoreInfo.SetRepeatCount(scoreInfo.GetRepeatCount() + 1);
+                        scoreInfo.SetEvaluateScore(Mathf.Max(0f, scoreInfo.GetEvaluateScore()) + rateScore);
+                        App.Inst.dataMgr.SetScoreInfo(key, scoreInfo);
+                        ++dirCount;
+                        StartCoroutine(SaveData(key, scoreInfo, (_isSuccess) => { --dirCount; reqIsSuccess = _isSuccess; }));
+                        while(dirCount != 0) yield return null;
+                        if(!reqIsSuccess)
+                            curStatus = SceneBase.Status.FINISH_GO_TO_TITLE;
                     }
                         
                 }

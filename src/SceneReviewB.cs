@@ -803,7 +803,7 @@ namespace Phonics
 
                                 // 2024/2/8 - 게임 Play 결과 값 저장하기
                                 scoreInfo.SetRepeatCount(scoreInfo.GetRepeatCount() + 1);
-                                scoreInfo.SetEvaluateScore(scoreInfo.GetEvaluateScore() + rateScore );
+                                scoreInfo.SetEvaluateScore(Mathf.Max(0f, scoreInfo.GetEvaluateScore()) + rateScore );
                                 App.Inst.dataMgr.SetScoreInfo(key, scoreInfo);
                                 {
                                     bool reqIsSuccess = false;

@@ -794,7 +794,7 @@ namespace Phonics
                         // added to a running total. Local data is updated before the server save
                         // below.
                         scoreInfo.SetRepeatCount(scoreInfo.GetRepeatCount() + 1);
-                        scoreInfo.SetEvaluateScore(scoreInfo.GetEvaluateScore() + score);
+                        scoreInfo.SetEvaluateScore(Mathf.Max(0f, scoreInfo.GetEvaluateScore()) + score);
                         App.Inst.dataMgr.SetScoreInfo(scoreKey, scoreInfo);
                         uiMgr.progress.SetStarCount(scoreInfo.GetRepeatCount());
 

@@ -1109,7 +1109,7 @@ namespace Phonics
                             // recording leaves score at -1, so that attempt does not use up a
                             // repeat and awards no star.
                             scoreInfo.SetRepeatCount(scoreInfo.GetRepeatCount() + 1);
-                            scoreInfo.SetEvaluateScore(scoreInfo.GetEvaluateScore() + score);
+                            scoreInfo.SetEvaluateScore(Mathf.Max(0f, scoreInfo.GetEvaluateScore()) + score);
                             App.Inst.dataMgr.SetScoreInfo(scoreKey, scoreInfo);
 
                             uiMgr.progress.SetStarCount(scoreInfo.GetRepeatCount());

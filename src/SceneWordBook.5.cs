@@ -492,6 +492,7 @@ namespace Phonics
 						yield return null; // 다음 단계로 넘어가기 전에 대기!
 					}
 
+					uiMgr.topMenu.SetEnableSetSpeechSpeed(true);
 					uiMgr.topMenu.StopSpeechSpeedTimer();
 
 

@@ -916,7 +916,7 @@ namespace Phonics
                         if (score >= 0.0f)
                         {
                             scoreInfo.SetRepeatCount(scoreInfo.GetRepeatCount() + 1);
-                            scoreInfo.SetEvaluateScore(scoreInfo.GetEvaluateScore() + score);
+                            scoreInfo.SetEvaluateScore(Mathf.Max(0f, scoreInfo.GetEvaluateScore()) + score);
                             App.Inst.dataMgr.SetScoreInfo(scoreKey, scoreInfo);
                             this.uiMgr.progress.SetStarCount(scoreInfo.GetRepeatCount());
 

@@ -27,6 +27,7 @@ namespace Phonics
 
             // 100 steps make the bar snap to whole percent.
             scrollBar.numberOfSteps = 100;
+            SetVolume((int)(AudioListener.volume * 100.0f));
         }
 
         /// <summary>
@@ -55,6 +56,7 @@ namespace Phonics
         public void OnVolume()
         {
             volume.text = string.Format("{0}%", (int)(scrollBar.value*100.0f));
+            AudioListener.volume = scrollBar.value;
             onVolume?.Invoke(scrollBar.value);
         }
     }

@@ -60,7 +60,7 @@ public class AudioController : MonoBehaviour
             var parts = entry.Split(new[] { ' ', '\t' }, System.StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0 || parts[0] != audioID) continue;
             float seconds = parts.Length > 1 ? float.Parse(parts[1], CultureInfo.InvariantCulture) : 0f;
-            Debug.Log("AudioController." + how + "  id: " + audioID + "  seconds: " + seconds.ToString(CultureInfo.InvariantCulture));
+            Debug.Log("AudioController." + how + "  id: " + audioID + "  seconds: " + seconds.ToString(CultureInfo.InvariantCulture) + "  volume: " + AudioListener.volume.ToString(CultureInfo.InvariantCulture));
             return new AudioObject(audioID, Time.time + seconds);
         }
         Debug.LogWarning("AudioController." + how + "  unknown audio id: " + audioID);

@@ -3,7 +3,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
+using System.Text;
+using System.Threading.Tasks;
 
 namespace Phonics.Tests
 {
@@ -19,23 +20,49 @@ namespace Phonics.Tests
         public readonly string dataPath = Path.Combine(Path.GetTempPath(), "phonics-test-" + Guid.NewGuid().ToString("N"));
         public readonly int port;
         readonly Process server;
+        readonly Task<string> serverLog;
+        Process player;
 
         public Game(string serverData = null)
         {
             Directory.CreateDirectory(dataPath);
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            File.WriteAllText(Path.Combine(dataPath, "PlayerPrefs.json"), "{\"masterconfig_retry_url\": \"http://127.0.0.1:" + port + "/masterconfig/\"}");
             var serverDll = Path.Combine(Root, "stubs/Server/bin/Debug/net10.0/Server.dll");
             var dataFile = serverData ?? Path.Combine(Path.GetDirectoryName(serverDll), "data.json");
-            server = Process.Start(new ProcessStartInfo("dotnet", $"\"{serverDll}\" {port} \"{dataFile}\"") { RedirectStandardOutput = true, RedirectStandardError = true });
-            for (int i = 0; i < 100; i++)
+            // A free port can be taken again before the server binds it: then the server exits and another port is tried.
+            for (int attempt = 1; ; attempt++)
             {
-                try { using (new TcpClient("127.0.0.1", port)) break; }
-                catch (SocketException) { Thread.Sleep(100); }
+                var l = new TcpListener(IPAddress.Loopback, 0);
+                l.Start();
+                port = ((IPEndPoint)l.LocalEndpoint).Port;
+                l.Stop();
+                server = Process.Start(new ProcessStartInfo("dotnet", $"\"{serverDll}\" {port} \"{dataFile}\"") { RedirectStandardOutput = true, RedirectStandardError = true });
+                var listening = server.StandardOutput.ReadLine();
+                if (listening != null && listening.StartsWith("Server  listening on"))
+                    break;
+                server.WaitForExit();
+                if (attempt == 3)
+                    throw new InvalidOperationException("the server stand-in exited with " + server.ExitCode + ": " + listening + server.StandardError.ReadToEnd());
             }
+            serverLog = server.StandardOutput.ReadToEndAsync();
+            File.WriteAllText(Path.Combine(dataPath, "PlayerPrefs.json"), "{\"masterconfig_retry_url\": \"http://127.0.0.1:" + port + "/masterconfig/\"}");
+        }
+
+        // Stops the server and returns the requests it logged.
+        public string ServerLog()
+        {
+            server.Kill();
+            return serverLog.Result;
+        }
+
+        // The player driven through standard input, one batch of commands at a time; returns what the batch printed.
+        public string Run(string commands)
+        {
+            if (player == null)
+                player = Process.Start(new ProcessStartInfo("dotnet", $"\"{Root}/stubs/Player/bin/Debug/net10.0/Player.dll\" --data \"{dataPath}\"") { RedirectStandardInput = true, RedirectStandardOutput = true });
+            player.StandardInput.WriteLine(commands + "\nwait 0");
+            var output = new StringBuilder();
+            for (string line; (line = player.StandardOutput.ReadLine()) != null && line != "> wait 0";) output.AppendLine(line);
+            return output.ToString();
         }
 
         public string Play(string commands)
@@ -52,6 +79,7 @@ namespace Phonics.Tests
 
         public void Dispose()
         {
+            try { player?.Kill(); } catch (InvalidOperationException) { }
             try { server.Kill(); } catch (InvalidOperationException) { }
             try { Directory.Delete(dataPath, true); } catch (IOException) { }
         }

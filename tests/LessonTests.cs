@@ -45,10 +45,11 @@ namespace Phonics.Tests
             {
                 var output = game.Play(Enter("WCC_U01", "MW_CAT#1", "UIWordBookVideoPopUp.setUrl.0") + $"wait 1\nclick {WB}videoPopUp OnVideoFinished\n"
                     + $"waitfor clip: ment_ecv_enter\nclick {WB}topMenu OnSpeechSpeed_0_8_BtnClick\nclick {WB}topMenu OnSpeechSpeed_1_2_BtnClick\n"
-                    + ThreeStars("", Click) + $"waitfor Sequence_MainWordStaffPlayView.0\n{Click}click {WB}topMenu OnExitBtnClick\nwaitfor SceneState_Lobby.Sequence.2\nquit\n");
+                    + ThreeStars("", Click + $"click {WB}topMenu OnSpeechSpeed_0_8_BtnClick\nscreen\n") + $"waitfor Sequence_MainWordStaffPlayView.0\n{Click}click {WB}topMenu OnExitBtnClick\nwaitfor SceneState_Lobby.Sequence.2\nquit\n");
                 Assert.Contains("url: http://127.0.0.1/video/cat.mp4", output);
                 Assert.Contains("UIBase.Hide.1  name: videoPopUp", output);
                 Assert.Equal(3, Regex.Matches(output, "clip: c-at").Count);
+                Assert.Contains("topMenu/speechSpeed_0_8_Selected  \"0.8\"", output);
                 Stars(output, "U01@WCC_U01@1@MW_CAT@0@MW_SPV");
                 Assert.Contains("state: SceneState_Lobby", output.Substring(output.IndexOf("Sequence_MainWordStaffPlayView.0")));
 
@@ -75,7 +76,7 @@ namespace Phonics.Tests
         {
             var output = Play(Enter("WCC_U01", "MW_CAT#4", "Sequence_MainWordVowelPlayView.0") + $"wait 2\nclick {WB}vowelPlay/alphabets1 OnAlphabetClick\n"
                 + ThreeStars("wait 3\n", "wait 3\n") + "waitfor Sequence_SubWordEightCut.0\nquit\n");
-            Assert.Contains("AudioSource.Play  clip: e\n", output);
+            Assert.Contains("AudioSource.Play  clip: e  volume", output);
             Assert.Equal(3, Regex.Matches(output, "clip: a-e-i-o-u").Count);
             Stars(output, "U01@WCC_U01@4@SW_BAT@0@SW_ECV");
         }
@@ -93,7 +94,7 @@ namespace Phonics.Tests
         {
             var output = Play(Enter("WCC_U01", "SW_HAT", "Sequence_SubWordStaffPlayView.0") + ThreeStars(Click, Click) + "waitfor Sequence_SubWordStaffRecordView.0\nquit\n");
             Assert.Contains("imageName: pic_hat  sprite: pic_hat", output);
-            Assert.Equal(3, Regex.Matches(output, "clip: hat\n").Count);
+            Assert.Equal(3, Regex.Matches(output, "clip: hat  volume").Count);
             Stars(output, "U01@WCC_U01@6@SW_MAT@0@SW_SRV");
         }
 
@@ -102,7 +103,7 @@ namespace Phonics.Tests
         {
             var output = Play(Enter("WCC_U01", "WCC_U01", "Sequence_SubWordSubWordView.0") + $"{Click}click {WB}subWord/words2\nclick {WB}subWord/letter\n"
                 + ThreeStars("wait 1\n", Click) + "waitfor SceneState_Lobby.Sequence.2\nquit\n");
-            Assert.Contains("words2\nAudioSource.Play  clip: mat\n> click SceneWordBook/uiMgr/subWord/letter\nAudioSource.Play  clip: -at", output);
+            Assert.Contains("words2\nAudioSource.Play  clip: mat  volume: 1\n> click SceneWordBook/uiMgr/subWord/letter\nAudioSource.Play  clip: -at", output);
             Stars(output, "U01@WCC_U01@9@WCC_U01@0@SW_SWV");
             Assert.Contains("state: SceneState_Lobby", output.Substring(output.IndexOf("name: next")));
         }

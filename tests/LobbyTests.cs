@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Phonics.Tests
@@ -31,6 +33,24 @@ namespace Phonics.Tests
             File.Delete(data);
         }
 
+        // Unit 2's first MW_PIG row with MW_ECV heard 3 of 3 times (100) and MW_SPV 1 of 3 (80): the grade of 90 is "A".
+        [Fact]
+        public void RowGradeIsTheAverageOfItsViews()
+        {
+            string Saved(int index, string view, int count) => "{\"saveCode\": \"U02@WCC_U02@0@MW_PIG@" + index + "@" + view + "\", \"saveData\": \""
+                + Convert.ToBase64String(Encoding.UTF8.GetBytes("{\"$type\":\"Phonics.DataMgr+" + view + ", Assembly-CSharp\",\"_repeatCount\":" + count
+                + ",\"_scoreType\":0,\"_maxRepeatCount\":3,\"_evaluateScore\":-1.0}")) + "\"}";
+            var data = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+            File.WriteAllText(data, File.ReadAllText(Path.Combine(Game.Root, "stubs/Server/data.json"))
+                .Replace("\"saveDataList\": []", "\"saveDataList\": [" + Saved(0, "MW_ECV", 3) + ", " + Saved(1, "MW_SPV", 1) + "]"));
+            using (var game = new Game(data))
+            {
+                var output = game.Play(LogIn + Units + "U02/unitItemScrollRect/content/WCC_U02 OnClick\nscreen\n");
+                Assert.Contains("content/MW_PIG/a  \"A\"", output);
+            }
+            File.Delete(data);
+        }
+
         [Fact]
         public void CurriculumRowLeavesForItsState()
         {
@@ -58,10 +78,12 @@ namespace Phonics.Tests
                     + Menu + "MessageBtnClick\nclick App/uiCommonMgr/menuMessage/menuMessageItemContentRoot/1 OnClick\nscreen\n"
                     + "click App/uiCommonMgr/menuMessageDetail OnCloseBtnClick\n" + Menu + "LogOutBtnClick\n"
                     + "click App/uiCommonMgr/messageBox OnYesBtnClick\nwaitfor state: SceneState_Title\n"
-                    + LogIn + Menu + "QuitBtnClick\nclick App/uiCommonMgr/messageBox OnYesBtnClick\nwait 9\n");
+                    + LogIn + Menu + "MessageBtnClick\nscreen\nclick App/uiCommonMgr/menuMessage OnCloseBtnClick\n"
+                    + Menu + "QuitBtnClick\nclick App/uiCommonMgr/messageBox OnYesBtnClick\nwait 9\n");
                 Assert.Contains("UIBase.Hide.0  name: menuAbout", output);
                 Assert.Contains("menuVolume/volume  \"35%\"", output);
-                Assert.Contains("menuMessageItemContentRoot/0/titleText  \"Welcome to the phonics course\"", output);
+                Assert.Contains("menuVolume OnCloseBtnClick\nAudioController.Play  id: acti_click  seconds: 0.2  volume: 0.3535", output);
+                Assert.Equal(2, Regex.Matches(output, "titleText  \"Welcome to the phonics course\"").Count);
                 Assert.Contains("menuMessageDetail/detail  \"The server will be checked on Sunday from 2 to 4 a.m.\"", output);
                 Assert.Contains("_id: QUIT\nApplication.Quit", output);
                 Assert.DoesNotContain("> wait 9", output);

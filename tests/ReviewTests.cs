@@ -1,7 +1,4 @@
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -17,19 +14,11 @@ namespace Phonics.Tests
         // Review A needs a player that looks: the cards are shuffled, so the test reads the screen and taps the card
         // that shows (or does not show) the word being played; the player takes its commands one batch at a time.
         [Fact]
-        public void ReviewATapsRaiseAndLowerComboMissAndGrade()
+        public void ReviewATapsRaiseAndLowerComboMissGradeAndSave()
         {
             using (var game = new Game())
             {
-                var player = Process.Start(new ProcessStartInfo("dotnet", $"\"{Game.Root}/stubs/Player/bin/Debug/net10.0/Player.dll\" --data \"{game.dataPath}\"")
-                { RedirectStandardInput = true, RedirectStandardOutput = true });
-                string Run(string commands)
-                {
-                    player.StandardInput.WriteLine(commands + "\nwait 0");
-                    var output = new StringBuilder();
-                    for (string line; (line = player.StandardOutput.ReadLine()) != null && line != "> wait 0";) output.AppendLine(line);
-                    return output.ToString();
-                }
+                var Run = game.Run;
                 string Tap(bool right)
                 {
                     var screen = Run("screen");
@@ -43,28 +32,34 @@ namespace Phonics.Tests
                 Assert.Contains("clip: worngclip", Tap(false));
                 Assert.DoesNotContain("combo:", Tap(true));
                 Assert.Contains("setquestions.1", Run("waitfor clip: worngclip 40\nwaitfor ReviewControllerGa.setquestions.1 2"));
-                Assert.Contains("result/grade  \"B\"", Run("waitfor name: result 30\nscreen"));
+                var result = Run("waitfor name: result 30\nscreen");
+                Assert.Contains("result/grade  \"B\"", result);
+                Assert.DoesNotContain("Exception", result);
                 Assert.Contains("LoadSceneAsync  review_b.scene", Run("click SceneReviewA/uiReviewMgr/result OnExitBtnClick\nwait 3\nquit"));
+                Assert.Contains("save_code=U01@RVCC_U01@0@RV_U01_A@0@RV_APV", game.ServerLog());
             }
         }
 
+        // Review B: the test reads which card is up and says that word (three hits), then a word of unit 2 (a miss);
+        // the grade on the result panel is the one the lobby shows for the saved score.
         [Fact]
-        public void ReviewBMissesOnSilenceHitsByVoiceSavesStarsAndResult()
+        public void ReviewBHitsTheCardsWordMissesAnotherAndSavesItsGrade()
         {
             using (var game = new Game())
             {
-                var output = game.Play(Enter("RV_U01_B") + "waitfor image_pong 10\nwait 1\nmic silence\n"
-                    + "click SceneReviewB/uiReviewMgr/walkieTalky OnDeactivatedBtnClick\nwaitfor SceneReviewB.PlaySequence.3.2 10\nwait 1\nmic " + Path.Combine(Game.Root, "tests/data/cat.wav")
-                    + "\nclick SceneReviewB/uiReviewMgr/walkieTalky OnDeactivatedBtnClick\nwaitfor SceneReviewB.PlaySequence.3.2 10\nwait 2\nscreen\n"
-                    + "waitfor name: result 60\nscreen\nclick SceneReviewB/uiReviewMgr/result OnExitBtnClick\nwaitfor state: SceneState_Lobby 10\nwait 1\nscreen\n");
-                Assert.Contains("resTxt: cat", output);
-                Assert.Contains("id: review_corr", output);
-                Assert.Contains("t_bestVLog.score: 86.66", output);
-                Assert.Contains("id: review_wrong", output);
-                Assert.Contains("uiReviewMgr/score/score  \"3\"", output);
-                Assert.Contains("id: damage", output);
-                Assert.Contains("result/grade  \"...\"", output);
-                Assert.Contains("topMenu/starCount  \"3\"", output);
+                game.Run(Enter("RV_U01_B"));
+                foreach (var say in new[] { "", "", "", "wig" })
+                {
+                    var card = Regex.Match(game.Run("waitfor image_pong 10\nwait 0.5\nscreen"), "<card_(\\w+)>").Groups[1].Value;
+                    var output = game.Run($"mic {Game.Root}/tests/data/{(say == "" ? card : say)}.wav\n"
+                        + "click SceneReviewB/uiReviewMgr/walkieTalky OnDeactivatedBtnClick\nwaitfor SceneReviewB.PlaySequence.3.2 10\nwait 1");
+                    Assert.Contains(say == "" ? "id: review_corr" : "id: review_wrong", output);
+                }
+                Assert.Contains("result/grade  \"C\"", game.Run("waitfor name: result 60\nscreen"));
+                var lobby = game.Run("click SceneReviewB/uiReviewMgr/result OnExitBtnClick\nwaitfor state: SceneState_Lobby 10\nwait 1\n"
+                    + "click SceneLobby/uiLobbyMgr/units/unitItemScrollRect/content/U01/unitItemScrollRect/content/RVCC_U01 OnClick\nscreen");
+                Assert.Contains("topMenu/starCount  \"9\"", lobby);
+                Assert.Contains("content/RV_U01_B/c  \"C\"", lobby);
             }
         }
     }

@@ -73,7 +73,7 @@ namespace Phonics.Tests
                 Assert.Contains("AnswerResult.0  resTxt: \n", output);
                 Assert.Contains("score: 62.095238", output);
                 Assert.Contains("grade: D", output);
-                Assert.Contains("clip: ment_TryAgain\nAudioSource.Play  clip: ment_Great", output);
+                Assert.Contains("clip: ment_TryAgain  volume: 1\nAudioSource.Play  clip: ment_Great", output);
                 Assert.Single(Regex.Matches(output, "id: star_rate"));
                 Assert.DoesNotContain("Exception", output);
                 output = game.Play(Enter("BCC_U01", "BK_U01_1#2", "bk") + "screen\nquit\n");

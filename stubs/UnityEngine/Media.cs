@@ -50,7 +50,7 @@ namespace UnityEngine
         public void Play()
         {
             startedAt = Time.time;
-            Debug.Log("AudioSource.Play  clip: " + (clip != null ? clip.name : "none"));
+            Debug.Log("AudioSource.Play  clip: " + (clip != null ? clip.name : "none") + "  volume: " + (volume * AudioListener.volume).ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
         public void Stop() { startedAt = -1f; }
         public void Pause() { startedAt = -1f; }
@@ -75,6 +75,11 @@ namespace UnityEngine
                 spectrum[k] = (float)(Math.Sqrt(re * re + im * im) / n);
             }
         }
+    }
+
+    public static class AudioListener
+    {
+        public static float volume = 1f;
     }
 
     public static class Microphone
