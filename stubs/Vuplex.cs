@@ -43,36 +43,43 @@ namespace Vuplex.WebView
         }
     }
 
-    // The web view is made on Start when InitialUrl is set, or else when the caller first waits for it
-    // (the game sets InitialUrl, then waits, from a worker thread).
+    // As the plug-in's does, the prefab makes its web view on the main thread (the frame after the caller first
+    // waits for it: the game waits from a worker thread) and loads InitialUrl a frame later, so a caller that
+    // subscribes to UrlChanged once initialised hears of it.
     public class CanvasWebViewPrefab : MonoBehaviour
     {
         readonly object m_Lock = new object();
+        TaskCompletionSource<bool> m_Initializing;
+        bool m_LoadInitialUrl;
 
         public string InitialUrl;
 
         public IWebView WebView { get; set; }
 
-        void Start()
-        {
-            if (!string.IsNullOrEmpty(InitialUrl)) Initialize();
-        }
-
         public Task WaitUntilInitialized()
-        {
-            Initialize();
-            return Task.CompletedTask;
-        }
-
-        void Initialize()
         {
             lock (m_Lock)
             {
-                if (WebView != null) return;
-                var webView = new RecordingWebView();
-                webView.LoadUrl(InitialUrl);
-                WebView = webView;
+                if (WebView != null) return Task.CompletedTask;
+                m_Initializing = m_Initializing ?? new TaskCompletionSource<bool>();
+                return m_Initializing.Task;
             }
+        }
+
+        void Update()
+        {
+            TaskCompletionSource<bool> initialized;
+            lock (m_Lock)
+            {
+                if (m_LoadInitialUrl && WebView != null && !WebView.IsDisposed) WebView.LoadUrl(InitialUrl);
+                m_LoadInitialUrl = false;
+                if (m_Initializing == null) return;
+                WebView = new RecordingWebView();
+                m_LoadInitialUrl = true;
+                initialized = m_Initializing;
+                m_Initializing = null;
+            }
+            initialized.SetResult(true);
         }
     }
 }

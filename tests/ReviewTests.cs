@@ -30,6 +30,7 @@ namespace Phonics.Tests
                 Assert.Contains("clip: correctclip", Tap(true));
                 Assert.Contains("ComboEffecter.comboEff.0  combo: 2", Tap(true));
                 Assert.Contains("clip: worngclip", Tap(false));
+                Assert.DoesNotContain("comboCount", Run("screen"));
                 Assert.DoesNotContain("combo:", Tap(true));
                 Assert.Contains("setquestions.1", Run("waitfor clip: worngclip 40\nwaitfor ReviewControllerGa.setquestions.1 2"));
                 var result = Run("waitfor name: result 30\nscreen");

@@ -90,8 +90,14 @@ static class Player
                     }
                 }
             case "click":
-                Click(Find(words[1]), words.Length > 2 ? words[2] : null, words.Skip(3).ToArray());
-                return true;
+                {
+                    var go = Find(words[1]);
+                    // No tap reaches an object in a hidden panel (UIBase hides the panel's root, the panel stays active).
+                    for (var t = go.transform; t != null; t = t.parent)
+                        if (HiddenPanel(t.gameObject)) throw new Exception("in a hidden panel: " + words[1]);
+                    Click(go, words.Length > 2 ? words[2] : null, words.Skip(3).ToArray());
+                    return true;
+                }
             case "type":
                 {
                     var field = Find(words[1]).GetComponent<InputField>();
@@ -194,15 +200,21 @@ static class Player
         foreach (var h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(e);
     }
 
+    // A panel (a component with IsShow) that answers false.
+    static bool HiddenPanel(GameObject go)
+    {
+        foreach (var c in go.GetComponents<MonoBehaviour>())
+        {
+            var isShow = c.GetType().GetMethod("IsShow", Type.EmptyTypes);
+            if (isShow != null && isShow.ReturnType == typeof(bool) && !(bool)isShow.Invoke(c, null)) return true;
+        }
+        return false;
+    }
+
     // Each active object, not inside a hidden panel, that shows a Text, InputField, Toggle or Image sprite.
     static void Screen(Transform t, string path)
     {
-        if (!t.gameObject.activeInHierarchy) return;
-        foreach (var c in t.gameObject.GetComponents<MonoBehaviour>())
-        {
-            var isShow = c.GetType().GetMethod("IsShow", Type.EmptyTypes);
-            if (isShow != null && isShow.ReturnType == typeof(bool) && !(bool)isShow.Invoke(c, null)) return;
-        }
+        if (!t.gameObject.activeInHierarchy || HiddenPanel(t.gameObject)) return;
         var shown = new List<string>();
         foreach (var c in t.gameObject.GetComponents<Behaviour>())
         {

@@ -238,6 +238,11 @@ namespace UnityEngine
                 ((target as Component)?.gameObject ?? (GameObject)target).name = value;
                 return;
             }
+            if (name == "parent" && (target is GameObject || target is Component) && !HasField(target, name))
+            {
+                Engine.TransformOf((Object)target).SetParent(Engine.TransformOf((Object)Resolve(building, value.Substring(1))), false);
+                return;
+            }
             if (target is Component tc && !HasField(tc, name)) target = tc.gameObject;
             if (!HasField(target, name)) name = "m_" + char.ToUpper(name[0]) + name.Substring(1);
             object owner = target;

@@ -100,13 +100,17 @@ namespace UnityEngine
             Time.time += Time.deltaTime;
             frameCount++;
             var behaviours = AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Behaviour>()).ToList();
+            // As in Unity, a coroutine that waits on an AsyncOperation (a scene load) resumes when it completes, before
+            // the new scene's objects start and update.
+            var loaded = behaviours.OfType<MonoBehaviour>().SelectMany(mb => mb.coroutines).Where(co => !co.done && co.waitingOn is AsyncOperation && co.Ready()).ToList();
+            foreach (var co in loaded) co.Step();
             foreach (var b in behaviours)
                 if (!b.started && b.isActiveAndEnabled && b.awakened && !b.destroyed) { b.started = true; Call(b, "Start"); }
             foreach (var b in behaviours)
                 if (b.started && b.isActiveAndEnabled && !b.destroyed) Call(b, "Update");
             foreach (var mb in behaviours.OfType<MonoBehaviour>())
                 foreach (var co in mb.coroutines.ToArray())
-                    if (!co.done && co.Ready()) co.Step();
+                    if (!co.done && co.Ready() && !loaded.Contains(co)) co.Step();
             foreach (var b in behaviours)
                 if (b.started && b.isActiveAndEnabled && !b.destroyed) Call(b, "LateUpdate");
             foreach (var inv in invokes.ToArray())
