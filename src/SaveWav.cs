@@ -7,8 +7,9 @@ namespace Phonics
 {
     /// <summary>
     /// Sample work on recorded clips: trims silence at both ends, pads both ends with silence,
-    /// and writes a clip as a 16-bit PCM WAV file or WAV bytes. Every clip it returns is a new
-    /// clip with the channels and frequency of the one it was given.
+    /// and writes a clip as a 16-bit PCM WAV file or WAV bytes. A clip it returns has the
+    /// channels and frequency of the one it was given; it is a new clip, except when a trim
+    /// finds no sound and returns the clip given.
     /// </summary>
     public static class SaveWav
     {

@@ -14,8 +14,6 @@ namespace Phonics
 	public sealed partial class SceneWordBook : SceneBase
 	{
 
-		// 결과
-
 
 		IEnumerator Sequence_MainWordEightCut(DataMgr.MainWord_EightCutViewParameter parameter, string scoreKey, DataMgr.ScoreInfo scoreInfo, Action<Status> onResult)
 		{

@@ -14,7 +14,7 @@ namespace Phonics.Tests
         const string Menu = "click SceneLobby/uiLobbyMgr/topMenu OnMenuBtnClick\nclick App/uiCommonMgr/menuMain On";
 
         [Fact]
-        public void LobbyShowsUnitsAndScrollsToLastPlace()
+        public void LobbyShowsUnitsAndAsksToGoToTheLastPlace()
         {
             var data = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
             File.WriteAllText(data, File.ReadAllText(Path.Combine(Game.Root, "stubs/Server/data.json")).Replace("\"playLctn\": \"\"", "\"playLctn\": \"U02\""));
