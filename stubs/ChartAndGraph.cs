@@ -34,10 +34,6 @@ namespace ChartAndGraph
         readonly Dictionary<string, Category> m_Categories = new Dictionary<string, Category>();
         int m_Batches;
 
-        public bool InBatch => m_Batches > 0;
-
-        public IReadOnlyDictionary<string, Category> Categories => m_Categories;
-
         public void StartBatch() { m_Batches++; }
 
         public void EndBatch() { if (m_Batches > 0) m_Batches--; }

@@ -330,7 +330,6 @@ namespace UnityEngine.U2D
     public class SpriteAtlas : Object
     {
         internal List<Sprite> sprites = new List<Sprite>();
-        public int spriteCount => sprites.Count;
         public Sprite GetSprite(string name) => sprites.FirstOrDefault(s => s.name == name);
     }
 }

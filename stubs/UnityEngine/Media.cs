@@ -41,7 +41,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f, pitch = 1f;
-        public bool loop, mute, playOnAwake;
+        public bool loop;
         float startedAt = -1f;
 
         public bool isPlaying => clip != null && startedAt >= 0 && (loop || Time.time - startedAt < clip.length);
@@ -53,8 +53,6 @@ namespace UnityEngine
             Debug.Log("AudioSource.Play  clip: " + (clip != null ? clip.name : "none") + "  volume: " + (volume * AudioListener.volume).ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
         public void Stop() { startedAt = -1f; }
-        public void Pause() { startedAt = -1f; }
-        public void PlayOneShot(AudioClip c) { }
 
         // The magnitudes of the playing samples' spectrum (a plain DFT over the window at the play position).
         public void GetSpectrumData(float[] spectrum, int channel, FFTWindow window)
@@ -85,19 +83,13 @@ namespace UnityEngine
     public static class Microphone
     {
         public static string wavFile;
-        static float startedAt = -1f;
-        static int recordLength;
         public static string[] devices => new[] { "Stand-in microphone" };
         public static void GetDeviceCaps(string device, out int minFreq, out int maxFreq) { minFreq = 16000; maxFreq = 16000; }
-        public static bool IsRecording(string device) => startedAt >= 0 && Time.time - startedAt < recordLength;
-        public static int GetPosition(string device) => startedAt < 0 ? 0 : (int)((Time.time - startedAt) * 16000);
-        public static void End(string device) { startedAt = -1f; }
+        public static void End(string device) { }
 
         public static AudioClip Start(string device, bool loop, int lengthSec, int frequency)
         {
             Debug.Log("Microphone.Start  hears: " + (wavFile ?? "silence"));
-            startedAt = Time.time;
-            recordLength = lengthSec;
             var clip = AudioClip.Create("Microphone", lengthSec * frequency, 1, frequency, false);
             if (wavFile != null)
             {
@@ -108,12 +100,12 @@ namespace UnityEngine
         }
     }
 
-    // Reads a PCM (8, 16, 24, 32-bit integer or 32-bit float) WAV file as mono samples at the asked rate.
+    // Reads a 16-bit PCM WAV file as mono samples at the asked rate.
     public static class Wav
     {
         public static float[] Read(byte[] b, int rate)
         {
-            int pos = 12, channels = 1, srcRate = rate, bits = 16, format = 1;
+            int pos = 12, channels = 1, srcRate = rate, bits = 16;
             float[] mono = new float[0];
             while (pos + 8 <= b.Length)
             {
@@ -121,7 +113,6 @@ namespace UnityEngine
                 int size = BitConverter.ToInt32(b, pos + 4);
                 if (id == "fmt ")
                 {
-                    format = BitConverter.ToInt16(b, pos + 8);
                     channels = BitConverter.ToInt16(b, pos + 10);
                     srcRate = BitConverter.ToInt32(b, pos + 12);
                     bits = BitConverter.ToInt16(b, pos + 22);
@@ -137,11 +128,7 @@ namespace UnityEngine
                         for (int c = 0; c < channels; c++)
                         {
                             int o = pos + 8 + (f * channels + c) * bytes;
-                            sum += format == 3 ? BitConverter.ToSingle(b, o)
-                                : bits == 8 ? (b[o] - 128) / 128f
-                                : bits == 16 ? BitConverter.ToInt16(b, o) / 32768f
-                                : bits == 24 ? ((b[o] << 8 | b[o + 1] << 16 | b[o + 2] << 24) >> 8) / 8388608f
-                                : BitConverter.ToInt32(b, o) / 2147483648f;
+                            sum += BitConverter.ToInt16(b, o) / 32768f;
                         }
                         mono[f] = sum / channels;
                     }
@@ -175,7 +162,6 @@ namespace UnityEngine.Video
         public event EventHandler loopPointReached;
         public VideoClip clip;
         public string url = "";
-        public bool isLooping, playOnAwake;
         public bool isPrepared { get; private set; }
         public bool isPlaying { get; private set; }
         float endsAt;
@@ -191,12 +177,11 @@ namespace UnityEngine.Video
             endsAt = Time.time + (float)(clip != null ? clip.length : 0.0);
         }
         public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
 
         void Update()
         {
             if (!isPlaying || Time.time < endsAt) return;
-            if (isLooping) endsAt = Time.time + (float)(clip != null ? clip.length : 0.0); else isPlaying = false;
+            isPlaying = false;
             loopPointReached?.Invoke(this);
         }
     }

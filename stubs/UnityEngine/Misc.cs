@@ -2,7 +2,6 @@
 // 2D colliders, ParticleSystem, UnityEngine.Events, UnityEngine.Assertions, UnityEngine.Android (a
 // desktop player holds every permission) and the UnityEngine.EventSystems pointer interfaces.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -20,8 +19,6 @@ namespace UnityEngine
     {
         public float time;
         public float value;
-
-        public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
     // Evaluates straight lines between its keys (no tangents); before the first key and after the
@@ -30,15 +27,6 @@ namespace UnityEngine
     public class AnimationCurve
     {
         [SerializeField] Keyframe[] m_Keys;
-
-        public AnimationCurve(params Keyframe[] keys) { m_Keys = keys ?? new Keyframe[0]; }
-        public AnimationCurve() : this(new Keyframe[0]) { }
-
-        public Keyframe[] keys
-        {
-            get => (Keyframe[])m_Keys.Clone();
-            set { m_Keys = (Keyframe[])(value ?? new Keyframe[0]).Clone(); Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time)); }
-        }
 
         public float Evaluate(float time)
         {
@@ -80,38 +68,21 @@ namespace UnityEngine
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
-
     public abstract class UnityEventBase { }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        readonly List<UnityAction> m_Calls = new List<UnityAction>();
-
-        public void AddListener(UnityAction call) { m_Calls.Add(call); }
-        public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
-        public void RemoveAllListeners() { m_Calls.Clear(); }
-
         public void Invoke()
         {
-            foreach (var call in m_Calls.ToArray()) call();
         }
     }
 
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
-
-        public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
-        public void RemoveAllListeners() { m_Calls.Clear(); }
-
         public void Invoke(T0 arg0)
         {
-            foreach (var call in m_Calls.ToArray()) call(arg0);
         }
     }
 }
@@ -145,9 +116,7 @@ namespace UnityEngine.EventSystems
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
-        public int pointerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
     }
 
     public interface IEventSystemHandler { }
@@ -160,7 +129,6 @@ namespace UnityEngine.EventSystems
 
     public class EventSystem : MonoBehaviour
     {
-        public static EventSystem current { get; set; }
     }
 
     // Named by the game only in `using static`.

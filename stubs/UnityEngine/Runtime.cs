@@ -13,9 +13,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float time, deltaTime = 1f / 60f, unscaledTime, timeScale = 1f;
-        public static float unscaledDeltaTime => 1f / 60f;
-        public static int frameCount => Engine.frameCount;
-        public static float realtimeSinceStartup => unscaledTime;
     }
 
     public static class Application
@@ -24,15 +21,9 @@ namespace UnityEngine
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         public static string persistentDataPath = Environment.GetEnvironmentVariable("PHONICS_DATA_PATH")
             ?? Path.Combine(Path.GetTempPath(), "phonics-data");
-        public static string dataPath => AppContext.BaseDirectory;
-        public static string version = "1.0.0";
-        public static RuntimePlatform platform => RuntimePlatform.WindowsPlayer;
-        public static bool isEditor => false;
         public static void Quit() { Debug.Log("Application.Quit"); Engine.Quit(); }
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL  " + url);
     }
-
-    public enum RuntimePlatform { WindowsPlayer, WindowsEditor, Android, IPhonePlayer, OSXPlayer, LinuxPlayer }
 
     public static class Debug
     {
@@ -77,15 +68,8 @@ namespace UnityEngine
             File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values, Formatting.Indented));
         }
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) ? Convert.ToString(v) : defaultValue;
-        public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) ? Convert.ToInt32(v) : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out var v) ? Convert.ToSingle(v) : defaultValue;
         public static void SetString(string key, string value) => Set(key, value);
-        public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
-        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
-        public static void Reload() => values = null;
     }
 
     public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, KeypadEnter = 271, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276 }
@@ -96,16 +80,12 @@ namespace UnityEngine
         public static bool multiTouchEnabled = true;
         public static Vector3 mousePosition;
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-        public static bool GetKey(KeyCode key) => keysDown.Contains(key);
-        public static bool GetMouseButtonDown(int button) => false;
-        public static int touchCount => 0;
     }
 
     public class TextAsset : Object
     {
         public string text { get; }
-        public byte[] bytes { get; }
-        public TextAsset(string text) { this.text = text; bytes = System.Text.Encoding.UTF8.GetBytes(text); }
+        public TextAsset(string text) { this.text = text; }
     }
 
     public static class Resources
@@ -116,7 +96,6 @@ namespace UnityEngine
             var file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
             return file == null ? null : new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
         }
-        public static T Load<T>(string path) where T : Object => Load(path) as T;
     }
 
     public static class Screen
@@ -127,9 +106,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public static Camera main => Object.FindObjectOfType<Camera>();
-        public float orthographicSize = 5f;
-        public Vector3 ScreenToWorldPoint(Vector3 p) => p;
-        public Vector3 WorldToScreenPoint(Vector3 p) => p;
     }
 
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
@@ -137,8 +113,6 @@ namespace UnityEngine
     public class Canvas : Behaviour
     {
         public RenderMode renderMode;
-        public Camera worldCamera;
-        public int sortingOrder;
         public bool overrideSorting;
     }
 
@@ -155,8 +129,6 @@ namespace UnityEngine
         public Texture2D texture = new Texture2D(1, 1);
         public Rect rect => new Rect(0, 0, texture.width, texture.height);
     }
-    public class Material : Object { }
-    public class Font : Object { }
 
     public class Animator : Behaviour
     {
@@ -164,11 +136,7 @@ namespace UnityEngine
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public float speed = 1f;
         public void SetTrigger(string name) { triggers.Add(name); }
-        public void ResetTrigger(string name) { triggers.Remove(name); }
         public void SetBool(string name, bool value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && (bool)v;
-        public void SetInteger(string name, int value) => parameters[name] = value;
-        public void SetFloat(string name, float value) => parameters[name] = value;
         public void Play(string stateName) => triggers.Add(stateName);
     }
 

@@ -20,11 +20,9 @@ namespace UnityEngine
     {
         [SerializeField] float m_Alpha = 1f;
         [SerializeField] bool m_Interactable = true;
-        [SerializeField] bool m_BlocksRaycasts = true;
 
         public float alpha { get => m_Alpha; set => m_Alpha = Mathf.Clamp01(value); }
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-        public bool blocksRaycasts { get => m_BlocksRaycasts; set => m_BlocksRaycasts = value; }
     }
 }
 
@@ -35,7 +33,6 @@ namespace UnityEngine.UI
         [SerializeField] protected Color m_Color = Color.white;
 
         public virtual Color color { get => m_Color; set => m_Color = value; }
-        public RectTransform rectTransform => transform as RectTransform;
     }
 
     public abstract class MaskableGraphic : Graphic { }
@@ -50,8 +47,6 @@ namespace UnityEngine.UI
             get => m_Text;
             set => m_Text = value ?? "";
         }
-
-        public int fontSize { get => m_FontSize; set => m_FontSize = value; }
 
         // No font is loaded: a character is taken as half the font size wide and a line as the font
         // size high; rich-text tags take no room.
@@ -126,13 +121,7 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable, IPointerClickHandler
     {
-        public class ToggleEvent : UnityEvent<bool> { }
-
         [SerializeField] bool m_IsOn;
-
-        ToggleEvent m_OnValueChanged = new ToggleEvent();
-
-        public ToggleEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
         public bool isOn
         {
@@ -141,7 +130,6 @@ namespace UnityEngine.UI
             {
                 if (m_IsOn == value) return;
                 m_IsOn = value;
-                m_OnValueChanged.Invoke(m_IsOn);
             }
         }
 
@@ -154,14 +142,8 @@ namespace UnityEngine.UI
 
     public class Scrollbar : Selectable
     {
-        public class ScrollEvent : UnityEvent<float> { }
-
         [SerializeField] float m_Value;
         [SerializeField] int m_NumberOfSteps;
-
-        ScrollEvent m_OnValueChanged = new ScrollEvent();
-
-        public ScrollEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
         // Clamped to 0..1 and, with more than one step, snapped to the nearest step.
         public float value
@@ -174,9 +156,7 @@ namespace UnityEngine.UI
             }
             set
             {
-                float before = this.value;
                 m_Value = Mathf.Clamp01(value);
-                if (this.value != before) m_OnValueChanged.Invoke(this.value);
             }
         }
 
@@ -193,22 +173,18 @@ namespace UnityEngine.UI
         [SerializeField] Vector2 m_NormalizedPosition = new Vector2(0f, 1f);
 
         public Vector2 velocity { get => m_Velocity; set => m_Velocity = value; }
-        public Vector2 normalizedPosition { get => m_NormalizedPosition; set => m_NormalizedPosition = value; }
         public float horizontalNormalizedPosition { get => m_NormalizedPosition.x; set => m_NormalizedPosition.x = value; }
         public float verticalNormalizedPosition { get => m_NormalizedPosition.y; set => m_NormalizedPosition.y = value; }
     }
 
     public class InputField : Selectable
     {
-        public class OnChangeEvent : UnityEvent<string> { }
         public class SubmitEvent : UnityEvent<string> { }
 
         [SerializeField] protected string m_Text = "";
 
-        OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         SubmitEvent m_OnEndEdit = new SubmitEvent();
 
-        public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
 
         public string text
@@ -219,7 +195,6 @@ namespace UnityEngine.UI
                 value = value ?? "";
                 if (m_Text == value) return;
                 m_Text = value;
-                m_OnValueChanged.Invoke(m_Text);
             }
         }
 
