@@ -43,7 +43,7 @@ namespace Phonics.Tests
         {
             using (var game = new Game())
             {
-                var output = game.Play(Enter("WCC_U01", "MW_CAT#1", "UIWordBookVideoPopUp.setUrl.0") + $"wait 1\nclick {WB}videoPopUp OnVideoFinished\n"
+                var output = game.Play(Enter("WCC_U01", "MW_CAT#1", "UIWordBookVideoPopUp.setUrl.0") + $"waitfor OnUrlChanged\nclick {WB}videoPopUp OnVideoFinished\n"
                     + $"waitfor clip: ment_ecv_enter\nclick {WB}topMenu OnSpeechSpeed_0_8_BtnClick\nclick {WB}topMenu OnSpeechSpeed_1_2_BtnClick\n"
                     + ThreeStars("", Click + $"click {WB}topMenu OnSpeechSpeed_0_8_BtnClick\nscreen\n") + $"waitfor Sequence_MainWordStaffPlayView.0\n{Click}click {WB}topMenu OnExitBtnClick\nwaitfor SceneState_Lobby.Sequence.2\nquit\n");
                 Assert.Contains("OnUrlChanged  URL changed  eventArgs.Url: http://127.0.0.1/video/cat.mp4", output);
