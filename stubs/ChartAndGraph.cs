@@ -11,8 +11,6 @@ namespace ChartAndGraph
         public double y;
 
         public DoubleVector2(double x, double y) { this.x = x; this.y = y; }
-
-        public override string ToString() => "(" + x + ", " + y + ")";
     }
 
     public class GraphChart : MonoBehaviour

@@ -17,7 +17,6 @@ namespace Vuplex.WebView
     public interface IWebView
     {
         bool IsDisposed { get; }
-        string Url { get; }
         event EventHandler<UrlChangedEventArgs> UrlChanged;
         void LoadUrl(string url);
         void Dispose();
@@ -26,14 +25,12 @@ namespace Vuplex.WebView
     class RecordingWebView : IWebView
     {
         public bool IsDisposed { get; private set; }
-        public string Url { get; private set; }
         public event EventHandler<UrlChangedEventArgs> UrlChanged;
 
         public void LoadUrl(string url)
         {
             if (IsDisposed) throw new InvalidOperationException("LoadUrl: the web view is disposed");
             Debug.Log("Vuplex.WebView.LoadUrl  url: " + url);
-            Url = url;
             UrlChanged?.Invoke(this, new UrlChangedEventArgs(url));
         }
 

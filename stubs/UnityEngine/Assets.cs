@@ -341,13 +341,7 @@ namespace UnityEngine.U2D
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
-
-    public struct Scene
-    {
-        public string name;
-        public string path;
-    }
+    public enum LoadSceneMode { Additive }
 
     public static class SceneManager
     {

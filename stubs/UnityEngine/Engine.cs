@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's player loop: the list of live objects, the life cycle (Awake, OnEnable, Start,
-// Update, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit), coroutines, Invoke, Destroy and Instantiate.
+// Update, OnDisable, OnApplicationQuit), coroutines, Invoke, Destroy and Instantiate.
 // One Step is one frame of 1/60 s of game time.
 using System;
 using System.Collections;
@@ -111,8 +111,6 @@ namespace UnityEngine
             foreach (var mb in behaviours.OfType<MonoBehaviour>())
                 foreach (var co in mb.coroutines.ToArray())
                     if (!co.done && co.Ready() && !loaded.Contains(co)) co.Step();
-            foreach (var b in behaviours)
-                if (b.started && b.isActiveAndEnabled && !b.destroyed) Call(b, "LateUpdate");
             foreach (var inv in invokes.ToArray())
             {
                 if (Time.time < inv.at || !invokes.Contains(inv)) continue;
@@ -127,8 +125,6 @@ namespace UnityEngine
         }
 
         internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat) => invokes.Add((owner, method, Time.time + time, repeat));
-        internal static void CancelInvoke(MonoBehaviour owner, string method) => invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour owner, string method) => invokes.Any(i => i.owner == owner && i.method == method);
 
         internal static void Destroy(Object obj, float t)
         {
@@ -150,7 +146,6 @@ namespace UnityEngine
                         {
                             if (was) Sleep(b);
                             if (b is MonoBehaviour mb) mb.StopAllCoroutines();
-                            if (b.awakened) Call(b, "OnDestroy");
                         }
                         c.destroyed = true;
                     }
@@ -165,7 +160,6 @@ namespace UnityEngine
                 {
                     Sleep(b);
                     if (b is MonoBehaviour mb) mb.StopAllCoroutines();
-                    if (b.awakened) Call(b, "OnDestroy");
                 }
                 c.destroyed = true;
                 c.go.components.Remove(c);

@@ -35,12 +35,12 @@ namespace UnityEngine
         }
     }
 
-    public enum FFTWindow { Rectangular, Triangle, Hamming, Hanning, Blackman, BlackmanHarris }
+    public enum FFTWindow { BlackmanHarris }
 
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f, pitch = 1f;
+        public float volume = 1f;
         public bool loop;
         float startedAt = -1f;
 
@@ -161,7 +161,6 @@ namespace UnityEngine.Video
         public event EventHandler prepareCompleted;
         public event EventHandler loopPointReached;
         public VideoClip clip;
-        public string url = "";
         public bool isPrepared { get; private set; }
         public bool isPlaying { get; private set; }
         float endsAt;

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -11,7 +10,6 @@ namespace UnityEngine
     {
         internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
     }
 }
 
@@ -20,7 +18,6 @@ namespace UnityEngine.Networking
     public class DownloadHandler
     {
         public byte[] data { get; internal set; }
-        public string text => data == null ? null : Encoding.UTF8.GetString(data);
     }
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
@@ -30,7 +27,7 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest : IDisposable
     {
-        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+        public enum Result { InProgress, Success, ConnectionError, ProtocolError }
 
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         public string url { get; set; }
@@ -40,8 +37,6 @@ namespace UnityEngine.Networking
         public Result result { get; private set; } = Result.InProgress;
         public string error { get; private set; }
         public long responseCode { get; private set; }
-        public int timeout { get; set; }
-        public bool isDone => result != Result.InProgress;
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest { url = uri, method = "GET" };
         public static UnityWebRequest Post(string uri, WWWForm form) =>

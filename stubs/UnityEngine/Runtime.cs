@@ -38,14 +38,8 @@ namespace UnityEngine
                 logged?.Invoke(line);
             }
         }
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Log("Warning: " + message);
-        public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogError(object message) => Log("Error: " + message);
-        public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception e) => Log("Exception: " + e);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
     }
 
     public static class PlayerPrefs
@@ -72,7 +66,7 @@ namespace UnityEngine
         public static void DeleteKey(string key) { Values.Remove(key); Save(); }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, KeypadEnter = 271, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276 }
+    public enum KeyCode { Tab = 9, Return = 13 }
 
     public static class Input
     {
@@ -105,10 +99,9 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public static Camera main => Object.FindObjectOfType<Camera>();
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera }
 
     public class Canvas : Behaviour
     {
@@ -134,7 +127,6 @@ namespace UnityEngine
     {
         public readonly List<string> triggers = new List<string>();
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        public float speed = 1f;
         public void SetTrigger(string name) { triggers.Add(name); }
         public void SetBool(string name, bool value) => parameters[name] = value;
         public void Play(string stateName) => triggers.Add(stateName);
@@ -146,7 +138,6 @@ namespace UnityEngine
     {
         public bool isPlaying { get; private set; }
         public bool Play() => false;
-        public bool Play(string name) => Play();
         public void Stop() { isPlaying = false; }
     }
 }
