@@ -1,4 +1,4 @@
-// Stand-in for the Vuplex 3D WebView plug-in (namespace Vuplex.WebView): a web view that records the
+// Stand-in for the Vuplex 3D WebView plug-in (namespace Vuplex.WebView): a web view that logs the
 // address it was given and tells of it through UrlChanged; there is no browser and nothing is shown.
 // The plug-in's AuthRequestedEventArgs came with the game and stays in src/.
 using System;
