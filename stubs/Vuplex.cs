@@ -26,6 +26,7 @@ namespace Vuplex.WebView
     {
         public bool IsDisposed { get; private set; }
         public event EventHandler<UrlChangedEventArgs> UrlChanged;
+        public bool Heard => UrlChanged != null;
 
         public void LoadUrl(string url)
         {
@@ -40,14 +41,14 @@ namespace Vuplex.WebView
         }
     }
 
-    // As the plug-in's does, the prefab makes its web view on the main thread (the frame after the caller first
-    // waits for it: the game waits from a worker thread) and loads InitialUrl a frame later, so a caller that
-    // subscribes to UrlChanged once initialised hears of it.
+    // The prefab makes its web view when the caller first waits for it (the game waits on a worker thread, then
+    // listens to UrlChanged); the page of InitialUrl loads later on the main thread, as a browser's takes its time:
+    // here in the first frame, a quarter of a second of real time on, in which the web view has a listener.
     public class CanvasWebViewPrefab : MonoBehaviour
     {
         readonly object m_Lock = new object();
-        TaskCompletionSource<bool> m_Initializing;
-        bool m_LoadInitialUrl;
+        RecordingWebView m_Loading;
+        readonly System.Diagnostics.Stopwatch m_Made = new System.Diagnostics.Stopwatch();
 
         public string InitialUrl;
 
@@ -57,26 +58,19 @@ namespace Vuplex.WebView
         {
             lock (m_Lock)
             {
-                if (WebView != null) return Task.CompletedTask;
-                m_Initializing = m_Initializing ?? new TaskCompletionSource<bool>();
-                return m_Initializing.Task;
+                if (WebView == null) { WebView = m_Loading = new RecordingWebView(); m_Made.Restart(); }
+                return Task.CompletedTask;
             }
         }
 
         void Update()
         {
-            TaskCompletionSource<bool> initialized;
             lock (m_Lock)
             {
-                if (m_LoadInitialUrl && WebView != null && !WebView.IsDisposed) WebView.LoadUrl(InitialUrl);
-                m_LoadInitialUrl = false;
-                if (m_Initializing == null) return;
-                WebView = new RecordingWebView();
-                m_LoadInitialUrl = true;
-                initialized = m_Initializing;
-                m_Initializing = null;
+                if (m_Loading == null || !(m_Loading.Heard && m_Made.ElapsedMilliseconds >= 250 || m_Loading.IsDisposed)) return;
+                if (!m_Loading.IsDisposed) m_Loading.LoadUrl(InitialUrl);
+                m_Loading = null;
             }
-            initialized.SetResult(true);
         }
     }
 }
