@@ -14,7 +14,6 @@ prefs = json.load(open(sys.argv[1])) if os.path.exists(sys.argv[1]) else {}
 prefs["masterconfig_retry_url"] = sys.argv[2]
 json.dump(prefs, open(sys.argv[1], "w"), indent=2)
 PY
-> "$data/server.log"  # a log left by an earlier run must not count as this server listening
 dotnet stubs/Server/bin/Debug/net10.0/Server.dll "$port" > "$data/server.log" 2>&1 &
 server=$!
 trap 'kill $server 2>/dev/null' EXIT
