@@ -1712,6 +1712,7 @@ namespace Phonics
 
             public override void Unload()
             {
+                audioClips.Clear();
                 imageAB = null;
                 voiceAB = null;
             }
@@ -1850,6 +1851,7 @@ namespace Phonics
                 return new ScoreInfo("")
                 {
                     _maxRepeatCount = this._maxRepeatCount,
+                    _scoreType = this._scoreType,
                     _repeatCount = this._repeatCount,
                     _evaluateScore = this._evaluateScore,
                 };
@@ -1927,6 +1929,7 @@ namespace Phonics
             userGender = 0;
             userAge = 0;
             userId = string.Empty;
+            authKey = string.Empty;
         }
 
         public void SetAuthKey(string authKey) { this.authKey = authKey; }
@@ -2070,7 +2073,7 @@ namespace Phonics
             return true;
         }
 
-        public T GetScoreInfo<T>(string key) where T : ScoreInfo
+        public T GetScoreInfo<T>(string key) where T : ScoreInfo, new()
         {
             Debug.Log("DataMgr_Score.GetScoreInfo.0  key: " + key);
             
@@ -2083,7 +2086,8 @@ namespace Phonics
             }
 
 
-            var t_val = NewScoreInfo(typeof(T).Name) as T;
+            ScoreInfo tmpInfo = NewScoreInfo(typeof(T).Name);
+            var t_val = new T() { _maxRepeatCount = tmpInfo._maxRepeatCount, _scoreType = tmpInfo._scoreType };
 
             Debug.Log("DataMgr_Score.GetScoreInfo.2  key: " + key + "  scoreInfo: " + t_val);
 
@@ -2607,7 +2611,7 @@ namespace Phonics
                     }
                 }
 
-                wordDic.Add(t_splits[0].Trim(), phoneticTypes);
+                wordDic[t_splits[0].Trim()] = phoneticTypes;
             }
         }
 

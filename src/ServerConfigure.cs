@@ -4,7 +4,7 @@ namespace Phonics
 {
     public static class ServerConfigure
     {
-        private static string MASTERCONFIG_URI = "http://config-host.example/masterconfig/";
+        private static string MASTERCONFIG_URI = "https://config-host.example/masterconfig/";
         private static string CONTENTNAME_TAG = "cfg_2021_phonics_";
         private static string VERSION_TAG = "_20230829";
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Newtonsoft.Json;
 using UnityEngine;
 
@@ -1024,19 +1025,19 @@ namespace Phonics
             }
 
             float untilTime;
-            if (false == float.TryParse(list[0], out untilTime))
+            if (false == float.TryParse(list[0], NumberStyles.Float, CultureInfo.InvariantCulture, out untilTime))
             {
                 return null;
             }
 
             float spawnIntervalTime;
-            if (false == float.TryParse(list[1], out spawnIntervalTime))
+            if (false == float.TryParse(list[1], NumberStyles.Float, CultureInfo.InvariantCulture, out spawnIntervalTime))
             {
                 return null;
             }
 
             float tictocIntervalTime;
-            if (false == float.TryParse(list[2], out tictocIntervalTime))
+            if (false == float.TryParse(list[2], NumberStyles.Float, CultureInfo.InvariantCulture, out tictocIntervalTime))
             {
                 return null;
             }
@@ -1125,7 +1126,7 @@ namespace Phonics
         public float Get_For_A_MovingSpeed()
         {
             float moveSpeed;
-            if (float.TryParse(for_a_moving_speed.Trim(), out moveSpeed))
+            if (float.TryParse(for_a_moving_speed.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out moveSpeed))
             {
                 return moveSpeed;
             }

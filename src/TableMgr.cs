@@ -69,8 +69,9 @@ namespace Phonics
 			Debug.Log("TableMgr.LoadFromAssetBundle.0");
 			// Always reads from the Windows folder under StreamingAssets.
 			string path = System.IO.Path.Combine(Application.streamingAssetsPath, "Windows", "tables.dat");
-			// ReadAllBytes throws rather than returning null when the file is missing.
-			byte[] data = System.IO.File.ReadAllBytes(path);
+			// A missing or unreadable file is taken as null.
+			byte[] data = null;
+			try { data = System.IO.File.ReadAllBytes(path); } catch (Exception) { }
 			if (data == null)
 			{
 				App.Inst.logMgr.Error("failed to load tables : " + path);

@@ -65,11 +65,14 @@ namespace Phonics.Tests
             return output.ToString();
         }
 
+        // The player's build output; a test may run a copy of it.
+        public string playerDir = Path.Combine(Root, "stubs/Player/bin/Debug/net10.0");
+
         public string Play(string commands)
         {
             var file = Path.Combine(dataPath, "commands.txt");
             File.WriteAllText(file, commands);
-            var player = Path.Combine(Root, "stubs/Player/bin/Debug/net10.0/Player.dll");
+            var player = Path.Combine(playerDir, "Player.dll");
             var p = Process.Start(new ProcessStartInfo("dotnet", $"\"{player}\" --data \"{dataPath}\" \"{file}\"") { RedirectStandardOutput = true, RedirectStandardError = true });
             var output = p.StandardOutput.ReadToEndAsync();
             var error = p.StandardError.ReadToEndAsync();

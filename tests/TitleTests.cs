@@ -21,6 +21,25 @@ namespace Phonics.Tests
         }
 
         [Fact]
+        public void StartWithoutTablesLogsTheFailureAndOpensTheTitle()
+        {
+            using (var game = new Game())
+            {
+                var copy = Path.Combine(game.dataPath, "player");
+                foreach (var file in Directory.GetFiles(game.playerDir, "*", SearchOption.AllDirectories))
+                {
+                    var target = Path.Combine(copy, Path.GetRelativePath(game.playerDir, file));
+                    Directory.CreateDirectory(Path.GetDirectoryName(target));
+                    if (Path.GetFileName(file) != "tables.dat") File.Copy(file, target);
+                }
+                game.playerDir = copy;
+                var output = game.Play(Title + "quit\n");
+                Assert.Contains("failed to load tables : " + Path.Combine(copy, "StreamingAssets", "Windows", "tables.dat"), output);
+                Assert.Contains("SceneTitle.PlaySequence.2", output);
+            }
+        }
+
+        [Fact]
         public void RequiredUpdateYesOpensFetchAddressAndQuits()
         {
             var data = Path.GetTempFileName();
