@@ -25,11 +25,11 @@ namespace Phonics
             var samples = new float[audioClip.channels * audioClip.samples];
 
             var numSamplesInBuffer = audioClip.samples * audioClip.channels;
-            // Integer division, so any samples left over fall into the buckets that are already
-            // filled.
+            // Integer division, so any samples left over fall into the last bucket.
             var numSamplesInWaveFormBuffer = numSamplesInBuffer / this.waveForm.Length;
 
             audioClip.GetData(samples, 0);
+            System.Array.Clear(this.waveForm, 0, this.waveForm.Length);
 
             var maxTemp = 0f;
 
@@ -41,8 +41,8 @@ namespace Phonics
                 this.waveForm[j] += Mathf.Abs(samples[i]);
                 k++;
 
-                // A bucket closes after numSamplesInWaveFormBuffer + 1 samples.
-                if (k > numSamplesInWaveFormBuffer)
+                // A bucket closes after numSamplesInWaveFormBuffer samples.
+                if (k >= numSamplesInWaveFormBuffer && j < this.waveForm.Length - 1)
                 {
                     if (maxTemp < this.waveForm[j])
                         maxTemp = this.waveForm[j];
@@ -53,7 +53,7 @@ namespace Phonics
             }
 
             for (var i = 0; i < this.waveForm.Length; i++)
-                this.waveForm[i] = Mathf.Clamp01(waveForm[i] / maxTemp);
+                this.waveForm[i] = maxTemp > 0f ? Mathf.Clamp01(waveForm[i] / maxTemp) : 0f;
         }
     }
 }

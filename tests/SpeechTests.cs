@@ -60,6 +60,15 @@ namespace Phonics.Tests
             }
         }
 
+        // The scoring rule under every take: a number word counts as the same word in the sentence and in what was
+        // heard, and only a whole number word is one.
+        [Fact]
+        public void NumberWordsMatchAsWholeWords()
+        {
+            Assert.Equal(100f, AI.SpeechRecognitionAnalysis.VoiceMaxMatchAnalysis("I see seven eleven twelve", "i see seven eleven twelve").totalScore);
+            Assert.Equal("the cat has a tent", AI.SpeechRecognitionAnalysis.GenerateString("The cat has a tent."));
+        }
+
         [Fact]
         public void BookSpokenSentenceThenSilenceScoredGradedSaved()
         {

@@ -291,7 +291,7 @@ namespace AI
 				{
 					t_maxCnt = t_charCntLst[mCnt];
 				}
-				else if (t_maxCnt >= (t_charCntLst[mCnt] + (t_checkWd.Length - mCnt)))
+				else if (t_maxCnt >= (t_charCntLst[mCnt] + t_checkWd.Length))
 				{
 					break;
 				}
@@ -306,7 +306,9 @@ namespace AI
 		/// <returns></returns>
 		public static string GenerateString(string s_srcStr)
 		{
-			return s_srcStr.ToLower()
+			// Each word gets a space of its own on both sides, so that only whole number words are replaced; the
+			// doubled spaces are undone at the end.
+			return (s_srcStr.ToLower().Replace(" ", "  ") + " ")
 				.Replace(".", "")
 				.Replace(",", "")
 				.Replace("!", "")
@@ -316,18 +318,19 @@ namespace AI
 				.Replace("`(", "")
 				.Replace("`)", "")
 				.Replace("``", "")
-				.Replace(" one", " 1")
-				.Replace(" two", " 2")
-				.Replace(" three", " 3")
-				.Replace(" four", " 4")
-				.Replace(" five", " 5")
-				.Replace(" six", " 6")
-				.Replace(" seven", " 7")
-				.Replace(" eight", " 8")
-				.Replace(" nine", " 9")
-				.Replace(" ten", " 10")
-				.Replace(" eleven", " 11")
-				.Replace(" twelve", " 12")
+				.Replace(" one ", " 1 ")
+				.Replace(" two ", " 2 ")
+				.Replace(" three ", " 3 ")
+				.Replace(" four ", " 4 ")
+				.Replace(" five ", " 5 ")
+				.Replace(" six ", " 6 ")
+				.Replace(" seven ", " 7 ")
+				.Replace(" eight ", " 8 ")
+				.Replace(" nine ", " 9 ")
+				.Replace(" ten ", " 10 ")
+				.Replace(" eleven ", " 11 ")
+				.Replace(" twelve ", " 12 ")
+				.Replace("  ", " ")
 				.Trim();
 		}// GenerateString
 
@@ -891,7 +894,7 @@ namespace AI
 			t_voicLog.orgnSntnc = s_srcStr;
 
 			string[] t_splitTextLib = { " " };
-			string[] t_scrRstStrSpltLst = s_srcStr.Split(t_splitTextLib, StringSplitOptions.RemoveEmptyEntries);
+			string[] t_scrRstStrSpltLst = GenerateString(s_srcStr).Split(t_splitTextLib, StringSplitOptions.RemoveEmptyEntries);
 
 			// s_srcStr を サウンドexで照合できるように加工
 			List<string> t_srcGenStrLst = new List<string>();
@@ -951,7 +954,7 @@ namespace AI
 			//
 			// 文章全体を1語として照合するアルゴリズム
 			//
-			t_scrRstStrSpltLst = s_srcStr.Split(t_splitTextLib, StringSplitOptions.RemoveEmptyEntries);
+			t_scrRstStrSpltLst = GenerateString(s_srcStr).Split(t_splitTextLib, StringSplitOptions.RemoveEmptyEntries);
 
 			// s_srcStr を サウンドexで照合できるように加工
 			List<string> t_src2GenStrLst = new List<string>();
@@ -1246,8 +1249,8 @@ namespace AI
 						t_compIdxOffset = t_compbSoundex.IndexOf('*',t_compIdx);
 						if (t_compIdxOffset >= 0)
 						{
-							string asChangeStr = s_srcStr.Substring(t_asIdx, t_asIdxOffset - t_asIdx + 1);
-							string tChangeStr = s_tarStr.Substring(t_compIdx, t_compIdxOffset - t_compIdx + 1);
+							string asChangeStr = t_asSoundex.Substring(t_asIdx, t_asIdxOffset - t_asIdx + 1);
+							string tChangeStr = t_compbSoundex.Substring(t_compIdx, t_compIdxOffset - t_compIdx + 1);
 
 							if (asChangeStr.ToLower().Equals(tChangeStr.ToLower()))
 							{
@@ -1263,16 +1266,16 @@ namespace AI
 				}
 				else
 				{
-					string asChangeStr = s_srcStr.Substring(t_asIdx, s_srcStr.Length - t_asIdx);
-					string tChangeStr = s_tarStr.Substring(t_compIdx, s_tarStr.Length - t_compIdx);
+					string asChangeStr = t_asSoundex.Substring(t_asIdx, t_asSoundex.Length - t_asIdx);
+					string tChangeStr = t_compbSoundex.Substring(t_compIdx, t_compbSoundex.Length - t_compIdx);
 
 					if (asChangeStr.ToLower().Equals(tChangeStr.ToLower()))
 					{
 						t_matchCnt++;
 					}
 
-					t_asIdx = t_asIdxOffset = s_srcStr.Length;
-					t_compIdx = t_compIdxOffset = s_tarStr.Length;
+					t_asIdx = t_asIdxOffset = t_asSoundex.Length;
+					t_compIdx = t_compIdxOffset = t_compbSoundex.Length;
 				}
 
 				t_sntncSylbleCnt += 1;
@@ -1303,7 +1306,7 @@ namespace AI
 			int lngth = t_tempStr.Length;
 			for (int n = 1; n < lngth; ++n)
 			{
-				if (t_tempStr[n].Equals("*"))
+				if (t_tempStr[n].Equals('*'))
 				{
 					t_split = false;
 					continue;

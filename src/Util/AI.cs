@@ -91,7 +91,7 @@ namespace Util
 
         public static string ReplaceFromCode(string s_data)
         {
-            return s_data.Replace("&#35;", "#").Replace("&#38;", "&").Replace("&#92;", "\\").Replace("&#33;", "!").Replace("&#34;", "\"").Replace("&#39;", "'").Replace("&#36;", "$").Replace("&#37;", "%").Replace("&#47;", "/").Replace("&#64;", "@");
+            return s_data.Replace("&#38;", "&").Replace("&#92;", "\\").Replace("&#33;", "!").Replace("&#34;", "\"").Replace("&#39;", "'").Replace("&#36;", "$").Replace("&#37;", "%").Replace("&#47;", "/").Replace("&#64;", "@").Replace("&#35;", "#");
         }
 
         public static string Shorten(string s_str, int s_len)
