@@ -76,11 +76,11 @@ namespace Phonics {
         }
 
         private float CalculateGrade(float maxScore,float totalScore,out string grade,out string gradeDesc) {
-            // Rounds the percentage to the nearest 1/40 and adds 60, so a score between 0 and
-            // maxScore maps to 60 through 160. For example, 1500 of 3000 gives 50 * 40 = 2000,
-            // which rounds to 2000, then 2000 / 40 + 60 = 110. A maxScore of zero makes the ratio
+            // Scales the share to 40 points rounded to a hundredth and adds 60, so a score between
+            // 0 and maxScore maps to 60 through 100. For example, 1500 of 3000 gives 50 * 40 = 2000,
+            // which rounds to 2000, then 2000 / 100 + 60 = 80. A maxScore of zero makes the ratio
             // non-finite.
-            var totalPercent = Mathf.Round((totalScore / maxScore) * 100.0f * 40.0f) / 40.0f + 60.0f;
+            var totalPercent = Mathf.Round((totalScore / maxScore) * 100.0f * 40.0f) / 100.0f + 60.0f;
             var grd = App.Inst.dataMgr.CalculateScoreGrade(totalPercent);
 
             grade = grd.ToString();

@@ -96,14 +96,14 @@ namespace Phonics
         }
         private float CalculateGrade(float maxScore, float totalScore, out string grade, out string gradeDesc)
         {
-            // Converts the score to a percentage, rounds it to the nearest 1/40 of a point, then
-            // adds 60, so the rate runs from 60 at zero score to 160 at full score. Example:
-            // totalScore 1500 out of 3000 gives 50, and adding 60 makes 110. A maxScore of zero
+            // Scales the score's share to 40 points, rounds it to a hundredth of a point, then
+            // adds 60, so the rate runs from 60 at zero score to 100 at full score. Example:
+            // totalScore 1500 out of 3000 gives 20, and adding 60 makes 80. A maxScore of zero
             // would give NaN or infinity here.
-            float rate = Mathf.Round((totalScore / maxScore) * 100.0f * 40.0f) / 40.0f + 60.0f;
+            float rate = Mathf.Round((totalScore / maxScore) * 100.0f * 40.0f) / 100.0f + 60.0f;
 
-            // The grade comes from the shifted rate, so the grade bands in dataMgr must be read on
-            // the 60-based scale and not on a plain 0 to 100 scale.
+            // The grade comes from the shifted rate, so a zero score still falls in the D band of
+            // dataMgr's 0 to 100 scale.
             GradeType g = App.Inst.dataMgr.CalculateScoreGrade(rate);
             grade = g.ToString();
             // A D grade is shown as "..." instead of the letter, but its description text is still

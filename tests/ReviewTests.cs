@@ -34,7 +34,7 @@ namespace Phonics.Tests
                 Assert.DoesNotContain("combo:", Tap(true));
                 Assert.Contains("setquestions.1", Run("waitfor clip: worngclip 40\nwaitfor ReviewControllerGa.setquestions.1 2"));
                 var result = Run("waitfor name: result 30\nscreen");
-                Assert.Contains("result/grade  \"B\"", result);
+                Assert.Contains("result/grade  \"...\"", result);
                 Assert.DoesNotContain("Exception", result);
                 Assert.Contains("LoadSceneAsync  review_b.scene", Run("click SceneReviewA/uiReviewMgr/result OnExitBtnClick\nwait 3\nquit"));
                 Assert.Contains("save_code=U01@RVCC_U01@0@RV_U01_A@0@RV_APV", game.ServerLog());
@@ -56,11 +56,11 @@ namespace Phonics.Tests
                         + "click SceneReviewB/uiReviewMgr/walkieTalky OnDeactivatedBtnClick\nwaitfor SceneReviewB.PlaySequence.3.2 10\nwait 1");
                     Assert.Contains(say == "" ? "id: review_corr" : "id: review_wrong", output);
                 }
-                Assert.Contains("result/grade  \"C\"", game.Run("waitfor name: result 60\nscreen"));
+                Assert.Contains("result/grade  \"...\"", game.Run("waitfor name: result 60\nscreen"));
                 var lobby = game.Run("click SceneReviewB/uiReviewMgr/result OnExitBtnClick\nwaitfor state: SceneState_Lobby 10\nwait 1\n"
                     + "click SceneLobby/uiLobbyMgr/units/unitItemScrollRect/content/U01/unitItemScrollRect/content/RVCC_U01 OnClick\nscreen");
                 Assert.Contains("topMenu/starCount  \"9\"", lobby);
-                Assert.Contains("content/RV_U01_B/c  \"C\"", lobby);
+                Assert.Contains("content/RV_U01_B/d  \"D\"", lobby);
             }
         }
     }
