@@ -124,10 +124,12 @@ namespace Phonics
             if (_onActionFinished != null)
             {
                 // The field is cleared before the call, so a callback that starts another action
-                // does not get its own callback fired or overwritten again.
+                // does not get its own callback fired again; that action is then stopped in turn,
+                // so its callback fires once and its coroutine is not left running.
                 var callback = _onActionFinished;
                 _onActionFinished = null;
                 callback(this);
+                StopAction(isApplyAnimation);
             }
 
 			// Only ATTACK, HURT and MISFIRE effects that are active get switched off. Effects with
