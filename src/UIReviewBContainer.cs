@@ -76,12 +76,12 @@ namespace Phonics
         }
 
         /// <summary>
-        /// Picks the oldest card with a matching question that is still shown. Hurt cards are
-        /// hidden but stay in the list, so they keep their place.
+        /// Picks the oldest card with a matching question that is still shown and not already being
+        /// hurt. Hurt cards are hidden but stay in the list, so they keep their place.
         /// </summary>
         public void HurtItem(string question, Action<UIReviewBContainerItem> onFinished)
         {
-            var arrow = _items.FindLast(x => x.GetQuestion().Equals(question) && x.IsShow());
+            var arrow = _items.FindLast(x => x.GetQuestion().Equals(question) && x.IsShow() && !x.IsActing());
 
             if (arrow != null)
             {
@@ -110,7 +110,7 @@ namespace Phonics
         // 공격 받았을때 화살표를 날림.
         private void AttackItem(UIReviewBContainerItem item)
         {
-            if (item.IsShow())
+            if (item.IsShow() && !item.IsActing())
             {
                 onEvent?.Invoke(EventType.ATTACK, item);
 
@@ -123,7 +123,7 @@ namespace Phonics
                     UnityEngine.Object.DestroyImmediate(_item.gameObject);
                 });
             }
-            else
+            else if (!item.IsActing())
             {
                 // 적중 효과중 상대 제거
                 item.Delete();
@@ -141,8 +141,15 @@ namespace Phonics
                     onFinished?.Invoke(_item);
 
                     // The card is hidden rather than removed, so the positions of the other cards
-                    // do not shift.
+                    // do not shift. A card that a spawn pushed out of the list during its hurt is
+                    // removed now, as AttackItem removes a hidden one.
                     _item.Hide();
+                    if (!_items.Contains(_item))
+                    {
+                        _item.Delete();
+
+                        UnityEngine.Object.DestroyImmediate(_item.gameObject);
+                    }
                 });
             }
         }
