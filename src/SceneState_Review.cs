@@ -228,7 +228,7 @@ namespace Phonics
                         sceneStatusParameter = null;
                         break;
                     case SceneBase.Status.FINISH_GO_TO_LOBBY_CURRICULUM:
-                        sceneStatus = SceneBase.Status.FINISH_GO_TO_LOBBY;
+                        sceneStatus = SceneBase.Status.FINISH_GO_TO_LOBBY_CURRICULUM;
                         sceneStatusParameter = resultSceneStatusParameter;
                         break;
                     case SceneBase.Status.FINISH_GO_TO_NEXT:
