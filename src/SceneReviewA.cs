@@ -189,9 +189,16 @@ namespace Phonics {
                 var bonusStarCount = cParam.reviewRes.GetBonusStarCount();
                 var zombieSpeed = cParam.reviewRes.Get_For_A_MovingSpeed();
 
-                // The load callback records RUN or FINISH_ERROR in curStatus. Every path below
-                // assigns curStatus again before it is published.
+                // The load callback records RUN or FINISH_ERROR in curStatus. A failed load finishes
+                // the scene here with FINISH_ERROR; every path below assigns curStatus again before
+                // it is published.
                 yield return StartCoroutine(cParam.Load(_imageAB,_voiceAB,(isSuccess) => {curStatus = isSuccess ?Status.RUN:Status.FINISH_ERROR;}));
+                if(curStatus == Status.FINISH_ERROR) {
+                    _corPlaySequence = null;
+                    CurStatus = curStatus;
+                    CurStatusParameter = null;
+                    yield break;
+                }
 
                 var wordList = new List<string>();
                 if(cParam.subWordReses != null) {
