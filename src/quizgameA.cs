@@ -260,9 +260,9 @@ namespace Phonics {
         }
 
 		public string setcorrect(List<string> correct) {
-			// Random.Range with ints excludes the upper bound, so the last of correntplate.Length
-			// entries is never picked.
-			quiztext = correct[Random.Range(0, correntplate.Length-1)];
+			// Random.Range with ints excludes the upper bound, so any of the correntplate.Length
+			// entries can be picked.
+			quiztext = correct[Random.Range(0, correntplate.Length)];
 
 			return quiztext;
 		}
