@@ -95,7 +95,7 @@ namespace Phonics {
 		}
 		/// <summary>
 		/// Oscillates around the local start for about 0.4 s in 0.1 s steps, then writes the start
-		/// back as a world position.
+		/// back as the local position.
 		/// </summary>
 		IEnumerator shaker()
         {
@@ -115,14 +115,14 @@ namespace Phonics {
 				startpos.x + Mathf.Sin(Time.time * shakespeed) * shakeamount,
 				startpos.y + Mathf.Sin(Time.time * shakespeed) * shakeamount,
 				0);
-				timer -= Time.deltaTime;
+				timer -= .1f;
 
 				if (timer < 0) {break; }
 
 				//yield return a delay
 				yield return new WaitForSeconds(.1f);
             }
-			this.gameObject.transform.position = startpos;
+			this.gameObject.transform.localPosition = startpos;
 			yield return null;
 		}
 
