@@ -11,7 +11,7 @@ namespace Phonics {
 			
 			
 			transform.position = transform.position + new Vector3(0, ReviewControllerGa.instance.combospeed()/scrollspeed * k, 0);
-			if (capofmove < Mathf.Abs(transform.position.y)) { k *= -1; }
+			if (capofmove < Mathf.Abs(transform.position.y) && ReviewControllerGa.instance.combospeed()/scrollspeed * k * transform.position.y > 0) { k *= -1; }
 		}
 	}
 }
