@@ -80,9 +80,9 @@ namespace Phonics
 
             canvasWebViewPrefab.InitCanvasPrefab();
 
-            // The load runs through Task.Run; videoPlayTask is kept so close can dispose it once
-            // complete.
-            videoPlayTask = Task.Run( () => OnPlayVideo(url) );
+            // The load runs on the main thread, as the web view needs; videoPlayTask is kept so close
+            // can dispose it once complete.
+            videoPlayTask = OnPlayVideo(url);
         }
 
 
