@@ -26,7 +26,6 @@ namespace Vuplex.WebView
     {
         public bool IsDisposed { get; private set; }
         public event EventHandler<UrlChangedEventArgs> UrlChanged;
-        public bool Heard => UrlChanged != null;
 
         public void LoadUrl(string url)
         {
@@ -41,14 +40,11 @@ namespace Vuplex.WebView
         }
     }
 
-    // The prefab makes its web view when the caller first waits for it (the game waits on a worker thread, then
-    // listens to UrlChanged); the page of InitialUrl loads later on the main thread, as a browser's takes its time:
-    // here in the first frame, a quarter of a second of real time on, in which the web view has a listener.
+    // The prefab makes its web view when the caller first waits for it; the page of InitialUrl loads in the next
+    // frame, as a browser's takes its time, so a caller that listens to UrlChanged once initialised hears of it.
     public class CanvasWebViewPrefab : MonoBehaviour
     {
-        readonly object m_Lock = new object();
         RecordingWebView m_Loading;
-        readonly System.Diagnostics.Stopwatch m_Made = new System.Diagnostics.Stopwatch();
 
         public string InitialUrl;
 
@@ -56,21 +52,14 @@ namespace Vuplex.WebView
 
         public Task WaitUntilInitialized()
         {
-            lock (m_Lock)
-            {
-                if (WebView == null) { WebView = m_Loading = new RecordingWebView(); m_Made.Restart(); }
-                return Task.CompletedTask;
-            }
+            if (WebView == null) WebView = m_Loading = new RecordingWebView();
+            return Task.CompletedTask;
         }
 
         void Update()
         {
-            lock (m_Lock)
-            {
-                if (m_Loading == null || !(m_Loading.Heard && m_Made.ElapsedMilliseconds >= 250 || m_Loading.IsDisposed)) return;
-                if (!m_Loading.IsDisposed) m_Loading.LoadUrl(InitialUrl);
-                m_Loading = null;
-            }
+            if (m_Loading != null && !m_Loading.IsDisposed) m_Loading.LoadUrl(InitialUrl);
+            m_Loading = null;
         }
     }
 }
