@@ -112,6 +112,7 @@ namespace Phonics {
     public void SetStarCount(int count, bool isImmediately = true, Action onFinished = null) {
       if (isImmediately) {
         starCount.text = string.Format("{0}", count);
+        onFinished?.Invoke();
       } else {
         StartCoroutine(CorStarDirection(count, onFinished, (_count, _onFinished) => {
           AudioController.Play("star_rate");
