@@ -32,6 +32,7 @@ namespace Phonics
       float sizeDelta = 0;
       float letterHeight = 0;
       var letterCount = 0;
+      var letterStaffInfos = new List<string>();
       for (int i = 0; i < letters.Count; i++)
       {
         var letter = letters[i];
@@ -48,6 +49,7 @@ namespace Phonics
           letterCount += 1;
           letterItem.onClick = OnLetterItemClick;
           this._letters.Add(letterItem);
+          letterStaffInfos.Add(staffInfos[i]);
         }
       }
       if (letterCount > 0)
@@ -84,9 +86,9 @@ namespace Phonics
         if (letterItem != null)
         {
           RectTransform anchorStaffTransform = null;
-          // staffInfos is read by the same index i as _letters. A number past the end of
+          // letterStaffInfos[i] is the staff info of _letters[i]. A number past the end of
           // anchorStaff uses the last line, and text that isn't a number uses line 0.
-          if (int.TryParse(staffInfos[i], out int index))
+          if (int.TryParse(letterStaffInfos[i], out int index))
           {
             if (index < anchorStaff.Count)
             {
