@@ -117,8 +117,9 @@ namespace Phonics {
         }
 
         const float _maxWidth = 1500f;
-        // Shrinks the container so the row fits 1500 units; e.g. 2000 gives scale 0.75. The factor
-        // multiplies the current scale, so it builds up across calls.
+        // Shrinks the container so the row fits 1500 units; e.g. 2000 gives scale 0.75. The scale is
+        // reset first, so it does not build up across calls.
+        words.transform.localScale = Vector3.one;
         if (offset_X > _maxWidth) {
           words.transform.localScale *= _maxWidth / offset_X;
         }
