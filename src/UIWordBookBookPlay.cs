@@ -48,7 +48,7 @@ namespace Phonics
     					scrollY += item.GetRectTransform().sizeDelta.y + vlg.spacing;
     				}else if (scrollRect.content.sizeDelta.y - scrollRect.viewport.sizeDelta.y > 0)
     				{
-    					scrollY += (scrollRect.content.sizeDelta.y - scrollRect.viewport.sizeDelta.y);
+    					scrollY = (scrollRect.content.sizeDelta.y - scrollRect.viewport.sizeDelta.y);
     				}
     			}
     			yield return item;
