@@ -25,8 +25,8 @@ namespace Phonics
         {
             base.Create();
 
-            // 100 steps make the bar snap to whole percent.
-            scrollBar.numberOfSteps = 100;
+            // 101 steps (0 to 100) make the bar snap to whole percent.
+            scrollBar.numberOfSteps = 101;
             SetVolume((int)(AudioListener.volume * 100.0f));
         }
 

@@ -82,7 +82,7 @@ namespace Phonics.Tests
                     + Menu + "QuitBtnClick\nclick App/uiCommonMgr/messageBox OnYesBtnClick\nwait 9\n");
                 Assert.Contains("UIBase.Hide.0  name: menuAbout", output);
                 Assert.Contains("menuVolume/volume  \"35%\"", output);
-                Assert.Contains("menuVolume OnCloseBtnClick\nAudioController.Play  id: acti_click  seconds: 0.2  volume: 0.3535", output);
+                Assert.Contains("menuVolume OnCloseBtnClick\nAudioController.Play  id: acti_click  seconds: 0.2  volume: 0.35\n", output);
                 Assert.Equal(2, Regex.Matches(output, "titleText  \"Welcome to the phonics course\"").Count);
                 Assert.Contains("menuMessageDetail/detail  \"The server will be checked on Sunday from 2 to 4 a.m.\"", output);
                 Assert.Contains("_id: QUIT\nApplication.Quit", output);
