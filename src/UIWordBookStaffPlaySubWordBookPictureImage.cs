@@ -15,6 +15,7 @@ namespace Phonics
     public void SetPicture(Sprite sprite)
     {
       this.picture.sprite = sprite;
+      this.picture.enabled = sprite != null;
       this.picture.useSpriteMesh = true;
     }
   }
