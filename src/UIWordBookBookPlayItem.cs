@@ -101,7 +101,7 @@ namespace Phonics
                 letterItem.transform.SetParent(region, false);
                 letterItem.SetLetter(letter);
                 letterItem.SetProgress(0f);
-                letterTotalX += letterItem.GetSizeDelta().x + (i != _letters.Count - 1 ? space:0f);
+                letterTotalX += letterItem.GetSizeDelta().x + (i != letters.Count - 1 ? space:0f);
                 letterItem.onClick = OnLetterItemClick;
                 _letters.Add(letterItem);
             }
