@@ -22,6 +22,10 @@ namespace Phonics
 			// one off, and the following loop waits for zero.
 			int dirCount = 0;
 
+			// The repeat run started by play. It is stopped when the view ends, so a run cut short
+			// by exit, curriculum or log-out plays, counts and saves no more.
+			Coroutine corRepeat = null;
+
 			status = Status.RUN;
 
 			// 로딩.
@@ -339,7 +343,7 @@ namespace Phonics
 								uiMgr.playSound.playSoundBtn.isOn = true;
 								isPlayExmplSndOn = true;
 
-								StartCoroutine(PlaySentenceRepeat(_audioName => parameter.FindAudioClip(_audioName), parameter, scoreKey, scoreInfo));
+								corRepeat = StartCoroutine(PlaySentenceRepeat(_audioName => parameter.FindAudioClip(_audioName), parameter, scoreKey, scoreInfo));
 							}
 							else
 							{
@@ -361,6 +365,11 @@ namespace Phonics
 
 			// 멘트 종료
 			StopMents();
+
+			if (corRepeat != null)
+			{
+				StopCoroutine(corRepeat);
+			}
 
 			// Handlers are cleared before the fade, so closures that capture parameter, scoreInfo
 			// and status cannot fire after the view has ended.

@@ -130,5 +130,14 @@ namespace Phonics.Tests
             Stars(output, "U01@BCC_U01@3@BCC_U01@0@BG_BPV");
             Assert.Contains("state: SceneState_Lobby", output.Substring(output.IndexOf("name: next")));
         }
+
+        [Fact]
+        public void BookGroupExitInPauseAfterFirstSentenceAwardsNoStar()
+        {
+            var output = Play(Enter("BCC_U01", "BCC_U01", "BookGroupBookPlayView.0") + $"wait 2\nclick {WB}playSound OnPlaySoundBtnClick\nwaitfor clip: bk_u01_1\n"
+                + $"wait 3.45\nclick {WB}topMenu OnExitBtnClick\nwaitfor SceneState_Lobby.Sequence.2\nquit\n");
+            Assert.DoesNotContain("star_rate", output);
+            Assert.EndsWith("exit 0", output);
+        }
     }
 }
