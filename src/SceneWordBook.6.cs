@@ -478,11 +478,17 @@ namespace Phonics
                     for(int i = 0; i < 4; i++)
                     {
                         // Tapping a word stops any ment and replays that word's audio at the
-                        // current speed. waitDir is forced to 0 here, which also releases any wait
-                        // in progress in the sequence.
+                        // current speed. waitDir is forced to 0 here, which releases a wait on the
+                        // ment just stopped; a tap during any other wait (star, save) is ignored,
+                        // since that wait's own callback still comes.
                         uiMgr.staffPlayMainWord.play.words[i].onClick =
                             (_click, _word, _anim) =>
                             {
+                                if(waitDir > 0 && _corMent == null)
+                                {
+                                    return;
+                                }
+
                                 // 이전 명령 멈춤
                                 StopMents();
 
