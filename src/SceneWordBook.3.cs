@@ -615,10 +615,9 @@ namespace Phonics
                     {
                         this.audioMgr.PlayVoice(voiceClip, _speechSpeed);
                     }
-                    // This reads voice.clip even when voiceClip was not found, so it uses whatever
-                    // clip the voice source already holds. The one-second floor keeps the bar
-                    // visible for very short clips.
-                    var maxWaitTime = Mathf.Max(this.audioMgr.voice.clip.length, 1.0f);
+                    // Without a clip the bar still runs for one second. The one-second floor also
+                    // keeps the bar visible for very short clips.
+                    var maxWaitTime = Mathf.Max(voiceClip != null ? voiceClip.length : 0.0f, 1.0f);
                     var curWaitTime = 0.0f;
                     while (curWaitTime < maxWaitTime)
                     {
