@@ -429,10 +429,10 @@ namespace Phonics
                     maxTime2 += Time.deltaTime;
                     yield return (object) null;
                   }
-                  // After moving back, the letter is snapped to the target anchor again before its
+                  // After moving back, the letter is snapped exactly to its own anchor before its
                   // hide animation.
-                  this.uiMgr.vowelPlay.alphabetRight.transform.position = this.uiMgr.vowelPlay.anchorTarget.transform.position;
-                  this.uiMgr.vowelPlay.alphabetRight.transform.localScale = this.uiMgr.vowelPlay.anchorTarget.transform.localScale;
+                  this.uiMgr.vowelPlay.alphabetRight.transform.position = anchorAlphabet.position;
+                  this.uiMgr.vowelPlay.alphabetRight.transform.localScale = anchorAlphabet.localScale;
                   ++dirCount;
                   this.uiMgr.vowelPlay.alphabetRight.Hide((Action) (() => --dirCount));
                   while (dirCount != 0)
