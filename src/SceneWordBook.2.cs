@@ -70,6 +70,7 @@ namespace Phonics
 			uiMgr.topMenu.SetStarCount(App.Inst.dataMgr.starCount, true);
 			uiMgr.topMenu.SetEnableSetSpeechSpeed(true);
 			uiMgr.topMenu.SetSpeechSpeed(UIWordBookTopMenu.SpeechSpeedType._1_0);
+			_speechSpeed = 1.0f;
 			uiMgr.progress.SetMode(UIWordBookProgress.Mode.THREE);
 			uiMgr.progress.SetStarCount(scoreInfo.GetRepeatCount());
 			uiMgr.playSound.playSoundBtn.isOn = false;

@@ -101,6 +101,7 @@ namespace Phonics
             uiMgr.topMenu.SetStarCount(App.Inst.dataMgr.starCount, true, null);
             uiMgr.topMenu.SetEnableSetSpeechSpeed(true);
             uiMgr.topMenu.SetSpeechSpeed(UIWordBookTopMenu.SpeechSpeedType._1_0);
+            _speechSpeed = 1.0f;
             uiMgr.progress.SetMode(UIWordBookProgress.Mode.THREE);
             // The progress bar starts from the saved repeat count, so a resumed lesson shows the
             // stars it already earned.

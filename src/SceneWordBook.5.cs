@@ -72,6 +72,7 @@ namespace Phonics
 			uiMgr.topMenu.SetStarCount(App.Inst.dataMgr.starCount, true);
 			uiMgr.topMenu.SetEnableSetSpeechSpeed(true);
 			uiMgr.topMenu.SetSpeechSpeed(UIWordBookTopMenu.SpeechSpeedType._1_0);
+			_speechSpeed = 1.0f;
 
 
 			// 진행도 창 설정

@@ -129,9 +129,10 @@ namespace Phonics
                 true,
                 null);
             uiMgr.topMenu.SetEnableSetSpeechSpeed(true);
-            // The UI starts at 1.0 speed; _speechSpeed is changed only by the speed buttons, so it
-            // keeps whatever value it already holds until one is pressed.
+            // The UI starts at 1.0 speed. The speed handler is not set yet, so _speechSpeed is
+            // reset here with it.
             uiMgr.topMenu.SetSpeechSpeed(UIWordBookTopMenu.SpeechSpeedType._1_0);
+            _speechSpeed = 1f;
 
             // Progress
             uiMgr.progress.SetMode(UIWordBookProgress.Mode.THREE);

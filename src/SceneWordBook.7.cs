@@ -97,10 +97,10 @@ namespace Phonics
             this.uiMgr.topMenu.SetUnitTitleAndCCDisplayName(parameter.unitResData.GetTitle(), parameter.wordCCResData.GetWordDisplayName());
             this.uiMgr.topMenu.SetStarCount(App.Inst.dataMgr.starCount, true);
             this.uiMgr.topMenu.SetEnableSetSpeechSpeed(true);
-            // The UI speed selector is reset to 1.0, but _speechSpeed itself is not reset here. It
-            // keeps whatever value was set on an earlier pass or screen until a speed button is
-            // clicked.
+            // The UI speed selector is reset to 1.0. The speed handler is not set yet, so
+            // _speechSpeed is reset here with it.
             this.uiMgr.topMenu.SetSpeechSpeed(UIWordBookTopMenu.SpeechSpeedType._1_0);
+            this._speechSpeed = 1.0f;
             this.uiMgr.progress.SetMode(UIWordBookProgress.Mode.THREE);
             // Restores the stars already earned for this word, so a resumed word shows its earlier
             // progress.
