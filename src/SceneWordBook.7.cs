@@ -1070,6 +1070,7 @@ namespace Phonics
             this.StopMents();
 
             // States UnRegister
+            this.uiMgr.staffRecord.graph.onClick = null;
             this.uiMgr.next.onClick = null;
             this.uiMgr.recordSound.onClick = null;
             this.uiMgr.playSound.onClick = null;
