@@ -129,9 +129,10 @@ namespace Phonics
                 true,
                 null);
             uiMgr.topMenu.SetEnableSetSpeechSpeed(true);
-            // The UI starts at 1.0 speed; _speechSpeed is changed only by the speed buttons, so it
-            // keeps whatever value it already holds until one is pressed.
+            // The UI starts at 1.0 speed. The speed handler is not set yet, so _speechSpeed is
+            // reset here with it.
             uiMgr.topMenu.SetSpeechSpeed(UIWordBookTopMenu.SpeechSpeedType._1_0);
+            _speechSpeed = 1f;
 
             // Progress
             uiMgr.progress.SetMode(UIWordBookProgress.Mode.THREE);
@@ -478,11 +479,17 @@ namespace Phonics
                     for(int i = 0; i < 4; i++)
                     {
                         // Tapping a word stops any ment and replays that word's audio at the
-                        // current speed. waitDir is forced to 0 here, which also releases any wait
-                        // in progress in the sequence.
+                        // current speed. waitDir is forced to 0 here, which releases a wait on the
+                        // ment just stopped; a tap during any other wait (star, save) is ignored,
+                        // since that wait's own callback still comes.
                         uiMgr.staffPlayMainWord.play.words[i].onClick =
                             (_click, _word, _anim) =>
                             {
+                                if(waitDir > 0 && _corMent == null)
+                                {
+                                    return;
+                                }
+
                                 // 이전 명령 멈춤
                                 StopMents();
 
