@@ -432,8 +432,12 @@ namespace Phonics
                             if (audioClip != null)
                             {
                                 // A tap cuts off any prompt in progress. Forcing dirCount to zero
-                                // also releases any wait that depends on that prompt's callback.
-                                dirCount = 0;
+                                // also releases the wait on that prompt's callback, which then
+                                // never fires; a wait on anything else is left alone.
+                                if (_corMent != null)
+                                {
+                                    dirCount = 0;
+                                }
                                 StopMents();
                                 audioMgr.PlayVoice(audioClip, _speechSpeed);
                             }
@@ -444,7 +448,10 @@ namespace Phonics
                         AudioClip audioClip = parameter.FindAudioClip(_letter);
                         if (audioClip != null)
                         {
-                            dirCount = 0;
+                            if (_corMent != null)
+                            {
+                                dirCount = 0;
+                            }
                             StopMents();
                             audioMgr.PlayVoice(audioClip, _speechSpeed);
                         }
@@ -680,7 +687,7 @@ namespace Phonics
                 yield return null;
             }
 
-            // Also clears any pending count left from taps or unfinished prompts, so the fade wait
+            // Also clears any pending count left from unfinished prompts, so the fade wait
             // below can complete.
             dirCount = 0;
             StopMents();

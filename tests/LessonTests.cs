@@ -102,7 +102,7 @@ namespace Phonics.Tests
         public void SubWordViewTappedCardPlaysThenLobby()
         {
             var output = Play(Enter("WCC_U01", "WCC_U01", "Sequence_SubWordSubWordView.0") + $"{Click}click {WB}subWord/words2\nclick {WB}subWord/letter\n"
-                + ThreeStars("wait 1\n", Click) + "waitfor SceneState_Lobby.Sequence.2\nquit\n");
+                + ThreeStars("wait 1\n", $"click {WB}subWord/words0\nclick {WB}subWord/words0\n{Click}") + "waitfor SceneState_Lobby.Sequence.2\nquit\n");
             Assert.Contains("words2\nAudioSource.Play  clip: mat  volume: 1\n> click SceneWordBook/uiMgr/subWord/letter\nAudioSource.Play  clip: -at", output);
             Stars(output, "U01@WCC_U01@9@WCC_U01@0@SW_SWV");
             Assert.Contains("state: SceneState_Lobby", output.Substring(output.IndexOf("name: next")));
