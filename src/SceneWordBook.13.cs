@@ -559,10 +559,10 @@ namespace Phonics
                     uiMgr.staffRecord.graph.recordBtn.isOn = true;
                     uiMgr.topMenu.SetEnableSetSpeechSpeed(false);
                     uiMgr.staffRecord.graph.recordSoundGraph.BuildSpectrumAnalyzer();
-                    Debug.Log("SceneWordBook.Sequence_SubWordStaffRecordView.4  audioClip.length: " + audioClip.length);
+                    Debug.Log("SceneWordBook.Sequence_SubWordStaffRecordView.4  audioClip.length: " + audioClip?.length);
                     // The recording window is the example length plus 2 s, truncated to whole
                     // seconds. A 3.4 s clip gives (int)5.4 = 5 seconds.
-                    int recordLength = (int)(audioClip.length + 2.0f);
+                    int recordLength = (int)((audioClip?.length ?? 0f) + 2.0f);
                     audioMgr.RecordVoice(recordLength);
                     if (audioClip != null)
                     {
