@@ -455,8 +455,8 @@ namespace Phonics
                         uiMgr.topMenu.PlaySpeechSpeedTimer();
                         uiMgr.topMenu.SetEnableSetSpeechSpeed(false);
 
-                        // When the clip is not found, nothing new is played, but the wait still
-                        // reads the voice source's current clip.
+                        // When the clip is not found, nothing is played and the bar runs the
+                        // 1 second minimum.
                         AudioClip audioClip = parameter.FindAudioClip(audio);
 
                         if (audioClip != null)
@@ -467,7 +467,7 @@ namespace Phonics
                         // Waiting time is the clip length in clip seconds, at least 1 second; it
                         // advances by deltaTime times speed, so a 2 s clip at 0.8 takes 2 / 0.8 =
                         // 2.5 s real time, matching the slowed playback.
-                        float maxWaitTime = Mathf.Max(audioMgr.voice.clip.length, 1.0f);
+                        float maxWaitTime = Mathf.Max(audioClip != null ? audioClip.length : 0f, 1.0f);
                         float curWaitTime = 0.0f;
 
                         while (curWaitTime < maxWaitTime)
