@@ -433,6 +433,27 @@ namespace Phonics
 
                     uiMgr.progress.SetStarCount(scoreInfo.GetRepeatCount());
 
+                    // A later round finds the gap that the last one filled: the word is built again
+                    // with its question mark, the used tile comes back and the result hides.
+                    if (uiMgr.quiz1.progress.question.HasQuestionMark() == false)
+                    {
+                        uiMgr.quiz1.progress.question.ClearQuestion();
+                        for (int i = 0; i < quizWord.Length; ++i)
+                        {
+                            if (i == correctWordIndex)
+                            {
+                                uiMgr.quiz1.progress.question.AddQuestionMark();
+                            }
+                            else
+                            {
+                                uiMgr.quiz1.progress.question.AddLetter(string.Format("{0}", quizWord[i]), -1);
+                            }
+                        }
+                        uiMgr.quiz1.progress.answers.FindAll(x => x.GetAnswerIndex() == correctWordIndex).ForEach(x => x.gameObject.SetActive(true));
+                        uiMgr.quiz1.resultMsg.Hide();
+                        uiMgr.quiz1.result.Hide();
+                    }
+
                     // The start prompt must finish before dragging is enabled, so the learner
                     // cannot answer over the instructions.
                     dirCount++; PlayMents(GetMents(parameter, mentRes.sw_q1v_play_start_list), () =>
