@@ -362,6 +362,21 @@ namespace Phonics {
 
                     uiMgr.progress.SetStarCount(scoreInfo.GetRepeatCount());
 
+                    // A later round finds both blanks that the last one filled: the word is built
+                    // again with its question marks, the used letters come back and the result hides.
+                    if (!uiMgr.quiz2.progress.question.HasQuestionMark()) {
+                        uiMgr.quiz2.progress.question.ClearQuestion();
+                        for (int i = 0; i < question.Length; ++i) {
+                            if (i == correctWordIndex1 || i == correctWordIndex2)
+                                uiMgr.quiz2.progress.question.AddQuestionMark();
+                            else
+                                uiMgr.quiz2.progress.question.AddLetter(string.Format("{0}", question[i]), -1);
+                        }
+                        uiMgr.quiz2.progress.answers.FindAll(_x => _x.GetAnswerIndex() == correctWordIndex1 || _x.GetAnswerIndex() == correctWordIndex2).ForEach(_x => _x.gameObject.SetActive(true));
+                        uiMgr.quiz2.resultMsg.Hide();
+                        uiMgr.quiz2.result.Hide();
+                    }
+
                     dirCount++;
                     PlayMents(GetMents(parameter, mentRes.sw_q2v_play_start_list), () => {
                         StopMents();
