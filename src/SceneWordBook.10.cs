@@ -108,15 +108,14 @@ namespace Phonics
             // question mark with the same index. Wrong tiles use -1, which matches no
             // question mark, so dropping one always counts as wrong.
             quizWords.Add(new ShuffleInfo { correctWordIndex = correctWordIndex, word = correctWord });
-            foreach (string wrongWord in wrongWords)
+            foreach (string wrongWord in wrongWords.Take(uiMgr.quiz1.progress.answers.Count - 1))
             {
                 quizWords.Add(new ShuffleInfo { correctWordIndex = -1, word = wrongWord });
             }
 
             // Draws tiles at random without replacement. Each drawn tile goes to slot
-            // quizWords.Count after removal, so with three tiles the slots fill as 2, 1, 0. When
-            // there are more tiles than answer slots, the first draws are dropped, and the correct
-            // letter can be among them.
+            // quizWords.Count after removal, so with three tiles the slots fill as 2, 1, 0. Only as
+            // many wrong letters are taken as leave the correct one a slot, so every tile gets one.
             while (quizWords.Count > 0)
             {
                 int rand = Random.Range(0, quizWords.Count);
