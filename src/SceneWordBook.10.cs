@@ -86,6 +86,13 @@ namespace Phonics
             uiMgr.progress.SetStarCount(scoreInfo.GetRepeatCount());
             uiMgr.playSound.playSoundBtn.isOn = false;
             uiMgr.recordSound.recordSoundBtn.isOn = false;
+            // A step entered with all its stars already earned offers NEXT, as after its last
+            // round.
+            if (scoreInfo.GetRepeatCount() >= scoreInfo.GetMaxRepeatCount())
+            {
+                uiMgr.playSound.Hide();
+                uiMgr.next.Show();
+            }
 
             string quizImage = parameter.subWordRes.GetQuiz1Image();
             string quizWord = parameter.subWordRes.GetQuizWord();
@@ -108,15 +115,14 @@ namespace Phonics
             // question mark with the same index. Wrong tiles use -1, which matches no
             // question mark, so dropping one always counts as wrong.
             quizWords.Add(new ShuffleInfo { correctWordIndex = correctWordIndex, word = correctWord });
-            foreach (string wrongWord in wrongWords)
+            foreach (string wrongWord in wrongWords.Take(uiMgr.quiz1.progress.answers.Count - 1))
             {
                 quizWords.Add(new ShuffleInfo { correctWordIndex = -1, word = wrongWord });
             }
 
             // Draws tiles at random without replacement. Each drawn tile goes to slot
-            // quizWords.Count after removal, so with three tiles the slots fill as 2, 1, 0. When
-            // there are more tiles than answer slots, the first draws are dropped, and the correct
-            // letter can be among them.
+            // quizWords.Count after removal, so with three tiles the slots fill as 2, 1, 0. Only as
+            // many wrong letters are taken as leave the correct one a slot, so every tile gets one.
             while (quizWords.Count > 0)
             {
                 int rand = Random.Range(0, quizWords.Count);
@@ -432,6 +438,27 @@ namespace Phonics
                     }
 
                     uiMgr.progress.SetStarCount(scoreInfo.GetRepeatCount());
+
+                    // A later round finds the gap that the last one filled: the word is built again
+                    // with its question mark, the used tile comes back and the result hides.
+                    if (uiMgr.quiz1.progress.question.HasQuestionMark() == false)
+                    {
+                        uiMgr.quiz1.progress.question.ClearQuestion();
+                        for (int i = 0; i < quizWord.Length; ++i)
+                        {
+                            if (i == correctWordIndex)
+                            {
+                                uiMgr.quiz1.progress.question.AddQuestionMark();
+                            }
+                            else
+                            {
+                                uiMgr.quiz1.progress.question.AddLetter(string.Format("{0}", quizWord[i]), -1);
+                            }
+                        }
+                        uiMgr.quiz1.progress.answers.FindAll(x => x.GetAnswerIndex() == correctWordIndex).ForEach(x => x.gameObject.SetActive(true));
+                        uiMgr.quiz1.resultMsg.Hide();
+                        uiMgr.quiz1.result.Hide();
+                    }
 
                     // The start prompt must finish before dragging is enabled, so the learner
                     // cannot answer over the instructions.

@@ -103,6 +103,13 @@ namespace Phonics
                 // 3.2.play sound, record sound, next btn
                 uiMgr.playSound.playSoundBtn.isOn = false;
                 uiMgr.recordSound.recordSoundBtn.isOn = false;
+                // A step entered with all its stars already earned offers NEXT in place of play, as
+                // after its last play.
+                if (scoreInfo.GetRepeatCount() >= scoreInfo.GetMaxRepeatCount())
+                {
+                    uiMgr.playSound.Hide();
+                    uiMgr.next.Show();
+                }
                 // 3.3.staff record graph
                 // 3.3.0.example word
                 var audioClip = parameter.FindAudioClip(parameter.subWordRes.GetExampleAudio());
@@ -559,10 +566,10 @@ namespace Phonics
                     uiMgr.staffRecord.graph.recordBtn.isOn = true;
                     uiMgr.topMenu.SetEnableSetSpeechSpeed(false);
                     uiMgr.staffRecord.graph.recordSoundGraph.BuildSpectrumAnalyzer();
-                    Debug.Log("SceneWordBook.Sequence_SubWordStaffRecordView.4  audioClip.length: " + audioClip.length);
+                    Debug.Log("SceneWordBook.Sequence_SubWordStaffRecordView.4  audioClip.length: " + audioClip?.length);
                     // The recording window is the example length plus 2 s, truncated to whole
                     // seconds. A 3.4 s clip gives (int)5.4 = 5 seconds.
-                    int recordLength = (int)(audioClip.length + 2.0f);
+                    int recordLength = (int)((audioClip?.length ?? 0f) + 2.0f);
                     audioMgr.RecordVoice(recordLength);
                     if (audioClip != null)
                     {

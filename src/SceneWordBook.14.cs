@@ -82,6 +82,13 @@ namespace Phonics
             uiMgr.progress.SetStarCount(scoreInfo.GetRepeatCount());
             uiMgr.playSound.playSoundBtn.isOn = false;
             uiMgr.recordSound.recordSoundBtn.isOn = false;
+            // A step entered with all its stars already earned offers NEXT in place of play, as
+            // after its last play.
+            if (scoreInfo.GetRepeatCount() >= scoreInfo.GetMaxRepeatCount())
+            {
+                uiMgr.playSound.Hide();
+                uiMgr.next.Show();
+            }
             // Fills as many slots as there are sub-words and blanks the rest. For example, 6 slots
             // with 4 sub-words shows slots 0-3 and clears 4-5.
             for (var i = 0; i < uiMgr.subWord.words.Count; ++i)
@@ -432,8 +439,12 @@ namespace Phonics
                             if (audioClip != null)
                             {
                                 // A tap cuts off any prompt in progress. Forcing dirCount to zero
-                                // also releases any wait that depends on that prompt's callback.
-                                dirCount = 0;
+                                // also releases the wait on that prompt's callback, which then
+                                // never fires; a wait on anything else is left alone.
+                                if (_corMent != null)
+                                {
+                                    dirCount = 0;
+                                }
                                 StopMents();
                                 audioMgr.PlayVoice(audioClip, _speechSpeed);
                             }
@@ -444,7 +455,10 @@ namespace Phonics
                         AudioClip audioClip = parameter.FindAudioClip(_letter);
                         if (audioClip != null)
                         {
-                            dirCount = 0;
+                            if (_corMent != null)
+                            {
+                                dirCount = 0;
+                            }
                             StopMents();
                             audioMgr.PlayVoice(audioClip, _speechSpeed);
                         }
@@ -680,7 +694,7 @@ namespace Phonics
                 yield return null;
             }
 
-            // Also clears any pending count left from taps or unfinished prompts, so the fade wait
+            // Also clears any pending count left from unfinished prompts, so the fade wait
             // below can complete.
             dirCount = 0;
             StopMents();
