@@ -86,13 +86,6 @@ namespace Phonics
             uiMgr.progress.SetStarCount(scoreInfo.GetRepeatCount());
             uiMgr.playSound.playSoundBtn.isOn = false;
             uiMgr.recordSound.recordSoundBtn.isOn = false;
-            // A step entered with all its stars already earned offers NEXT, as after its last
-            // round.
-            if (scoreInfo.GetRepeatCount() >= scoreInfo.GetMaxRepeatCount())
-            {
-                uiMgr.playSound.Hide();
-                uiMgr.next.Show();
-            }
 
             string quizImage = parameter.subWordRes.GetQuiz1Image();
             string quizWord = parameter.subWordRes.GetQuizWord();

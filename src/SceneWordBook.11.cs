@@ -84,12 +84,6 @@ namespace Phonics {
 
             // UIWordBookRecordSound
             uiMgr.recordSound.recordSoundBtn.isOn = false;
-            // A step entered with all its stars already earned offers NEXT, as after its last
-            // round.
-            if (scoreInfo.GetRepeatCount() >= scoreInfo.GetMaxRepeatCount()) {
-                uiMgr.playSound.Hide();
-                uiMgr.next.Show();
-            }
 
             // UIWordBookQuizPicture
             string quizPictureSpr = parameter.subWordRes.GetQuiz2Image();

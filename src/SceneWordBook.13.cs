@@ -103,13 +103,6 @@ namespace Phonics
                 // 3.2.play sound, record sound, next btn
                 uiMgr.playSound.playSoundBtn.isOn = false;
                 uiMgr.recordSound.recordSoundBtn.isOn = false;
-                // A step entered with all its stars already earned offers NEXT in place of play, as
-                // after its last play.
-                if (scoreInfo.GetRepeatCount() >= scoreInfo.GetMaxRepeatCount())
-                {
-                    uiMgr.playSound.Hide();
-                    uiMgr.next.Show();
-                }
                 // 3.3.staff record graph
                 // 3.3.0.example word
                 var audioClip = parameter.FindAudioClip(parameter.subWordRes.GetExampleAudio());
