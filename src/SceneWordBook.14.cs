@@ -82,13 +82,6 @@ namespace Phonics
             uiMgr.progress.SetStarCount(scoreInfo.GetRepeatCount());
             uiMgr.playSound.playSoundBtn.isOn = false;
             uiMgr.recordSound.recordSoundBtn.isOn = false;
-            // A step entered with all its stars already earned offers NEXT in place of play, as
-            // after its last play.
-            if (scoreInfo.GetRepeatCount() >= scoreInfo.GetMaxRepeatCount())
-            {
-                uiMgr.playSound.Hide();
-                uiMgr.next.Show();
-            }
             // Fills as many slots as there are sub-words and blanks the rest. For example, 6 slots
             // with 4 sub-words shows slots 0-3 and clears 4-5.
             for (var i = 0; i < uiMgr.subWord.words.Count; ++i)
