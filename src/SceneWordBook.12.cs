@@ -89,13 +89,6 @@ namespace Phonics
             uiMgr.playSound.playSoundBtn.isOn = false;
             uiMgr.recordSound.recordSoundBtn.isOn = false;
             uiMgr.next.nextBtn.isOn = false;
-            // A step entered with all its stars already earned offers NEXT in place of play, as
-            // after its last play.
-            if (scoreInfo.GetRepeatCount() >= scoreInfo.GetMaxRepeatCount())
-            {
-                uiMgr.playSound.Hide();
-                uiMgr.next.Show();
-            }
 
             List<string> words = parameter.subWordRes.GetExampleWords();
             List<string> pitches = parameter.subWordRes.GetExamplePitches();
