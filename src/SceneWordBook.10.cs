@@ -81,6 +81,7 @@ namespace Phonics
             uiMgr.topMenu.SetStarCount(App.Inst.dataMgr.starCount);
             uiMgr.topMenu.SetEnableSetSpeechSpeed(true);
             uiMgr.topMenu.SetSpeechSpeed(UIWordBookTopMenu.SpeechSpeedType._1_0);
+            _speechSpeed = 1.0f;
 
             uiMgr.progress.SetMode(UIWordBookProgress.Mode.ONE);
             uiMgr.progress.SetStarCount(scoreInfo.GetRepeatCount());

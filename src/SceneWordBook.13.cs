@@ -97,6 +97,7 @@ namespace Phonics
                 uiMgr.topMenu.SetStarCount(App.Inst.dataMgr.starCount, true);
                 uiMgr.topMenu.SetEnableSetSpeechSpeed(true);
                 uiMgr.topMenu.SetSpeechSpeed(UIWordBookTopMenu.SpeechSpeedType._1_0);
+                _speechSpeed = 1.0f;
                 // 3.1.progress
                 uiMgr.progress.SetMode(UIWordBookProgress.Mode.THREE);
                 uiMgr.progress.SetStarCount(scoreInfo.GetRepeatCount());
@@ -924,6 +925,7 @@ namespace Phonics
             StopMents();
             // 6.이 scene과 관련된 ui의 event를 비우고 다음 scene에서 보여줄 ui event를 갱신한다.
             {
+                uiMgr.staffRecord.graph.onClick = null;
                 uiMgr.next.onClick = null;
                 uiMgr.recordSound.onClick = null;
                 uiMgr.playSound.onClick = null;

@@ -77,6 +77,7 @@ namespace Phonics
             uiMgr.topMenu.SetStarCount(App.Inst.dataMgr.starCount, true, null);
             uiMgr.topMenu.SetEnableSetSpeechSpeed(true);
             uiMgr.topMenu.SetSpeechSpeed(UIWordBookTopMenu.SpeechSpeedType._1_0);
+            _speechSpeed = 1.0f;
 
             uiMgr.progress.SetMode(UIWordBookProgress.Mode.THREE);
             uiMgr.progress.SetStarCount(scoreInfo.GetRepeatCount());

@@ -110,6 +110,7 @@ namespace Phonics
                 uiMgr.topMenu.SetStarCount(App.Inst.dataMgr.starCount, true);
                 uiMgr.topMenu.SetEnableSetSpeechSpeed(true);
                 uiMgr.topMenu.SetSpeechSpeed(UIWordBookTopMenu.SpeechSpeedType._1_0);
+                _speechSpeed = 1.0f;
 
                 uiMgr.progress.SetMode(UIWordBookProgress.Mode.THREE);
                 uiMgr.progress.SetStarCount(scoreInfo.GetRepeatCount());
@@ -1302,6 +1303,7 @@ namespace Phonics
                 StopMents();
 
                 uiMgr.staffRecord.staff.word.onClick = null;
+                uiMgr.staffRecord.graph.onClick = null;
                 uiMgr.next.onClick = null;
                 uiMgr.recordSound.onClick = null;
                 uiMgr.playSound.onClick = null;

@@ -62,6 +62,7 @@ namespace Phonics {
 				this.uiMgr.topMenu.SetStarCount(App.Inst.dataMgr.starCount, true, null);
 				this.uiMgr.topMenu.SetEnableSetSpeechSpeed(true);
 				this.uiMgr.topMenu.SetSpeechSpeed(UIWordBookTopMenu.SpeechSpeedType._1_0);
+				this._speechSpeed = 1.0f;
 				this.uiMgr.progress.SetMode(UIWordBookProgress.Mode.THREE);
 				this.uiMgr.progress.SetStarCount(scoreInfo.GetRepeatCount());
 				this.uiMgr.playSound.playSoundBtn.isOn = false;
