@@ -26,10 +26,11 @@ public class AudioMgr : MonoBehaviour
     }
 
     /// <summary>
-    /// speed is not applied; the clip always plays at normal rate.
+    /// speed is the rate of play: 0.8 plays a 2 s clip in 2.5 s.
     /// </summary>
     public void PlayVoice(AudioClip audioClip, float speed) {
         voice.clip = audioClip;
+        voice.pitch = speed;
         voice.Play();
     }
 

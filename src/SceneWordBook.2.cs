@@ -634,9 +634,9 @@ namespace Phonics
 			{
 				audioMgr.PlayVoice(sndClip, _speechSpeed);
 
-				// Unlike the repeat run, the length is scaled by speed here. A 2 s clip at 0.8
-				// gives maxTime 1.6, and advancing 0.8 per second takes 2 s.
-				var maxTime = sndClip.length > 1.0f ? sndClip.length * _speechSpeed : 1.0f;
+				// As in the repeat run, progress advances by speed per second. A 2 s clip at 0.8
+				// takes 2.5 s, as long as its voice plays.
+				var maxTime = sndClip.length > 1.0f ? sndClip.length : 1.0f;
 				var curTime = 0.0f;
 
 				while (curTime <= maxTime)

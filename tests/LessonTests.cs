@@ -122,10 +122,12 @@ namespace Phonics.Tests
         public void BookGroupPlayThenLobby()
         {
             const string row = WB + "bookPlay/scrollRect/content/BK_U01_2";
-            var output = Play(Enter("BCC_U01", "BCC_U01", "BookGroupBookPlayView.0") + $"wait 2\nclick {row} OnSentenceBtnClick\nwait 3\n"
-                + $"click {row}/region/mat OnBtnClick\nwaitfor clip: mat\nwait 2\nclick {WB}vocaPopUp OnCloseBtnClick\n"
+            // At 0.8 the sentence's 3 s clip plays for 3.75 s, and its bar with it.
+            var output = Play(Enter("BCC_U01", "BCC_U01", "BookGroupBookPlayView.0") + $"wait 2\nclick {WB}topMenu OnSpeechSpeed_0_8_BtnClick\n"
+                + $"click {row} OnSentenceBtnClick\nwait 3.5\nscreen\nwait 0.5\nclick {row}/region/mat OnBtnClick\nwaitfor clip: mat\nwait 2\nclick {WB}vocaPopUp OnCloseBtnClick\n"
                 + ThreeStars("wait 1\n", "wait 3\n") + "waitfor SceneState_Lobby.Sequence.2\nquit\n");
             Assert.Contains("_letter: 1\nAudioSource.Play  clip: bk_u01_2", output);
+            Assert.Contains("BK_U01_2/playBtn  (on)", output);
             Assert.Contains("letter: mat", output);
             Stars(output, "U01@BCC_U01@3@BCC_U01@0@BG_BPV");
             Assert.Contains("state: SceneState_Lobby", output.Substring(output.IndexOf("name: next")));

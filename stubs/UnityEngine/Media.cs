@@ -42,10 +42,12 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;
+        // The rate of play: a clip lasts length / pitch.
+        public float pitch = 1f;
         float startedAt = -1f;
 
-        public bool isPlaying => clip != null && startedAt >= 0 && (loop || Time.time - startedAt < clip.length);
-        public float time => startedAt < 0 || clip == null ? 0f : (Time.time - startedAt) % Math.Max(clip.length, 1e-6f);
+        public bool isPlaying => clip != null && startedAt >= 0 && (loop || (Time.time - startedAt) * pitch < clip.length);
+        public float time => startedAt < 0 || clip == null ? 0f : (Time.time - startedAt) * pitch % Math.Max(clip.length, 1e-6f);
         // What a player would let one hear is told in the log, as the AudioController stand-in does.
         public void Play()
         {
