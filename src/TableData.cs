@@ -791,7 +791,7 @@ namespace Phonics
                 //리뷰
                 else if (uiType.Equals("CC_UI_R_1"))
                 {                 
-                    switch (viewTypes[0])
+                    switch (viewTypes?[0])
                     {
                         case "RV_APV":
                             Label = "Review A";

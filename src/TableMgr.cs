@@ -339,8 +339,8 @@ namespace Phonics
 												}
 
 												// Uses only the first example word; an empty list
-												// throws here.
-												curriculumAPIData.spell = bookRes.GetExampleWords()[0];
+												// leaves no spell.
+												curriculumAPIData.spell = bookRes.GetExampleWords()?[0];
 												break;
 
 											case CurriculumInfo.CTGRTYPE.BOOK_CC:
