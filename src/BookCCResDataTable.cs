@@ -47,11 +47,11 @@ namespace Phonics
                 App.Inst.logMgr.Error("failed to deserialize book cc res data");
                 return false;
             }
-            foreach (var t_t_book_cc_resAllData in t_allList)
+            foreach (var t_bookCCResData in t_allList)
             {
                 // Keyed by the raw id, not GetId(). A duplicate id makes Add throw, and a null id
                 // throws ArgumentNullException.
-                this._data.Add(t_t_book_cc_resAllData.id, t_t_book_cc_resAllData);
+                this._data.Add(t_bookCCResData.id, t_bookCCResData);
             }
             return true;
         }
@@ -66,14 +66,14 @@ namespace Phonics
         /// </summary>
         public BookCCResData Find(string id)
         {
-            BookCCResData that = null;
-            if (!this._data.TryGetValue(id, out that))
+            BookCCResData bookCCResData = null;
+            if (!this._data.TryGetValue(id, out bookCCResData))
             {
                 return null;
             }
             else
             {
-                return that;
+                return bookCCResData;
             }
         }
 
