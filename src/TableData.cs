@@ -52,13 +52,13 @@ namespace Phonics
         /// </summary>
         public BookResData Find(string id)
         {
-            BookResData curriculumRes;
-            if (false == _data.TryGetValue(id, out curriculumRes))
+            BookResData bookRes;
+            if (false == _data.TryGetValue(id, out bookRes))
             {
                 return null;
             }
 
-            return curriculumRes;
+            return bookRes;
         }
 
         protected Dictionary<string, BookResData> _data = new Dictionary<string, BookResData>();
@@ -655,10 +655,10 @@ namespace Phonics
         public string uiType;
         public List<string> viewTypes;
 
-        public CurriculumInfo(int index, string bookId, string uiType, List<string> viewTypes)
+        public CurriculumInfo(int index, string id, string uiType, List<string> viewTypes)
         {
             this.index = index;
-            this.id = bookId;
+            this.id = id;
             this.uiType = uiType;
             this.viewTypes = viewTypes;
         }
