@@ -1565,7 +1565,7 @@ namespace Phonics
                 this.imageAB = imageAB;
                 this.voiceAB = voiceAB;
 
-                foreach(var t_lst in bookReses)
+                foreach(var t_bookRes in bookReses)
                 {
                     // 오디오 보이스 로드 처리
                     if (voiceAB != null)
@@ -1584,10 +1584,10 @@ namespace Phonics
                             lst = _ment_.GetAudioNameListOfMent(_ment_.bg_bpv_2_star_list); if (lst != null) { audioNms.AddRange(lst); }
                             lst = _ment_.GetAudioNameListOfMent(_ment_.bg_bpv_3_star_list); if (lst != null) { audioNms.AddRange(lst); }
 
-                            audioNm = t_lst.GetExampleAudio();
+                            audioNm = t_bookRes.GetExampleAudio();
                             audioNms.Add(audioNm);
 
-                            var exampleWords = t_lst.GetExampleWords();
+                            var exampleWords = t_bookRes.GetExampleWords();
                             if (exampleWords != null)
                             {
                                 foreach (var t_word in exampleWords)
