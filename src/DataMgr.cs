@@ -2034,8 +2034,7 @@ namespace Phonics
         public void DeleteScoreInfo() => this.ClearScoreInfos();
         public string MakeScoreInfoKey(string unitId, string categoryId, CurriculumInfo curriculumInfo, int viewIndex, string viewType)
         {
-            string k = $"{unitId.ToUpper()}@{categoryId.ToUpper()}@{curriculumInfo.index.ToString()}@{curriculumInfo.id.ToUpper()}@{viewIndex}@{viewType.ToUpper()}";
-            return k;
+            return $"{unitId.ToUpper()}@{categoryId.ToUpper()}@{curriculumInfo.index.ToString()}@{curriculumInfo.id.ToUpper()}@{viewIndex}@{viewType.ToUpper()}";
         }
         
         public bool ConvertScoreKey(
