@@ -2339,21 +2339,21 @@ namespace Phonics
         {
 
 
-            if (score >= 95.0)
+            if (score >= MIN_SCORE_S)
             {
                 return GradeType.S;
             }
-            else if (score >= 90.0)
+            else if (score >= MIN_SCORE_A)
             {
                 return GradeType.A;
             }
 
-            else if (score >= 80.0)
+            else if (score >= MIN_SCORE_B)
             {
                 return GradeType.B;
             }
 
-            if (score >= 70.0)
+            if (score >= MIN_SCORE_C)
             {
                 
                 return GradeType.C;
@@ -2368,27 +2368,27 @@ namespace Phonics
         public int CalculateScoreGainStar(float score)
         {
             int numberOfStar = 0;
-            if (score >= 95.0)
+            if (score >= MIN_SCORE_S)
             {
                 numberOfStar = 5;
             }
 
-            else if (score >= 90.0)
+            else if (score >= MIN_SCORE_A)
             {
                 numberOfStar = 4;
             }
 
-            else if (score >= 80.0)
+            else if (score >= MIN_SCORE_B)
             {
                 numberOfStar = 3;
             }
 
-            else if (score >= 70.0)
+            else if (score >= MIN_SCORE_C)
             {
                 numberOfStar = 2;
             }
 
-            else if (score >= 0.0)
+            else if (score >= MIN_SCORE_D)
             {
                 numberOfStar = 0;
             }
