@@ -2595,9 +2595,7 @@ namespace Phonics
 
         private void AddWordDictionary(string[] s_lines)
         {
-            int t_contentCnt = s_lines.Length;
-
-            for (int t_cnt = t_contentCnt, t_itor = 0; t_itor < t_cnt; t_itor++)
+            for (int t_cnt = s_lines.Length, t_itor = 0; t_itor < t_cnt; t_itor++)
             {
                 string[] t_splits = s_lines[t_itor].Trim().Split(' ');
 
