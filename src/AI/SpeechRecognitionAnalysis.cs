@@ -792,7 +792,7 @@ namespace AI
 			float t_defaultBonus = 12 ;
 			if (t_confidenceSum > 0)
 			{
-				t_totalScore = (float)t_scoreTtlSum / t_confidenceSum + t_defaultBonus + t_weakRcgnBonus;
+				t_totalScore = t_scoreTtlSum / t_confidenceSum + t_defaultBonus + t_weakRcgnBonus;
 			}
 
 			t_voicLog.orgnSntnc = s_srcStr;
@@ -1077,7 +1077,7 @@ namespace AI
 
 					float t_soundexMtchRte	= (float)t_soundexMatchCnt[p] / (float)t_soundexLongCnt[p];
 					float t_spellMtchRte	= (float)t_spellMatchCnt[p] / (float)t_spellLongCnt[p];
-					float t_matchScore		= (float)(t_soundexMtchRte * t_spellMtchRte);
+					float t_matchScore		= t_soundexMtchRte * t_spellMtchRte;
 
 					if ( t_matchRateHigh <= t_matchScore )
 					{
@@ -1125,7 +1125,7 @@ namespace AI
 			// ============================================
 			int t_wordLongCnt	= Math.Max( t_srcGenStrLst.Count, t_vcGenSntncLst.Count );
 			int t_wordShortCnt	= Math.Min( t_srcGenStrLst.Count, t_vcGenSntncLst.Count );
-			float t_wordCntMatchRate = Math.Min( 1f, (float)( ( t_wordShortCnt + t_psudMacSntnceWeight ) / ( t_wordLongCnt + t_psudSntnceWeight ) ) );
+			float t_wordCntMatchRate = Math.Min( 1f, ( t_wordShortCnt + t_psudMacSntnceWeight ) / ( t_wordLongCnt + t_psudSntnceWeight ) );
 
 			Debug.Log("SpeechRecognitionAnalysis.VoiceMatchAnalysisBySoundex.1.3.for   t_wordCntMatchRate: " + t_wordCntMatchRate 
 			+ "  t_vcGenSntncLst: " + String.Join(" ", t_vcGenSntncLst) 
@@ -1137,15 +1137,15 @@ namespace AI
 			// ============================================
 			// サウンドexでのマッチ率
 			// ============================================
-			float soundexMatchRate = Math.Min( 1f, (float)(soundexMatchAllCnt + t_psudMacSntnceWeight) / (float)(soundexLongAllCnt + t_psudSntnceWeight)+0.2f);
+			float soundexMatchRate = Math.Min( 1f, (soundexMatchAllCnt + t_psudMacSntnceWeight) / (soundexLongAllCnt + t_psudSntnceWeight)+0.2f);
 
 			// ============================================
 			// スペルマッチ率
 			// ============================================
-			float spellMatchRate			= Math.Min( 1f, ( (float)( spellMatchAllCnt + t_psudMacSntnceWeight ) / (float)( spellLongAllCnt + t_psudSntnceWeight ) ) +0.25f );
+			float spellMatchRate			= Math.Min( 1f, ( ( spellMatchAllCnt + t_psudMacSntnceWeight ) / ( spellLongAllCnt + t_psudSntnceWeight ) ) +0.25f );
 
 
-			float t_totalMatchScore		= Math.Min( 100, ( Math.Min( 1, (float)soundexMatchRate ) * Math.Min( 1, (float)spellMatchRate ) / 2 + 0.5f ) * t_wordCntMatchRate * 100 );
+			float t_totalMatchScore		= Math.Min( 100, ( Math.Min( 1, soundexMatchRate ) * Math.Min( 1, spellMatchRate ) / 2 + 0.5f ) * t_wordCntMatchRate * 100 );
 
 			Debug.Log("SpeechRecognitionAnalysis.VoiceMatchAnalysisBySoundex.1.4.1.for  t_ttlHighSoundexMatchCnt: " + soundexMatchAllCnt + "  t_ttlHighSoundexLongCnt: " + soundexLongAllCnt 
 					+ "  t_ttlHighSoundexMatchRate: " + soundexMatchRate );
