@@ -156,7 +156,7 @@ namespace AI
 			// ==========================================
 			// 返答文章群の前処理
 			// ==========================================
-			List<List<string>> t_arrVcGenSntncSltLst = new List<List<string>>();
+			List<List<string>> t_vcSoundexSntncLst = new List<List<string>>();
 
 			// 返答文章群をサウンドエックス化
 			int n;
@@ -177,7 +177,7 @@ namespace AI
 					Debug.Log("SpeechRecognitionAnalysis.SentenceMatchAnalysis.1.1.for  m: " + m + "  n: " + n + "  t_arrVcGenSntncSlit[n]: " + t_arrVcGenSntncSlit[n] + "   t_soundexStr: " + t_soundexStr);
 				}
 				// 文章サウンドエックスリスト
-				t_arrVcGenSntncSltLst.Add(t_arrSoundexSntnc);
+				t_vcSoundexSntncLst.Add(t_arrSoundexSntnc);
 			}
 
 			// =================================================
@@ -188,8 +188,7 @@ namespace AI
 
 			float t_highConfidenceEval = 0f;
 
-			int t_srcSoundexSntncCnt = s_arrVData.Count;
-			for (m = 0; m < t_srcSoundexSntncCnt; m++)
+			for (m = 0; m < s_arrVData.Count; m++)
 			{
 				// 文章ごとに記録
 				t_maxMtchdStrLst.Add("");
@@ -202,15 +201,15 @@ namespace AI
 					for (n = 0; n < t_srcSoundexStrLst.Count; ++n)
 					{
 						// サウンドエックスリスト回し
-						for (p = 0; p < t_arrVcGenSntncSltLst[m].Count; p++)
+						for (p = 0; p < t_vcSoundexSntncLst[m].Count; p++)
 						{
 							// 照合処理
-							if (t_arrVcGenSntncSltLst[m][p].IndexOf(t_srcSoundexStrLst[n]) >= 0)
+							if (t_vcSoundexSntncLst[m][p].IndexOf(t_srcSoundexStrLst[n]) >= 0)
 							{
 								t_maxMtchCntLst[m]++;
 								t_maxMtchdStrLst[m] += n + ",";
 							}
-							Debug.Log("SpeechRecognitionAnalysis.SentenceMatchAnalysis.1.2.for  m: " + m + "  n: " + n + "  p: " + p + "  t_srcSoundexStrLst[n]: " + t_srcSoundexStrLst[n] + "   t_vcSoundexSntncLst[m][p]: " + t_arrVcGenSntncSltLst[m][p] + "  t_srcGeneratedStrLst[n]: " + t_srcGenStrLst[n]);
+							Debug.Log("SpeechRecognitionAnalysis.SentenceMatchAnalysis.1.2.for  m: " + m + "  n: " + n + "  p: " + p + "  t_srcSoundexStrLst[n]: " + t_srcSoundexStrLst[n] + "   t_vcSoundexSntncLst[m][p]: " + t_vcSoundexSntncLst[m][p] + "  t_srcGeneratedStrLst[n]: " + t_srcGenStrLst[n]);
 						}
 					}
 				}
@@ -238,16 +237,16 @@ namespace AI
 		*/
 		private static int CheckSoundexSimilarityCount(string s_srcSoundex, string s_tarSoundex, int s_limitMissCnt = 10, int d_matchCnt = 0)
 		{
-			int t_srcSoundexSya = s_srcSoundex.Length;
-			int[] t_charCntLst = new int[t_srcSoundexSya];
+			int t_srcSoundexLen = s_srcSoundex.Length;
+			int[] t_charCntLst = new int[t_srcSoundexLen];
 			int mCnt = 0;
 			int nCnt = 0;
 			int t_maxCnt = d_matchCnt;
 
-			for (mCnt = 0; mCnt < t_srcSoundexSya; mCnt++)
+			for (mCnt = 0; mCnt < t_srcSoundexLen; mCnt++)
 			{
 				// 照合する文章の文頭語を削除
-				string t_checkWd    = s_srcSoundex.Substring(mCnt, t_srcSoundexSya - mCnt);
+				string t_checkWd    = s_srcSoundex.Substring(mCnt, t_srcSoundexLen - mCnt);
 				t_charCntLst[mCnt]  = d_matchCnt;
 
 				// 照合する最大文字数
@@ -1169,7 +1168,7 @@ namespace AI
 		/// <returns></returns>
 		private static int GetMatchSpellCount(string s_srcStr, string s_tarStr)
 		{
-			int t_scrtCount = 0;
+			int t_matchCnt = 0;
 			string t_tempStrSrc = s_tarStr;
 
 			/* Step.1 s_srcStrから t_tempStrSrc を差し引き可能な文字列の数を求める。*/
@@ -1185,7 +1184,7 @@ namespace AI
 						if (s_srcStr[n] == t_tempStrSrc[p])
 						{
 							// カウント検知
-							t_scrtCount++;
+							t_matchCnt++;
 
 							// 壊したindex
 							t_newTempStr = "";
@@ -1211,7 +1210,7 @@ namespace AI
 				}
 			}
 
-			return t_scrtCount;
+			return t_matchCnt;
 		}// GetMatchSpellCount
 
 		/// <summary>
