@@ -1040,13 +1040,13 @@ namespace AI
 
 			for (int n = 0; n < t_vcSoundexSntncLst.Count; ++n)
 			{
-				List<int> t_soundexMatchCnt = new List<int>();
+				List<int> t_soundexMatchCntLst = new List<int>();
 
-				List<int> t_soundexLongCnt = new List<int>();
+				List<int> t_soundexLongCntLst = new List<int>();
 
-				List<int> t_spellMatchCnt = new List<int>();
+				List<int> t_spellMatchCntLst = new List<int>();
 
-				List<int> t_spellLongCnt = new List<int>();
+				List<int> t_spellLongCntLst = new List<int>();
 
 				// n番目の返答単語のサウンドexデータと検索文章の各単語の一致数を求める
 				for (int p = 0; p < t_srcSoundexStrLst.Count; ++p)
@@ -1057,11 +1057,11 @@ namespace AI
 					int t_bodySpllCnt = Math.Max(t_srcGenStrLst[p].Length, t_vcGenSntncLst[n].Length);
 					int t_spellMatchCnt1 = GetMatchSpellCount(t_srcGenStrLst[p], t_vcGenSntncLst[n]);
 
-					t_soundexLongCnt.Add(t_bodySndxMaxCnt);
-					t_soundexMatchCnt.Add(t_soundexMatchCnt1);
+					t_soundexLongCntLst.Add(t_bodySndxMaxCnt);
+					t_soundexMatchCntLst.Add(t_soundexMatchCnt1);
 
-					t_spellLongCnt.Add(t_bodySpllCnt);
-					t_spellMatchCnt.Add(t_spellMatchCnt1);
+					t_spellLongCntLst.Add(t_bodySpllCnt);
+					t_spellMatchCntLst.Add(t_spellMatchCnt1);
 
 					Debug.Log("SpeechRecognitionAnalysis.GetHighMatchScore.1.2.for  n: " + n + "  p: " + p + "  soundexMatch: " + t_soundexMatchCnt1 + "  spellMatch: " + t_spellMatchCnt1 +
 							"   t_vcSoundexSntncLst[m][n]: " + t_vcSoundexSntncLst[n] + "  t_srcSoundexStrLst[p]: " + t_srcSoundexStrLst[p]);
@@ -1074,8 +1074,8 @@ namespace AI
 				for (int p = 0; p < t_srcSoundexStrLst.Count; ++p)
 				{
 
-					float t_soundexMtchRte	= (float)t_soundexMatchCnt[p] / (float)t_soundexLongCnt[p];
-					float t_spellMtchRte	= (float)t_spellMatchCnt[p] / (float)t_spellLongCnt[p];
+					float t_soundexMtchRte	= (float)t_soundexMatchCntLst[p] / (float)t_soundexLongCntLst[p];
+					float t_spellMtchRte	= (float)t_spellMatchCntLst[p] / (float)t_spellLongCntLst[p];
 					float t_matchScore		= t_soundexMtchRte * t_spellMtchRte;
 
 					if ( t_matchRateHigh <= t_matchScore )
@@ -1085,15 +1085,15 @@ namespace AI
 					}
 					Debug.Log("SpeechRecognitionAnalysis.GetHighMatchScore.1.2.1.for  n: " + n + "  p: " + p + "  t_highIdx: " + t_highIdx
 								+ "  t_matchScore: " + t_matchScore + "  t_soundMatchRate: " + t_soundexMtchRte + "  t_spellMatchRate: " + t_spellMtchRte
-								+ "  t_matchScore: " + t_matchScore + "  t_soundexMatchCntLst[p]: " + t_soundexMatchCnt[p] + "  t_soundexLongCntLst[p]: " + t_soundexLongCnt[p]
-								+ "  t_spellMatchCntLst[p]: " + t_spellMatchCnt[p] + "  t_spellLongCntLst[p]: " + t_spellLongCnt[p]);
+								+ "  t_matchScore: " + t_matchScore + "  t_soundexMatchCntLst[p]: " + t_soundexMatchCntLst[p] + "  t_soundexLongCntLst[p]: " + t_soundexLongCntLst[p]
+								+ "  t_spellMatchCntLst[p]: " + t_spellMatchCntLst[p] + "  t_spellLongCntLst[p]: " + t_spellLongCntLst[p]);
 				}
 
 				// 最大値を記録
-				t_soundexMatchCntMaxLst.Add(t_soundexMatchCnt[t_highIdx]);
-				t_soundexLongCntMaxLst.Add(t_soundexLongCnt[t_highIdx]);
-				t_spellMatchCntMaxLst.Add(t_spellMatchCnt[t_highIdx]);
-				t_spellLongCntMaxLst.Add(t_spellLongCnt[t_highIdx]);
+				t_soundexMatchCntMaxLst.Add(t_soundexMatchCntLst[t_highIdx]);
+				t_soundexLongCntMaxLst.Add(t_soundexLongCntLst[t_highIdx]);
+				t_spellMatchCntMaxLst.Add(t_spellMatchCntLst[t_highIdx]);
+				t_spellLongCntMaxLst.Add(t_spellLongCntLst[t_highIdx]);
 
 				// 一致率最大値の単語のIndexを記録
 				t_indexlMaxLst.Add(t_highIdx);
