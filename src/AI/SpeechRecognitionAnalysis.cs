@@ -156,7 +156,7 @@ namespace AI
 			// ==========================================
 			// 返答文章群の前処理
 			// ==========================================
-			List<List<string>> t_arrVcGenSntncSltLst = new List<List<string>>();
+			List<List<string>> t_vcSoundexSntncLst = new List<List<string>>();
 
 			// 返答文章群をサウンドエックス化
 			int n;
@@ -177,7 +177,7 @@ namespace AI
 					Debug.Log("SpeechRecognitionAnalysis.SentenceMatchAnalysis.1.1.for  m: " + m + "  n: " + n + "  t_arrVcGenSntncSlit[n]: " + t_arrVcGenSntncSlit[n] + "   t_soundexStr: " + t_soundexStr);
 				}
 				// 文章サウンドエックスリスト
-				t_arrVcGenSntncSltLst.Add(t_arrSoundexSntnc);
+				t_vcSoundexSntncLst.Add(t_arrSoundexSntnc);
 			}
 
 			// =================================================
@@ -188,8 +188,7 @@ namespace AI
 
 			float t_highConfidenceEval = 0f;
 
-			int t_srcSoundexSntncCnt = s_arrVData.Count;
-			for (m = 0; m < t_srcSoundexSntncCnt; m++)
+			for (m = 0; m < s_arrVData.Count; m++)
 			{
 				// 文章ごとに記録
 				t_maxMtchdStrLst.Add("");
@@ -202,15 +201,15 @@ namespace AI
 					for (n = 0; n < t_srcSoundexStrLst.Count; ++n)
 					{
 						// サウンドエックスリスト回し
-						for (p = 0; p < t_arrVcGenSntncSltLst[m].Count; p++)
+						for (p = 0; p < t_vcSoundexSntncLst[m].Count; p++)
 						{
 							// 照合処理
-							if (t_arrVcGenSntncSltLst[m][p].IndexOf(t_srcSoundexStrLst[n]) >= 0)
+							if (t_vcSoundexSntncLst[m][p].IndexOf(t_srcSoundexStrLst[n]) >= 0)
 							{
 								t_maxMtchCntLst[m]++;
 								t_maxMtchdStrLst[m] += n + ",";
 							}
-							Debug.Log("SpeechRecognitionAnalysis.SentenceMatchAnalysis.1.2.for  m: " + m + "  n: " + n + "  p: " + p + "  t_srcSoundexStrLst[n]: " + t_srcSoundexStrLst[n] + "   t_vcSoundexSntncLst[m][p]: " + t_arrVcGenSntncSltLst[m][p] + "  t_srcGeneratedStrLst[n]: " + t_srcGenStrLst[n]);
+							Debug.Log("SpeechRecognitionAnalysis.SentenceMatchAnalysis.1.2.for  m: " + m + "  n: " + n + "  p: " + p + "  t_srcSoundexStrLst[n]: " + t_srcSoundexStrLst[n] + "   t_vcSoundexSntncLst[m][p]: " + t_vcSoundexSntncLst[m][p] + "  t_srcGeneratedStrLst[n]: " + t_srcGenStrLst[n]);
 						}
 					}
 				}
@@ -238,16 +237,16 @@ namespace AI
 		*/
 		private static int CheckSoundexSimilarityCount(string s_srcSoundex, string s_tarSoundex, int s_limitMissCnt = 10, int d_matchCnt = 0)
 		{
-			int t_srcSoundexSya = s_srcSoundex.Length;
-			int[] t_charCntLst = new int[t_srcSoundexSya];
+			int t_srcSoundexLen = s_srcSoundex.Length;
+			int[] t_charCntLst = new int[t_srcSoundexLen];
 			int mCnt = 0;
 			int nCnt = 0;
 			int t_maxCnt = d_matchCnt;
 
-			for (mCnt = 0; mCnt < t_srcSoundexSya; mCnt++)
+			for (mCnt = 0; mCnt < t_srcSoundexLen; mCnt++)
 			{
 				// 照合する文章の文頭語を削除
-				string t_checkWd    = s_srcSoundex.Substring(mCnt, t_srcSoundexSya - mCnt);
+				string t_checkWd    = s_srcSoundex.Substring(mCnt, t_srcSoundexLen - mCnt);
 				t_charCntLst[mCnt]  = d_matchCnt;
 
 				// 照合する最大文字数
@@ -792,7 +791,7 @@ namespace AI
 			float t_defaultBonus = 12 ;
 			if (t_confidenceSum > 0)
 			{
-				t_totalScore = (float)t_scoreTtlSum / t_confidenceSum + t_defaultBonus + t_weakRcgnBonus;
+				t_totalScore = t_scoreTtlSum / t_confidenceSum + t_defaultBonus + t_weakRcgnBonus;
 			}
 
 			t_voicLog.orgnSntnc = s_srcStr;
@@ -1041,13 +1040,13 @@ namespace AI
 
 			for (int n = 0; n < t_vcSoundexSntncLst.Count; ++n)
 			{
-				List<int> t_soundexMatchCnt = new List<int>();
+				List<int> t_soundexMatchCntLst = new List<int>();
 
-				List<int> t_soundexLongCnt = new List<int>();
+				List<int> t_soundexLongCntLst = new List<int>();
 
-				List<int> t_spellMatchCnt = new List<int>();
+				List<int> t_spellMatchCntLst = new List<int>();
 
-				List<int> t_spellLongCnt = new List<int>();
+				List<int> t_spellLongCntLst = new List<int>();
 
 				// n番目の返答単語のサウンドexデータと検索文章の各単語の一致数を求める
 				for (int p = 0; p < t_srcSoundexStrLst.Count; ++p)
@@ -1058,11 +1057,11 @@ namespace AI
 					int t_bodySpllCnt = Math.Max(t_srcGenStrLst[p].Length, t_vcGenSntncLst[n].Length);
 					int t_spellMatchCnt1 = GetMatchSpellCount(t_srcGenStrLst[p], t_vcGenSntncLst[n]);
 
-					t_soundexLongCnt.Add(t_bodySndxMaxCnt);
-					t_soundexMatchCnt.Add(t_soundexMatchCnt1);
+					t_soundexLongCntLst.Add(t_bodySndxMaxCnt);
+					t_soundexMatchCntLst.Add(t_soundexMatchCnt1);
 
-					t_spellLongCnt.Add(t_bodySpllCnt);
-					t_spellMatchCnt.Add(t_spellMatchCnt1);
+					t_spellLongCntLst.Add(t_bodySpllCnt);
+					t_spellMatchCntLst.Add(t_spellMatchCnt1);
 
 					Debug.Log("SpeechRecognitionAnalysis.GetHighMatchScore.1.2.for  n: " + n + "  p: " + p + "  soundexMatch: " + t_soundexMatchCnt1 + "  spellMatch: " + t_spellMatchCnt1 +
 							"   t_vcSoundexSntncLst[m][n]: " + t_vcSoundexSntncLst[n] + "  t_srcSoundexStrLst[p]: " + t_srcSoundexStrLst[p]);
@@ -1075,9 +1074,9 @@ namespace AI
 				for (int p = 0; p < t_srcSoundexStrLst.Count; ++p)
 				{
 
-					float t_soundexMtchRte	= (float)t_soundexMatchCnt[p] / (float)t_soundexLongCnt[p];
-					float t_spellMtchRte	= (float)t_spellMatchCnt[p] / (float)t_spellLongCnt[p];
-					float t_matchScore		= (float)(t_soundexMtchRte * t_spellMtchRte);
+					float t_soundexMtchRte	= (float)t_soundexMatchCntLst[p] / (float)t_soundexLongCntLst[p];
+					float t_spellMtchRte	= (float)t_spellMatchCntLst[p] / (float)t_spellLongCntLst[p];
+					float t_matchScore		= t_soundexMtchRte * t_spellMtchRte;
 
 					if ( t_matchRateHigh <= t_matchScore )
 					{
@@ -1086,15 +1085,15 @@ namespace AI
 					}
 					Debug.Log("SpeechRecognitionAnalysis.GetHighMatchScore.1.2.1.for  n: " + n + "  p: " + p + "  t_highIdx: " + t_highIdx
 								+ "  t_matchScore: " + t_matchScore + "  t_soundMatchRate: " + t_soundexMtchRte + "  t_spellMatchRate: " + t_spellMtchRte
-								+ "  t_matchScore: " + t_matchScore + "  t_soundexMatchCntLst[p]: " + t_soundexMatchCnt[p] + "  t_soundexLongCntLst[p]: " + t_soundexLongCnt[p]
-								+ "  t_spellMatchCntLst[p]: " + t_spellMatchCnt[p] + "  t_spellLongCntLst[p]: " + t_spellLongCnt[p]);
+								+ "  t_matchScore: " + t_matchScore + "  t_soundexMatchCntLst[p]: " + t_soundexMatchCntLst[p] + "  t_soundexLongCntLst[p]: " + t_soundexLongCntLst[p]
+								+ "  t_spellMatchCntLst[p]: " + t_spellMatchCntLst[p] + "  t_spellLongCntLst[p]: " + t_spellLongCntLst[p]);
 				}
 
 				// 最大値を記録
-				t_soundexMatchCntMaxLst.Add(t_soundexMatchCnt[t_highIdx]);
-				t_soundexLongCntMaxLst.Add(t_soundexLongCnt[t_highIdx]);
-				t_spellMatchCntMaxLst.Add(t_spellMatchCnt[t_highIdx]);
-				t_spellLongCntMaxLst.Add(t_spellLongCnt[t_highIdx]);
+				t_soundexMatchCntMaxLst.Add(t_soundexMatchCntLst[t_highIdx]);
+				t_soundexLongCntMaxLst.Add(t_soundexLongCntLst[t_highIdx]);
+				t_spellMatchCntMaxLst.Add(t_spellMatchCntLst[t_highIdx]);
+				t_spellLongCntMaxLst.Add(t_spellLongCntLst[t_highIdx]);
 
 				// 一致率最大値の単語のIndexを記録
 				t_indexlMaxLst.Add(t_highIdx);
@@ -1125,7 +1124,7 @@ namespace AI
 			// ============================================
 			int t_wordLongCnt	= Math.Max( t_srcGenStrLst.Count, t_vcGenSntncLst.Count );
 			int t_wordShortCnt	= Math.Min( t_srcGenStrLst.Count, t_vcGenSntncLst.Count );
-			float t_wordCntMatchRate = Math.Min( 1f, (float)( ( t_wordShortCnt + t_psudMacSntnceWeight ) / ( t_wordLongCnt + t_psudSntnceWeight ) ) );
+			float t_wordCntMatchRate = Math.Min( 1f, ( t_wordShortCnt + t_psudMacSntnceWeight ) / ( t_wordLongCnt + t_psudSntnceWeight ) );
 
 			Debug.Log("SpeechRecognitionAnalysis.VoiceMatchAnalysisBySoundex.1.3.for   t_wordCntMatchRate: " + t_wordCntMatchRate 
 			+ "  t_vcGenSntncLst: " + String.Join(" ", t_vcGenSntncLst) 
@@ -1137,15 +1136,15 @@ namespace AI
 			// ============================================
 			// サウンドexでのマッチ率
 			// ============================================
-			float soundexMatchRate = Math.Min( 1f, (float)(soundexMatchAllCnt + t_psudMacSntnceWeight) / (float)(soundexLongAllCnt + t_psudSntnceWeight)+0.2f);
+			float soundexMatchRate = Math.Min( 1f, (soundexMatchAllCnt + t_psudMacSntnceWeight) / (soundexLongAllCnt + t_psudSntnceWeight)+0.2f);
 
 			// ============================================
 			// スペルマッチ率
 			// ============================================
-			float spellMatchRate			= Math.Min( 1f, ( (float)( spellMatchAllCnt + t_psudMacSntnceWeight ) / (float)( spellLongAllCnt + t_psudSntnceWeight ) ) +0.25f );
+			float spellMatchRate			= Math.Min( 1f, ( ( spellMatchAllCnt + t_psudMacSntnceWeight ) / ( spellLongAllCnt + t_psudSntnceWeight ) ) +0.25f );
 
 
-			float t_totalMatchScore		= Math.Min( 100, ( Math.Min( 1, (float)soundexMatchRate ) * Math.Min( 1, (float)spellMatchRate ) / 2 + 0.5f ) * t_wordCntMatchRate * 100 );
+			float t_totalMatchScore		= Math.Min( 100, ( Math.Min( 1, soundexMatchRate ) * Math.Min( 1, spellMatchRate ) / 2 + 0.5f ) * t_wordCntMatchRate * 100 );
 
 			Debug.Log("SpeechRecognitionAnalysis.VoiceMatchAnalysisBySoundex.1.4.1.for  t_ttlHighSoundexMatchCnt: " + soundexMatchAllCnt + "  t_ttlHighSoundexLongCnt: " + soundexLongAllCnt 
 					+ "  t_ttlHighSoundexMatchRate: " + soundexMatchRate );
@@ -1169,7 +1168,7 @@ namespace AI
 		/// <returns></returns>
 		private static int GetMatchSpellCount(string s_srcStr, string s_tarStr)
 		{
-			int t_scrtCount = 0;
+			int t_matchCnt = 0;
 			string t_tempStrSrc = s_tarStr;
 
 			/* Step.1 s_srcStrから t_tempStrSrc を差し引き可能な文字列の数を求める。*/
@@ -1185,7 +1184,7 @@ namespace AI
 						if (s_srcStr[n] == t_tempStrSrc[p])
 						{
 							// カウント検知
-							t_scrtCount++;
+							t_matchCnt++;
 
 							// 壊したindex
 							t_newTempStr = "";
@@ -1211,7 +1210,7 @@ namespace AI
 				}
 			}
 
-			return t_scrtCount;
+			return t_matchCnt;
 		}// GetMatchSpellCount
 
 		/// <summary>
