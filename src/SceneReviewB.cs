@@ -245,7 +245,7 @@ namespace Phonics
                     float recordDuration = 3.0f;
                     // This value is only passed to container.SetData. It is not the denominator
                     // used for the grade, which is maxScore100.
-                    int maxScore = 6;
+                    int maxMoveStep = 6;
 
                     // 리뷰데이터에서 시간정보
                     float totalGamePlayTime = viewParameter.reviewRes.GetPlayTime();
@@ -283,7 +283,7 @@ namespace Phonics
                             }
                         }
                     }
-                    uiReviewMgr.container.SetData(maxScore);
+                    uiReviewMgr.container.SetData(maxMoveStep);
                     // If myMaxHp or enemyMaxHp is zero, these divisions produce NaN or infinity.
                     uiReviewMgr.guage.SetMyEnergy((float)myHp / (float)myMaxHp);
                     uiReviewMgr.guage.SetEnemyEnergy((float)enemyHp / (float)enemyMaxHp);
