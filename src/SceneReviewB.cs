@@ -153,12 +153,12 @@ namespace Phonics
         }
         private IEnumerator PlaySequence(object parameter)
         {
-            // score starts as the number of items left to spawn and drops by one per spawn. Once
+            // remainSpawnCount starts as the number of items left to spawn and drops by one per spawn. Once
             // it reaches zero, no more items spawn and the round ends after the board is cleared.
-            int score = 30;
+            int remainSpawnCount = 30;
             // This is the highest possible total, where every one of the 30 items is scored 100.
             // CalculateGrade divides totalScore by it.
-            float maxScore100 = score * 100.0f;
+            float maxScore100 = remainSpawnCount * 100.0f;
             float totalScore = 0.0f;
             // dirCount counts callbacks that have not come back yet. Every "dirCount++" must be
             // matched by exactly one "dirCount--", or the wait loops that follow never finish.
@@ -374,7 +374,7 @@ namespace Phonics
                                     uiReviewMgr.guage.SetTime((int)remainGamePlayTime);
                                     
                                     
-                                    if (score > 0)
+                                    if (remainSpawnCount > 0)
                                     {
                                         // 타이머
                                         if (spawnTime <= 0)
@@ -388,14 +388,14 @@ namespace Phonics
                                                 // 단어 스폰(랜덤으로 스폰)
                                                 spawnTime = findInfo.spawnIntervalTime;
                                                 // With no questions, the spawn timer still resets
-                                                // but score is never decreased. In that case the
+                                                // but remainSpawnCount is never decreased. In that case the
                                                 // round can only end on time, HP or exit.
                                                 if (questionInfos.Count > 0)
                                                 {
                                                     // The spawn counter is decreased before spawning, so
-                                                    // exactly 30 items (the starting value of score) can
+                                                    // exactly 30 items (the starting value of remainSpawnCount) can
                                                     // appear in one round.
-                                                    score--;
+                                                    remainSpawnCount--;
                                                     var questionInfo = questionInfos[UnityEngine.Random.Range(0, questionInfos.Count)];
                                                     saJa.Attack((Character _character) =>
                                                     {
