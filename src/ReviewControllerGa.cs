@@ -179,7 +179,7 @@ namespace Phonics {
 			// questionCounter was already advanced in setquestions, so counter-1 is the current
 			// word; called before any question, it would index -1.
 			audioClip = parameter.FindAudioClip(questions[questionCounter - 1]);
-			Debug.Log($"ReviewControllerGa.setquestions.1  audioClip:  {audioClip}  subWordReses[0]:  {parameter.subWordReses[0].GetQuizWord()}");
+			Debug.Log($"ReviewControllerGa.saycorrect.1  audioClip:  {audioClip}  subWordReses[0]:  {parameter.subWordReses[0].GetQuizWord()}");
 			if (audioClip != null)
 			{
 				sceneReviewA.audioMgr.PlayVoice(audioClip, 1.0f);

@@ -24,15 +24,15 @@ namespace Phonics.Tests
                     var screen = Run("screen");
                     var word = Regex.Match(screen, "correcttext  \"(\\w+)\"").Groups[1].Value;
                     var card = Regex.Matches(screen, "(\\S+/word)  \"(\\w+)\"").First(m => (m.Groups[2].Value == word) == right).Groups[1].Value;
-                    return Run($"click {card} cliked {card}\nwaitfor ReviewControllerGa.setquestions.1 5\nwait 1.2");
+                    return Run($"click {card} cliked {card}\nwaitfor ReviewControllerGa.saycorrect.1 5\nwait 1.2");
                 }
-                Run(Enter("RV_U01_A") + "waitfor ReviewControllerGa.setquestions.1 10\nwait 1.2");
+                Run(Enter("RV_U01_A") + "waitfor ReviewControllerGa.saycorrect.1 10\nwait 1.2");
                 Assert.Contains("clip: correctclip", Tap(true));
                 Assert.Contains("ComboEffecter.comboEff.0  combo: 2", Tap(true));
                 Assert.Contains("clip: worngclip", Tap(false));
                 Assert.DoesNotContain("comboCount", Run("screen"));
                 Assert.DoesNotContain("combo:", Tap(true));
-                Assert.Contains("setquestions.1", Run("waitfor clip: worngclip 40\nwaitfor ReviewControllerGa.setquestions.1 2"));
+                Assert.Contains("saycorrect.1", Run("waitfor clip: worngclip 40\nwaitfor ReviewControllerGa.saycorrect.1 2"));
                 var result = Run("waitfor name: result 30\nscreen");
                 Assert.Contains("result/grade  \"...\"", result);
                 Assert.DoesNotContain("Exception", result);
