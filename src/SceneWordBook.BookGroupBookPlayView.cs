@@ -12,9 +12,9 @@ namespace Phonics
 		/// unloads everything, and reports the final status through onResult. Handlers end the wait
 		/// by setting the shared status field.
 		/// </summary>
-		IEnumerator SceneWordBook_BookGroupBookPlayView(DataMgr.BookGroup_BookPlayViewParameter parameter, string scoreKey, DataMgr.ScoreInfo scoreInfo, System.Action<Status> onResult)
+		IEnumerator Sequence_BookGroupBookPlayView(DataMgr.BookGroup_BookPlayViewParameter parameter, string scoreKey, DataMgr.ScoreInfo scoreInfo, System.Action<Status> onResult)
 		{
-			Debug.Log("SceneWordBook.SceneWordBook_BookGroupBookPlayView.0  parameter: " + parameter?.ToString() + "  GetRepeatCount: " + scoreInfo.GetRepeatCount());
+			Debug.Log("SceneWordBook.Sequence_BookGroupBookPlayView.0  parameter: " + parameter?.ToString() + "  GetRepeatCount: " + scoreInfo.GetRepeatCount());
 
 			MentResData mentRes = App.Inst.tableMgr.Find<MentResDataTable>().Find();
 
@@ -218,7 +218,7 @@ namespace Phonics
 			uiMgr.topMenu.onClick = _click =>
 			{
 				AudioController.Play("acti_click");
-				Debug.Log("SceneWordBook.SceneWordBook_BookGroupBookPlayView.uiMgr.topMenu.onClick  _click: " + _click.ToString()
+				Debug.Log("SceneWordBook.Sequence_BookGroupBookPlayView.uiMgr.topMenu.onClick  _click: " + _click.ToString()
 					+ "  uiMgr.recordSound.recordSoundBtn.isOn: " + uiMgr.recordSound.recordSoundBtn.isOn.ToString());
 
 				switch (_click)
@@ -227,7 +227,7 @@ namespace Phonics
 						// Leaving the scene or opening the menu is ignored while recording is on.
 						if (uiMgr.recordSound.recordSoundBtn.isOn == false)
 						{
-							Debug.Log("SceneWordBook.SceneWordBook_BookGroupBookPlayView.uiMgr.topMenu.onClick  Status.FINISH_GO_TO_LOBBY");
+							Debug.Log("SceneWordBook.Sequence_BookGroupBookPlayView.uiMgr.topMenu.onClick  Status.FINISH_GO_TO_LOBBY");
 
 							status = Status.FINISH_GO_TO_LOBBY;
 						}
@@ -236,7 +236,7 @@ namespace Phonics
 					case UIWordBookTopMenu.Click.CURRICULUM:
 						if (uiMgr.recordSound.recordSoundBtn.isOn == false)
 						{
-							Debug.Log("SceneWordBook.SceneWordBook_BookGroupBookPlayView.uiMgr.topMenu.onClick  Status.FINISH_GO_TO_LOBBY_CURRICULUM");
+							Debug.Log("SceneWordBook.Sequence_BookGroupBookPlayView.uiMgr.topMenu.onClick  Status.FINISH_GO_TO_LOBBY_CURRICULUM");
 
 							status = Status.FINISH_GO_TO_LOBBY_CURRICULUM;
 						}
@@ -245,7 +245,7 @@ namespace Phonics
 					case UIWordBookTopMenu.Click.MENU:
 						if (uiMgr.recordSound.recordSoundBtn.isOn == false)
 						{
-							Debug.Log("SceneWordBook.SceneWordBook_BookGroupBookPlayView.uiMgr.topMenu.onClick  Status.MENU");
+							Debug.Log("SceneWordBook.Sequence_BookGroupBookPlayView.uiMgr.topMenu.onClick  Status.MENU");
 
 							App.Inst.uiCommonMgr.menuMain.Show(() => { });
 						}
@@ -299,7 +299,7 @@ namespace Phonics
 					switch (_click)
 					{
 						case UIWordBookBookPlay.Click.PLAY_SENTENCE:
-							Debug.Log("SceneWordBook.SceneWordBook_BookGroupBookPlayView.1  _letter: " + _letter);
+							Debug.Log("SceneWordBook.Sequence_BookGroupBookPlayView.1  _letter: " + _letter);
 
 							// For PLAY_SENTENCE, _letter carries the item index as text. int.Parse
 							// throws if it is not an integer.

@@ -291,7 +291,7 @@ namespace Phonics
                         _scoreInfo.SetRepeatCount(0);
                         _scoreInfo.ResetEvaluateScore();
                         _resultSceneStatusParameter = (object)_scoreInfoKey;
-                        yield return StartCoroutine(SceneWordBook_BookGroupBookPlayView(bookGroup_bookPlayViewParameter, _scoreInfoKey, _scoreInfo, (SceneBase.Status _result) =>
+                        yield return StartCoroutine(Sequence_BookGroupBookPlayView(bookGroup_bookPlayViewParameter, _scoreInfoKey, _scoreInfo, (SceneBase.Status _result) =>
                            {
                                _resultSceneStatus = _result;
                            }));

@@ -96,7 +96,7 @@ namespace Phonics
             Debug.Log("UIWordBookBookPlay.OnLetterItemClick.0  letterItem: " + letterItem);
             // Periods are stripped from both ends, so a word such as "cat." is reported as "cat".
             char[] trimChars = new char[] { '.'};
-            Debug.Log("SceneWordBook.SceneWordBook_BookGroupBookPlayView.0  _letterItem: " + letterItem + "  letter: " + letterItem.GetLetter());
+            Debug.Log("SceneWordBook.Sequence_BookGroupBookPlayView.0  _letterItem: " + letterItem + "  letter: " + letterItem.GetLetter());
             string letter = letterItem.GetLetter().Trim(trimChars);
             onClick?.Invoke(Click.PLAY_LETTER, letter);
         }
