@@ -916,7 +916,7 @@ namespace Phonics
                             var resultAnalysis = AI.SpeechRecognitionAnalysis.VoiceMaxMatchAnalysis(recordWord, t_recognizedTxt);
                             score = resultAnalysis.totalScore;
 
-                            Debug.Log("SceneWordBook.Sequence_SubWordStaffRecordView.2.1  recognized  t_recognizedTxt: " + t_recognizedTxt + "  score: " + resultAnalysis.totalScore.ToString() + "  recordWord: " + recordWord + "  t_recognizedTxt: " + t_recognizedTxt);
+                            Debug.Log("SceneWordBook.Sequence_BookStaffRecordView.2.1  recognized  t_recognizedTxt: " + t_recognizedTxt + "  score: " + resultAnalysis.totalScore.ToString() + "  recordWord: " + recordWord + "  t_recognizedTxt: " + t_recognizedTxt);
                         }
 
                         // score stays at -1 when nothing was recorded, and that value is graded

@@ -775,7 +775,7 @@ namespace Phonics
 
                             score = vl.totalScore;
 
-                            Debug.Log("SceneWordBook.Sequence_SubWordStaffRecordView.2.1  recognized  t_recognizedTxt: " + t_recognizedTxt + "  score: " + vl.totalScore + "  recordWord: " + recordWord + "  t_recognizedTxt: " + t_recognizedTxt);
+                            Debug.Log("SceneWordBook.Sequence_MainWordStaffRecordView.2.1  recognized  t_recognizedTxt: " + t_recognizedTxt + "  score: " + vl.totalScore + "  recordWord: " + recordWord + "  t_recognizedTxt: " + t_recognizedTxt);
                         }
 
                         // Plays back the learner's trimmed take before the grade is shown. Clips
@@ -981,7 +981,7 @@ namespace Phonics
                                     {
                                         yield return null;
                                     }
-                                    Debug.Log("SceneWordBook.Sequence_BookStaffRecordView.12.1  reqIsSuccess: " + reqIsSuccess);
+                                    Debug.Log("SceneWordBook.Sequence_MainWordStaffRecordView.12.1  reqIsSuccess: " + reqIsSuccess);
                                 }
                             }
                             // reqIsSuccess now reflects the star save when stars were gained, and
