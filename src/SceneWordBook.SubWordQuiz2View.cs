@@ -114,42 +114,42 @@ namespace Phonics {
 
             // Answer slots 0-3 offer the first missing letter plus wrongWords[0..2]. The correct
             // entry keeps its word index and the wrong ones get -1.
-            List<ShuffleInfo> arrangeCorrectWar1 = new List<ShuffleInfo>();
-            arrangeCorrectWar1.Add(new ShuffleInfo { correctWordIndex = correctWordIndex1, word = correctLetter1 });
+            List<ShuffleInfo> quizWords1 = new List<ShuffleInfo>();
+            quizWords1.Add(new ShuffleInfo { correctWordIndex = correctWordIndex1, word = correctLetter1 });
             for (int i = 0; i < 3; ++i)
-                arrangeCorrectWar1.Add(new ShuffleInfo { correctWordIndex = -1, word = wrongWords[i] });
+                quizWords1.Add(new ShuffleInfo { correctWordIndex = -1, word = wrongWords[i] });
 
-            while (arrangeCorrectWar1.Count > 0) {
-                int randomIndex = UnityEngine.Random.Range(0, arrangeCorrectWar1.Count);
-                ShuffleInfo shuffleInfo = arrangeCorrectWar1[randomIndex];
-                arrangeCorrectWar1.RemoveAt(randomIndex);
-                int arrangeCorrectWar1Count = arrangeCorrectWar1.Count;
+            while (quizWords1.Count > 0) {
+                int randomIndex = UnityEngine.Random.Range(0, quizWords1.Count);
+                ShuffleInfo shuffleInfo = quizWords1[randomIndex];
+                quizWords1.RemoveAt(randomIndex);
+                int slotIndex = quizWords1.Count;
                 // The remaining count after removal is the slot index, so the four shuffled items
                 // land in slots 3, 2, 1, 0 in draw order. Slots beyond answers.Count are skipped
                 // and those letters are never shown.
-                if (arrangeCorrectWar1Count < uiMgr.quiz2.progress.answers.Count) {
-                    uiMgr.quiz2.progress.answers[arrangeCorrectWar1Count].gameObject.SetActive(true);
-                    uiMgr.quiz2.progress.answers[arrangeCorrectWar1Count].SetAnswerInfo(shuffleInfo.word, shuffleInfo.correctWordIndex);
+                if (slotIndex < uiMgr.quiz2.progress.answers.Count) {
+                    uiMgr.quiz2.progress.answers[slotIndex].gameObject.SetActive(true);
+                    uiMgr.quiz2.progress.answers[slotIndex].SetAnswerInfo(shuffleInfo.word, shuffleInfo.correctWordIndex);
                 }
             }
 
             // Answer slots 4-7 offer the second missing letter plus wrongWords[3..5], so
             // wrongWords must hold at least six entries or indexing throws.
-            List<ShuffleInfo> arrangeCorrectWar2 = new List<ShuffleInfo>();
-            arrangeCorrectWar2.Add(new ShuffleInfo { correctWordIndex = correctWordIndex2, word = correctLetter2 });
+            List<ShuffleInfo> quizWords2 = new List<ShuffleInfo>();
+            quizWords2.Add(new ShuffleInfo { correctWordIndex = correctWordIndex2, word = correctLetter2 });
             for (int i = 3; i < 6; ++i)
-                arrangeCorrectWar2.Add(new ShuffleInfo { correctWordIndex = -1, word = wrongWords[i] });
+                quizWords2.Add(new ShuffleInfo { correctWordIndex = -1, word = wrongWords[i] });
 
-            while (arrangeCorrectWar2.Count > 0) {
-                int randomIndex = UnityEngine.Random.Range(0, arrangeCorrectWar2.Count);
-                ShuffleInfo shuffleInfo = arrangeCorrectWar2[randomIndex];
-                arrangeCorrectWar2.RemoveAt(randomIndex);
+            while (quizWords2.Count > 0) {
+                int randomIndex = UnityEngine.Random.Range(0, quizWords2.Count);
+                ShuffleInfo shuffleInfo = quizWords2[randomIndex];
+                quizWords2.RemoveAt(randomIndex);
                 // The second group is offset by 4, so it fills slots 7, 6, 5, 4. This needs at
                 // least eight answer slots for every letter to appear.
-                int arrangeCorrectWar2Count = 4 + arrangeCorrectWar2.Count;
-                if (arrangeCorrectWar2Count < uiMgr.quiz2.progress.answers.Count) {
-                    uiMgr.quiz2.progress.answers[arrangeCorrectWar2Count].gameObject.SetActive(true);
-                    uiMgr.quiz2.progress.answers[arrangeCorrectWar2Count].SetAnswerInfo(shuffleInfo.word, shuffleInfo.correctWordIndex);
+                int slotIndex = 4 + quizWords2.Count;
+                if (slotIndex < uiMgr.quiz2.progress.answers.Count) {
+                    uiMgr.quiz2.progress.answers[slotIndex].gameObject.SetActive(true);
+                    uiMgr.quiz2.progress.answers[slotIndex].SetAnswerInfo(shuffleInfo.word, shuffleInfo.correctWordIndex);
                 }
             }
 
