@@ -546,17 +546,16 @@ namespace Phonics
                                             // index can be correct. Even then, its centre
                                             // position must also lie inside that mark's world
                                             // rectangle; otherwise the drop is wrong.
-                                            System.Predicate<UIWordBookQuizQuestion.QuestionMarkInfo> chx = x => (answerIndex == x.index);
-                                            UIWordBookQuizQuestion.QuestionMarkInfo questionMarkInfo = uiMgr.quiz1.progress.question.GetQuestionMarks().Find(chx);
+                                            UIWordBookQuizQuestion.QuestionMarkInfo questionMarkInfo = uiMgr.quiz1.progress.question.GetQuestionMarks().Find(x => (answerIndex == x.index));
                                             if (questionMarkInfo != null)
                                             {
-                                                questionMarkInfo.questionMark.GetWorldRegion(out Vector3 item1, out Vector3 item2);
+                                                questionMarkInfo.questionMark.GetWorldRegion(out Vector3 minUI, out Vector3 maxUI);
                                                 Vector3 answerPos = _answer.GetRectTransform().position;
-                                                // item1 is treated as the lower-left corner and
-                                                // item2 as the upper-right. The test is inclusive on
+                                                // minUI is treated as the lower-left corner and
+                                                // maxUI as the upper-right. The test is inclusive on
                                                 // both edges.
-                                                if ((item1.x <= answerPos.x && answerPos.x <= item2.x) &&
-                                                    (item1.y <= answerPos.y && answerPos.y <= item2.y))
+                                                if ((minUI.x <= answerPos.x && answerPos.x <= maxUI.x) &&
+                                                    (minUI.y <= answerPos.y && answerPos.y <= maxUI.y))
                                                 {
                                                     correctAnswer = _answer;
                                                     wrongAnswer = null;
