@@ -126,7 +126,7 @@ namespace Phonics
                         _scoreInfo.ResetEvaluateScore();
                         // The key is kept as the result parameter. It is passed on only when the
                         // activity ends with FINISH_GO_TO_LOBBY_CURRICULUM.
-                        _resultSceneStatusParameter = (object)_scoreInfoKey;
+                        _resultSceneStatusParameter = _scoreInfoKey;
                         yield return StartCoroutine(Sequence_MainWordEightCut(eightCutViewParameter, _scoreInfoKey, _scoreInfo, (SceneBase.Status _result) =>
                         {
                             _resultSceneStatus = _result;
@@ -139,7 +139,7 @@ namespace Phonics
                         DataMgr.ScoreInfo _scoreInfo = App.Inst.dataMgr.GetScoreInfo(_scoreInfoKey).Clone();
                         _scoreInfo.SetRepeatCount(0);
                         _scoreInfo.ResetEvaluateScore();
-                        _resultSceneStatusParameter = (object)_scoreInfoKey;
+                        _resultSceneStatusParameter = _scoreInfoKey;
                         yield return StartCoroutine(Sequence_MainWordStaffPlayView(staffPlayViewParameter, _scoreInfoKey, _scoreInfo, (SceneBase.Status _result) =>
                         {
                             _resultSceneStatus = _result;
@@ -152,7 +152,7 @@ namespace Phonics
                         DataMgr.ScoreInfo _scoreInfo = App.Inst.dataMgr.GetScoreInfo(_scoreInfoKey).Clone();
                         _scoreInfo.SetRepeatCount(0);
                         _scoreInfo.ResetEvaluateScore();
-                        _resultSceneStatusParameter = (object)_scoreInfoKey;
+                        _resultSceneStatusParameter = _scoreInfoKey;
                         yield return StartCoroutine(Sequence_MainWordStaffRecordView(staffRecordViewParameter, _scoreInfoKey, _scoreInfo, (SceneBase.Status _result) =>
                         {
                             _resultSceneStatus = _result;
@@ -165,7 +165,7 @@ namespace Phonics
                         DataMgr.ScoreInfo _scoreInfo = App.Inst.dataMgr.GetScoreInfo(_scoreInfoKey).Clone();
                         _scoreInfo.SetRepeatCount(0);
                         _scoreInfo.ResetEvaluateScore();
-                        _resultSceneStatusParameter = (object)_scoreInfoKey;
+                        _resultSceneStatusParameter = _scoreInfoKey;
                         yield return StartCoroutine(Sequence_MainWordVowelPlayView(vowelPlayViewParameter, _scoreInfoKey, _scoreInfo, (SceneBase.Status _result) =>
                         {
                             _resultSceneStatus = _result;
@@ -180,7 +180,7 @@ namespace Phonics
                         _scoreInfo.ResetEvaluateScore();
                         Debug.Log("SceneWordBook.PlaySequence.0.SW_ECV  scoreInfo: " + _scoreInfo);
                         Debug.Log("SceneWordBook.PlaySequence.0.1.SW_ECV  scoreInfo  score" + _scoreInfo._evaluateScore + "  repeat cnt: " + _scoreInfo._repeatCount);
-                        _resultSceneStatusParameter = (object)_scoreInfoKey;
+                        _resultSceneStatusParameter = _scoreInfoKey;
                         yield return StartCoroutine(Sequence_SubWordEightCut(eightCutViewParameter, _scoreInfoKey, _scoreInfo, (SceneBase.Status _result) =>
                         {
                             _resultSceneStatus = _result;
@@ -193,7 +193,7 @@ namespace Phonics
                         DataMgr.ScoreInfo _scoreInfo = App.Inst.dataMgr.GetScoreInfo(_scoreInfoKey).Clone();
                         _scoreInfo.SetRepeatCount(0);
                         _scoreInfo.ResetEvaluateScore();
-                        _resultSceneStatusParameter = (object)_scoreInfoKey;
+                        _resultSceneStatusParameter = _scoreInfoKey;
                         yield return StartCoroutine(Sequence_SubWordStaffPlayView(staffPlayViewParameter, _scoreInfoKey, _scoreInfo, (SceneBase.Status _result) =>
                         {
                             _resultSceneStatus = _result;
@@ -207,7 +207,7 @@ namespace Phonics
                         DataMgr.ScoreInfo _scoreInfo = App.Inst.dataMgr.GetScoreInfo(_scoreInfoKey).Clone();
                         _scoreInfo.SetRepeatCount(0);
                         _scoreInfo.ResetEvaluateScore();
-                        _resultSceneStatusParameter = (object)_scoreInfoKey;
+                        _resultSceneStatusParameter = _scoreInfoKey;
                         Debug.Log("SceneWordBook.PlaySequence.1  parameter: " + parameter + "  GetRepeatCount: " + _scoreInfo.GetRepeatCount());
                         yield return StartCoroutine(Sequence_SubWordStaffRecordView(staffRecordViewParameter, _scoreInfoKey, _scoreInfo, (SceneBase.Status _result) =>
                         {
@@ -222,7 +222,7 @@ namespace Phonics
                         Debug.Log("SceneWordBook.PlaySequence.SubWord_Quiz1ViewParameter.1  GetMaxRepeatCount: " + _scoreInfo.GetMaxRepeatCount());
                         _scoreInfo.SetRepeatCount(0);
                         _scoreInfo.ResetEvaluateScore();
-                        _resultSceneStatusParameter = (object)_scoreInfoKey;
+                        _resultSceneStatusParameter = _scoreInfoKey;
                         yield return StartCoroutine(Sequence_SubWordQuiz1View(quiz1ViewParameter, _scoreInfoKey, _scoreInfo, (SceneBase.Status _result) =>
                         {
                             _resultSceneStatus = _result;
@@ -235,7 +235,7 @@ namespace Phonics
                         DataMgr.ScoreInfo _scoreInfo = App.Inst.dataMgr.GetScoreInfo(_scoreInfoKey).Clone();
                         _scoreInfo.SetRepeatCount(0);
                         _scoreInfo.ResetEvaluateScore();
-                        _resultSceneStatusParameter = (object)_scoreInfoKey;
+                        _resultSceneStatusParameter = _scoreInfoKey;
                         yield return StartCoroutine(Sequence_SubWordQuiz2View(quiz2ViewParameter, _scoreInfoKey, _scoreInfo, (SceneBase.Status _result) =>
                         {
                             _resultSceneStatus = _result;
@@ -248,7 +248,7 @@ namespace Phonics
                         DataMgr.ScoreInfo _scoreInfo = App.Inst.dataMgr.GetScoreInfo(_scoreInfoKey).Clone();
                         _scoreInfo.SetRepeatCount(0);
                         _scoreInfo.ResetEvaluateScore();
-                        _resultSceneStatusParameter = (object)_scoreInfoKey;
+                        _resultSceneStatusParameter = _scoreInfoKey;
                         yield return StartCoroutine(Sequence_SubWordSubWordView(subWordViewParameter, _scoreInfoKey, _scoreInfo, (SceneBase.Status _result) =>
                         {
                             _resultSceneStatus = _result;
@@ -263,7 +263,7 @@ namespace Phonics
                         DataMgr.ScoreInfo _scoreInfo = App.Inst.dataMgr.GetScoreInfo(_scoreInfoKey).Clone();
                         _scoreInfo.SetRepeatCount(0);
                         _scoreInfo.ResetEvaluateScore();
-                        _resultSceneStatusParameter = (object)_scoreInfoKey;
+                        _resultSceneStatusParameter = _scoreInfoKey;
                         yield return StartCoroutine(Sequence_BookStaffPlayView(staffPlayViewParameter, _scoreInfoKey, _scoreInfo, (SceneBase.Status _result) =>
                         {
                             _resultSceneStatus = _result;
@@ -276,7 +276,7 @@ namespace Phonics
                         DataMgr.ScoreInfo _scoreInfo = App.Inst.dataMgr.GetScoreInfo(_scoreInfoKey).Clone();
                         _scoreInfo.SetRepeatCount(0);
                         _scoreInfo.ResetEvaluateScore();
-                        _resultSceneStatusParameter = (object)_scoreInfoKey;
+                        _resultSceneStatusParameter = _scoreInfoKey;
                         yield return StartCoroutine(Sequence_BookStaffRecordView(staffRecordViewParameter, _scoreInfoKey, _scoreInfo, (SceneBase.Status _result) =>
                         {
                             _resultSceneStatus = _result;
@@ -290,7 +290,7 @@ namespace Phonics
                         DataMgr.ScoreInfo _scoreInfo = App.Inst.dataMgr.GetScoreInfo(_scoreInfoKey).Clone();
                         _scoreInfo.SetRepeatCount(0);
                         _scoreInfo.ResetEvaluateScore();
-                        _resultSceneStatusParameter = (object)_scoreInfoKey;
+                        _resultSceneStatusParameter = _scoreInfoKey;
                         yield return StartCoroutine(Sequence_BookGroupBookPlayView(bookGroup_bookPlayViewParameter, _scoreInfoKey, _scoreInfo, (SceneBase.Status _result) =>
                            {
                                _resultSceneStatus = _result;
