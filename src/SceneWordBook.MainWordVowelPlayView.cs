@@ -388,16 +388,15 @@ namespace Phonics
                   this.uiMgr.vowelPlay.alphabetRight.Show((Action) (() => --dirCount));
                   while (dirCount != 0)
                     yield return (object) null;
-                  // The names are swapped: curTime1 is the total duration and maxTime1 is elapsed
-                  // time. Using <= lets the last frame evaluate the curves at or past 1, and the
-                  // lines after the loop snap the letter exactly to the target.
-                  float curTime1 = this.uiMgr.vowelPlay.movingShowTime;
-                  float maxTime1 = 0.0f;
-                  while ((double) maxTime1 <= (double) curTime1)
+                  // Using <= lets the last frame evaluate the curves at or past 1, and the lines
+                  // after the loop snap the letter exactly to the target.
+                  float maxTime1 = this.uiMgr.vowelPlay.movingShowTime;
+                  float curTime1 = 0.0f;
+                  while ((double) curTime1 <= (double) maxTime1)
                   {
-                    this.uiMgr.vowelPlay.alphabetRight.transform.position = Vector3.Lerp(anchorAlphabet.position, this.uiMgr.vowelPlay.anchorTarget.transform.position, this.uiMgr.vowelPlay.alphabetMoveCurve.Evaluate(maxTime1 / curTime1));
-                    this.uiMgr.vowelPlay.alphabetRight.transform.localScale = Vector3.Lerp(anchorAlphabet.localScale, this.uiMgr.vowelPlay.anchorTarget.transform.localScale, this.uiMgr.vowelPlay.alphabetScaleCurve.Evaluate(maxTime1 / curTime1));
-                    maxTime1 += Time.deltaTime;
+                    this.uiMgr.vowelPlay.alphabetRight.transform.position = Vector3.Lerp(anchorAlphabet.position, this.uiMgr.vowelPlay.anchorTarget.transform.position, this.uiMgr.vowelPlay.alphabetMoveCurve.Evaluate(curTime1 / maxTime1));
+                    this.uiMgr.vowelPlay.alphabetRight.transform.localScale = Vector3.Lerp(anchorAlphabet.localScale, this.uiMgr.vowelPlay.anchorTarget.transform.localScale, this.uiMgr.vowelPlay.alphabetScaleCurve.Evaluate(curTime1 / maxTime1));
+                    curTime1 += Time.deltaTime;
                     yield return (object) null;
                   }
                   this.uiMgr.vowelPlay.alphabetRight.transform.position = this.uiMgr.vowelPlay.anchorTarget.transform.position;
@@ -421,13 +420,13 @@ namespace Phonics
                     this.audioMgr.StopPlayVoice();
                   }
                   // Same timing as the move in, but from the target back to the letter's anchor.
-                  float curTime2 = this.uiMgr.vowelPlay.movingHideTime;
-                  float maxTime2 = 0.0f;
-                  while ((double) maxTime2 <= (double) curTime2)
+                  float maxTime2 = this.uiMgr.vowelPlay.movingHideTime;
+                  float curTime2 = 0.0f;
+                  while ((double) curTime2 <= (double) maxTime2)
                   {
-                    this.uiMgr.vowelPlay.alphabetRight.transform.position = Vector3.Lerp(this.uiMgr.vowelPlay.anchorTarget.transform.position, anchorAlphabet.position, this.uiMgr.vowelPlay.alphabetMoveCurve.Evaluate(maxTime2 / curTime2));
-                    this.uiMgr.vowelPlay.alphabetRight.transform.localScale = Vector3.Lerp(this.uiMgr.vowelPlay.anchorTarget.transform.localScale, anchorAlphabet.localScale, this.uiMgr.vowelPlay.alphabetScaleCurve.Evaluate(maxTime2 / curTime2));
-                    maxTime2 += Time.deltaTime;
+                    this.uiMgr.vowelPlay.alphabetRight.transform.position = Vector3.Lerp(this.uiMgr.vowelPlay.anchorTarget.transform.position, anchorAlphabet.position, this.uiMgr.vowelPlay.alphabetMoveCurve.Evaluate(curTime2 / maxTime2));
+                    this.uiMgr.vowelPlay.alphabetRight.transform.localScale = Vector3.Lerp(this.uiMgr.vowelPlay.anchorTarget.transform.localScale, anchorAlphabet.localScale, this.uiMgr.vowelPlay.alphabetScaleCurve.Evaluate(curTime2 / maxTime2));
+                    curTime2 += Time.deltaTime;
                     yield return (object) null;
                   }
                   // After moving back, the letter is snapped exactly to its own anchor before its
