@@ -25,7 +25,7 @@ namespace Phonics
       // Load reports success by setting status to FINISH_GO_TO_NEXT, which is reused here only as
       // a success flag and reset to RUN below. A failed load returns FINISH_GO_TO_TITLE straight
       // to the caller without showing or hiding any UI and without calling Unload.
-      yield return this.StartCoroutine(parameter.Load(SceneBase._imageAB, SceneBase._voiceAB, (Action<bool>) (_isSuccess => status = _isSuccess ? SceneBase.Status.FINISH_GO_TO_NEXT : SceneBase.Status.FINISH_GO_TO_TITLE)));
+      yield return this.StartCoroutine(parameter.Load(SceneBase._imageAB, SceneBase._voiceAB, _isSuccess => status = _isSuccess ? SceneBase.Status.FINISH_GO_TO_NEXT : SceneBase.Status.FINISH_GO_TO_TITLE));
       if (status != SceneBase.Status.FINISH_GO_TO_NEXT)
       {
         Action<SceneBase.Status> action = onResult;
@@ -56,22 +56,22 @@ namespace Phonics
         // The nested shows are counted only after the outer show completes, so the outer increment
         // keeps dirCount above zero until they are registered and the wait below cannot finish
         // early.
-        this.uiMgr.vowelPlay.Show((Action) (() =>
+        this.uiMgr.vowelPlay.Show(() =>
         {
           --dirCount;
           this.uiMgr.vowelPlay.effects.Hide();
           ++dirCount;
-          this.uiMgr.vowelPlay.alphabetLeft.Show((Action) (() => --dirCount));
+          this.uiMgr.vowelPlay.alphabetLeft.Show(() => --dirCount);
           ++dirCount;
-          this.uiMgr.vowelPlay.alphabetRight.Hide((Action) (() => --dirCount));
+          this.uiMgr.vowelPlay.alphabetRight.Hide(() => --dirCount);
           foreach (UIWordBookVowelPlayVowelAlphabet alphabet in this.uiMgr.vowelPlay.alphabets)
           {
             ++dirCount;
-            alphabet.Show((Action) (() => --dirCount));
+            alphabet.Show(() => --dirCount);
           }
-        }));
+        });
         while (dirCount != 0)
-          yield return (object) null;
+          yield return null;
         this.uiMgr.topMenu.SetUnitTitleAndCCDisplayName(parameter.unitResData.GetTitle(), parameter.wordCCResData.GetWordDisplayName());
         this.uiMgr.topMenu.SetStarCount(App.Inst.dataMgr.starCount, true, null);
         this.uiMgr.topMenu.SetEnableSetSpeechSpeed(true);
@@ -87,104 +87,104 @@ namespace Phonics
         ++dirCount;
         // The fader is hidden only after the layout and texts are set, so the learner never sees
         // the screen half built.
-        App.Inst.uiCommonMgr.fader.Hide((Action) (() => --dirCount));
+        App.Inst.uiCommonMgr.fader.Hide(() => --dirCount);
         while (dirCount != 0)
-          yield return (object) null;
+          yield return null;
         // Handlers for the shared app menus are set up for this screen and cleared again on exit,
         // because uiCommonMgr is shared with other scenes.
-        App.Inst.uiCommonMgr.menuMain.onClick = (Action<UIMenuMain.Click>) (_click =>
+        App.Inst.uiCommonMgr.menuMain.onClick = _click =>
         {
           AudioController.Play("acti_click");
           switch (_click)
           {
             case UIMenuMain.Click.ABOUT:
-              App.Inst.uiCommonMgr.menuAbout.Show((Action) (() => { }));
+              App.Inst.uiCommonMgr.menuAbout.Show(() => { });
               break;
             case UIMenuMain.Click.VOLUME:
-              App.Inst.uiCommonMgr.menuVolume.Show((Action) (() => { }));
+              App.Inst.uiCommonMgr.menuVolume.Show(() => { });
               break;
             case UIMenuMain.Click.MESSAGE:
-              App.Inst.uiCommonMgr.menuMessage.Show((Action) (() => { }));
+              App.Inst.uiCommonMgr.menuMessage.Show(() => { });
               break;
             case UIMenuMain.Click.LOG_OUT:
               AudioController.Play("haksubeul");
               // The message id passed here is what messageBox.onClick compares against to tell log
               // out from quit.
               App.Inst.uiCommonMgr.messageBox.SetMessage("LOG_OUT", "지금 로그아웃을 하시면\n다시 시작하셔야 합니다.", "로그아웃 하시겠습니까?");
-              App.Inst.uiCommonMgr.messageBox.Show((Action) (() => { }));
+              App.Inst.uiCommonMgr.messageBox.Show(() => { });
               break;
             case UIMenuMain.Click.QUIT:
               App.Inst.uiCommonMgr.messageBox.SetMessage("QUIT", "지금 종료하시면\n다시 시작하셔야 합니다.", "종료하시겠습니까?");
-              App.Inst.uiCommonMgr.messageBox.Show((Action) (() => { }));
+              App.Inst.uiCommonMgr.messageBox.Show(() => { });
               break;
             case UIMenuMain.Click.CLOSE:
-              App.Inst.uiCommonMgr.menuMain.Hide((Action) (() => { }));
+              App.Inst.uiCommonMgr.menuMain.Hide(() => { });
               break;
           }
-        });
-        App.Inst.uiCommonMgr.menuAbout.onClick = (Action<UIMenuAbout.Click>) (_click =>
+        };
+        App.Inst.uiCommonMgr.menuAbout.onClick = _click =>
         {
           AudioController.Play("acti_click");
           switch (_click)
           {
             case UIMenuAbout.Click.BACK:
-              App.Inst.uiCommonMgr.menuAbout.Hide((Action) (() => { }));
+              App.Inst.uiCommonMgr.menuAbout.Hide(() => { });
               break;
             case UIMenuAbout.Click.CLOSE:
-              App.Inst.uiCommonMgr.menuMain.Hide((Action) (() => { }));
-              App.Inst.uiCommonMgr.menuAbout.Hide((Action) (() => { }));
+              App.Inst.uiCommonMgr.menuMain.Hide(() => { });
+              App.Inst.uiCommonMgr.menuAbout.Hide(() => { });
               break;
           }
-        });
-        App.Inst.uiCommonMgr.menuVolume.onClick = (Action<UIMenuVolume.Click>) (_click =>
+        };
+        App.Inst.uiCommonMgr.menuVolume.onClick = _click =>
         {
           AudioController.Play("acti_click");
           switch (_click)
           {
             case UIMenuVolume.Click.BACK:
-              App.Inst.uiCommonMgr.menuVolume.Hide((Action) (() => { }));
+              App.Inst.uiCommonMgr.menuVolume.Hide(() => { });
               break;
             case UIMenuVolume.Click.CLOSE:
-              App.Inst.uiCommonMgr.menuMain.Hide((Action) (() => { }));
-              App.Inst.uiCommonMgr.menuVolume.Hide((Action) (() => { }));
+              App.Inst.uiCommonMgr.menuMain.Hide(() => { });
+              App.Inst.uiCommonMgr.menuVolume.Hide(() => { });
               break;
           }
-        });
-        App.Inst.uiCommonMgr.menuVolume.onVolume = (Action<float>) (_volume => { });
-        App.Inst.uiCommonMgr.menuMessage.onClick = (Action<UIMenuMessage.Click, UIMenuMessageItem>) ((_click, _item) =>
+        };
+        App.Inst.uiCommonMgr.menuVolume.onVolume = _volume => { };
+        App.Inst.uiCommonMgr.menuMessage.onClick = (_click, _item) =>
         {
           AudioController.Play("acti_click");
           switch (_click)
           {
             case UIMenuMessage.Click.BACK:
-              App.Inst.uiCommonMgr.menuMessage.Hide((Action) (() => { }));
+              App.Inst.uiCommonMgr.menuMessage.Hide(() => { });
               break;
             case UIMenuMessage.Click.CLOSE:
-              App.Inst.uiCommonMgr.menuMain.Hide((Action) (() => { }));
-              App.Inst.uiCommonMgr.menuMessage.Hide((Action) (() => { }));
+              App.Inst.uiCommonMgr.menuMain.Hide(() => { });
+              App.Inst.uiCommonMgr.menuMessage.Hide(() => { });
               break;
             case UIMenuMessage.Click.DETAIL:
               App.Inst.uiCommonMgr.menuMessageDetail.SetMessage(_item.date, _item.title, _item.detail);
-              App.Inst.uiCommonMgr.menuMessageDetail.Show((Action) (() => { }));
+              App.Inst.uiCommonMgr.menuMessageDetail.Show(() => { });
               break;
           }
-        });
-        App.Inst.uiCommonMgr.menuMessageDetail.onClick = (Action<UIMenuMessageDetail.Click>) (_click =>
+        };
+        App.Inst.uiCommonMgr.menuMessageDetail.onClick = _click =>
         {
           AudioController.Play("acti_click");
           switch (_click)
           {
             case UIMenuMessageDetail.Click.BACK:
-              App.Inst.uiCommonMgr.menuMessageDetail.Hide((Action) (() => { }));
+              App.Inst.uiCommonMgr.menuMessageDetail.Hide(() => { });
               break;
             case UIMenuMessageDetail.Click.CLOSE:
-              App.Inst.uiCommonMgr.menuMain.Hide((Action) (() => { }));
-              App.Inst.uiCommonMgr.menuMessage.Hide((Action) (() => { }));
-              App.Inst.uiCommonMgr.menuMessageDetail.Hide((Action) (() => { }));
+              App.Inst.uiCommonMgr.menuMain.Hide(() => { });
+              App.Inst.uiCommonMgr.menuMessage.Hide(() => { });
+              App.Inst.uiCommonMgr.menuMessageDetail.Hide(() => { });
               break;
           }
-        });
-        App.Inst.uiCommonMgr.messageBox.onClick = (Action<UIMessageBox.Click, string>) ((_msgClick, _id) =>
+        };
+        App.Inst.uiCommonMgr.messageBox.onClick = (_msgClick, _id) =>
         {
           AudioController.Play("acti_click");
           switch (_msgClick)
@@ -195,8 +195,8 @@ namespace Phonics
               // closes the menu and the box.
               if (!string.IsNullOrEmpty(_id) && _id.Equals("LOG_OUT"))
               {
-                App.Inst.uiCommonMgr.menuMain.Hide((Action) (() => { }));
-                App.Inst.uiCommonMgr.messageBox.Hide((Action) (() => status = SceneBase.Status.FINISH_GO_TO_TITLE));
+                App.Inst.uiCommonMgr.menuMain.Hide(() => { });
+                App.Inst.uiCommonMgr.messageBox.Hide(() => status = SceneBase.Status.FINISH_GO_TO_TITLE);
                 break;
               }
               if (!string.IsNullOrEmpty(_id) && _id.Equals("QUIT"))
@@ -204,15 +204,15 @@ namespace Phonics
                 App.Inst.Quit();
                 break;
               }
-              App.Inst.uiCommonMgr.menuMain.Hide((Action) (() => { }));
-              App.Inst.uiCommonMgr.messageBox.Hide((Action) (() => { }));
+              App.Inst.uiCommonMgr.menuMain.Hide(() => { });
+              App.Inst.uiCommonMgr.messageBox.Hide(() => { });
               break;
             case UIMessageBox.Click.NO:
-              App.Inst.uiCommonMgr.messageBox.Hide((Action) (() => { }));
+              App.Inst.uiCommonMgr.messageBox.Hide(() => { });
               break;
           }
-        });
-        this.uiMgr.topMenu.onClick = (Action<UIWordBookTopMenu.Click>) (_click =>
+        };
+        this.uiMgr.topMenu.onClick = _click =>
         {
           AudioController.Play("acti_click");
           switch (_click)
@@ -238,7 +238,7 @@ namespace Phonics
               // playback.
               if (showType == SceneWordBook.ShowType.INVALID)
               {
-                App.Inst.uiCommonMgr.menuMain.Show((Action) (() => { }));
+                App.Inst.uiCommonMgr.menuMain.Show(() => { });
                 break;
               }
               break;
@@ -254,8 +254,8 @@ namespace Phonics
               _speechSpeed = 1.2f;
               break;
           }
-        });
-        this.uiMgr.topMenu.onSpeechSpeedTimer = (Action<UIWordBookTopMenu.SpeechSpeedTimerStatus>) (_speechSpeedTimerStatus =>
+        };
+        this.uiMgr.topMenu.onSpeechSpeedTimer = _speechSpeedTimerStatus =>
         {
           switch (_speechSpeedTimerStatus)
           {
@@ -266,17 +266,17 @@ namespace Phonics
               AudioController.Play("time_tictoc");
               break;
           }
-        });
-        this.uiMgr.playSound.onClick = (Action<UIWordBookPlaySound.Click>) null;
-        this.uiMgr.recordSound.onClick = (Action<UIWordBookRecordSound.Click>) null;
-        this.uiMgr.next.onClick = (Action<UIWordBookNext.Click>) (_click =>
+        };
+        this.uiMgr.playSound.onClick = null;
+        this.uiMgr.recordSound.onClick = null;
+        this.uiMgr.next.onClick = _click =>
         {
           AudioController.Play("acti_click");
           if (_click != UIWordBookNext.Click.NEXT)
             return;
           this.uiMgr.next.nextBtn.isOn = true;
           status = SceneBase.Status.FINISH_GO_TO_NEXT;
-        });
+        };
         this.PlayMents(this.GetMents(parameter, mentRes.mw_vpv_enter_list));
         // Every branch ends with a yield, so when all stars are earned the loop still waits a
         // frame per pass instead of spinning.
@@ -286,10 +286,10 @@ namespace Phonics
           {
             this.uiMgr.progress.SetStarCount(scoreInfo.GetRepeatCount());
             showType = SceneWordBook.ShowType.INVALID;
-            UIWordBookVowelPlayVowelAlphabet selectedVowelAlphabet = (UIWordBookVowelPlayVowelAlphabet) null;
+            UIWordBookVowelPlayVowelAlphabet selectedVowelAlphabet = null;
             // The play and letter handlers are installed only while waiting for a choice and
             // removed right after, so clicks during playback are ignored.
-            this.uiMgr.playSound.onClick = (Action<UIWordBookPlaySound.Click>) (_click =>
+            this.uiMgr.playSound.onClick = _click =>
             {
               AudioController.Play("next");
               switch (_click)
@@ -299,26 +299,26 @@ namespace Phonics
                   showType = SceneWordBook.ShowType.VOWEL_PLAY;
                   break;
               }
-            });
+            };
             foreach (UIWordBookVowelPlayVowelAlphabet alphabet in this.uiMgr.vowelPlay.alphabets)
             {
               // Copies the loop variable so each closure captures its own alphabet.
               UIWordBookVowelPlayVowelAlphabet _vowelAlphabet = alphabet;
-              _vowelAlphabet.onClick = (Action<UIWordBookVowelPlayVowelAlphabet.Click, UIWordBookVowelPlayVowelAlphabet>) ((_click, x) =>
+              _vowelAlphabet.onClick = (_click, x) =>
               {
                 AudioController.Play("acti_click");
                 if (_click != UIWordBookVowelPlayVowelAlphabet.Click.ALPHABET)
                   return;
                 selectedVowelAlphabet = x;
                 showType = SceneWordBook.ShowType.VOWEL_ALPHABET;
-              });
+              };
             }
             // Also leaves when a menu or top-bar handler changes status, so exit works while idle.
             while (showType == SceneWordBook.ShowType.INVALID && status == SceneBase.Status.RUN)
-              yield return (object) null;
+              yield return null;
             foreach (UIWordBookVowelPlayVowelAlphabet alphabet in this.uiMgr.vowelPlay.alphabets)
-              alphabet.onClick = (Action<UIWordBookVowelPlayVowelAlphabet.Click, UIWordBookVowelPlayVowelAlphabet>) null;
-            this.uiMgr.playSound.onClick = (Action<UIWordBookPlaySound.Click>) null;
+              alphabet.onClick = null;
+            this.uiMgr.playSound.onClick = null;
             // With status no longer RUN, continue ends the while loop because its condition is
             // checked again.
             if (status != SceneBase.Status.RUN)
@@ -329,13 +329,13 @@ namespace Phonics
                 ++dirCount;
                 // The intro ment must finish before playback starts; its callback also stops any
                 // other ments still queued.
-                this.PlayMents(this.GetMents(parameter, mentRes.mw_vpv_play_start_list), (Action) (() =>
+                this.PlayMents(this.GetMents(parameter, mentRes.mw_vpv_play_start_list), () =>
                 {
                   this.StopMents();
                   --dirCount;
-                }));
+                });
                 while (dirCount != 0)
-                  yield return (object) null;
+                  yield return null;
                 this.uiMgr.topMenu.PlaySpeechSpeedTimer();
                 this.uiMgr.topMenu.SetEnableSetSpeechSpeed(false);
                 // Cleared before showing so the previous letter does not flash at the target
@@ -347,7 +347,7 @@ namespace Phonics
                 AudioClip audioClip1 = parameter.FindAudioClip("sum");
                 // Without a "sum" clip nothing plays, yet the pass still counts as a VOWEL_PLAY
                 // and earns a star below.
-                if ((UnityEngine.Object) audioClip1 != (UnityEngine.Object) null)
+                if (audioClip1 != null)
                 {
                   this.audioMgr.PlayVoice(audioClip1, this._speechSpeed);
                   this.uiMgr.vowelPlay.effects.Show();
@@ -361,10 +361,10 @@ namespace Phonics
                     this.uiMgr.vowelPlay.alphabetRight.SetAlphabet(alphabet.alphabet);
                     float maxTime = 1f;
                     float curTime = 0f;
-                    while ((double) curTime < (double) maxTime)
+                    while (curTime < maxTime)
                     {
                       curTime += Time.deltaTime * this._speechSpeed;
-                      yield return (object) null;
+                      yield return null;
                     }
                     alphabetIndex = alphabetIndex + 1;
                   }
@@ -374,35 +374,35 @@ namespace Phonics
                 this.uiMgr.vowelPlay.alphabetRight.Hide();
                 break;
               case SceneWordBook.ShowType.VOWEL_ALPHABET:
-                if (!((UnityEngine.Object) selectedVowelAlphabet == (UnityEngine.Object) null))
+                if (!(selectedVowelAlphabet == null))
                 {
                   this.uiMgr.topMenu.PlaySpeechSpeedTimer();
                   this.uiMgr.topMenu.SetEnableSetSpeechSpeed(false);
                   // The anchor is found by matching its GameObject name to the letter text. If no
                   // anchor matches, Find returns null and the position reads below throw.
-                  RectTransform anchorAlphabet = this.uiMgr.vowelPlay.anchorAlphabets.Find((Predicate<RectTransform>) (x => x.gameObject.name.Equals(selectedVowelAlphabet.alphabet)));
+                  RectTransform anchorAlphabet = this.uiMgr.vowelPlay.anchorAlphabets.Find(x => x.gameObject.name.Equals(selectedVowelAlphabet.alphabet));
                   this.uiMgr.vowelPlay.alphabetRight.transform.position = anchorAlphabet.position;
                   this.uiMgr.vowelPlay.alphabetRight.transform.localScale = anchorAlphabet.localScale;
                   this.uiMgr.vowelPlay.alphabetRight.SetAlphabet(selectedVowelAlphabet.alphabet);
                   ++dirCount;
-                  this.uiMgr.vowelPlay.alphabetRight.Show((Action) (() => --dirCount));
+                  this.uiMgr.vowelPlay.alphabetRight.Show(() => --dirCount);
                   while (dirCount != 0)
-                    yield return (object) null;
+                    yield return null;
                   // Using <= lets the last frame evaluate the curves at or past 1, and the lines
                   // after the loop snap the letter exactly to the target.
                   float maxTime1 = this.uiMgr.vowelPlay.movingShowTime;
                   float curTime1 = 0.0f;
-                  while ((double) curTime1 <= (double) maxTime1)
+                  while (curTime1 <= maxTime1)
                   {
                     this.uiMgr.vowelPlay.alphabetRight.transform.position = Vector3.Lerp(anchorAlphabet.position, this.uiMgr.vowelPlay.anchorTarget.transform.position, this.uiMgr.vowelPlay.alphabetMoveCurve.Evaluate(curTime1 / maxTime1));
                     this.uiMgr.vowelPlay.alphabetRight.transform.localScale = Vector3.Lerp(anchorAlphabet.localScale, this.uiMgr.vowelPlay.anchorTarget.transform.localScale, this.uiMgr.vowelPlay.alphabetScaleCurve.Evaluate(curTime1 / maxTime1));
                     curTime1 += Time.deltaTime;
-                    yield return (object) null;
+                    yield return null;
                   }
                   this.uiMgr.vowelPlay.alphabetRight.transform.position = this.uiMgr.vowelPlay.anchorTarget.transform.position;
                   this.uiMgr.vowelPlay.alphabetRight.transform.localScale = this.uiMgr.vowelPlay.anchorTarget.transform.localScale;
                   AudioClip audioClip2 = parameter.FindAudioClip(selectedVowelAlphabet.alphabet);
-                  if ((UnityEngine.Object) audioClip2 != (UnityEngine.Object) null)
+                  if (audioClip2 != null)
                   {
                     this.audioMgr.PlayVoice(audioClip2, this._speechSpeed);
                     this.uiMgr.vowelPlay.effects.Show();
@@ -411,10 +411,10 @@ namespace Phonics
                     // matching the faster playback.
                     float maxVoiceTime = this.audioMgr.voice.clip.length;
                     float curVoiceTime = 0.0f;
-                    while ((double) curVoiceTime < (double) maxVoiceTime)
+                    while (curVoiceTime < maxVoiceTime)
                     {
                       curVoiceTime += Time.deltaTime * this._speechSpeed;
-                      yield return (object) null;
+                      yield return null;
                     }
                     this.uiMgr.vowelPlay.effects.Hide();
                     this.audioMgr.StopPlayVoice();
@@ -422,21 +422,21 @@ namespace Phonics
                   // Same timing as the move in, but from the target back to the letter's anchor.
                   float maxTime2 = this.uiMgr.vowelPlay.movingHideTime;
                   float curTime2 = 0.0f;
-                  while ((double) curTime2 <= (double) maxTime2)
+                  while (curTime2 <= maxTime2)
                   {
                     this.uiMgr.vowelPlay.alphabetRight.transform.position = Vector3.Lerp(this.uiMgr.vowelPlay.anchorTarget.transform.position, anchorAlphabet.position, this.uiMgr.vowelPlay.alphabetMoveCurve.Evaluate(curTime2 / maxTime2));
                     this.uiMgr.vowelPlay.alphabetRight.transform.localScale = Vector3.Lerp(this.uiMgr.vowelPlay.anchorTarget.transform.localScale, anchorAlphabet.localScale, this.uiMgr.vowelPlay.alphabetScaleCurve.Evaluate(curTime2 / maxTime2));
                     curTime2 += Time.deltaTime;
-                    yield return (object) null;
+                    yield return null;
                   }
                   // After moving back, the letter is snapped exactly to its own anchor before its
                   // hide animation.
                   this.uiMgr.vowelPlay.alphabetRight.transform.position = anchorAlphabet.position;
                   this.uiMgr.vowelPlay.alphabetRight.transform.localScale = anchorAlphabet.localScale;
                   ++dirCount;
-                  this.uiMgr.vowelPlay.alphabetRight.Hide((Action) (() => --dirCount));
+                  this.uiMgr.vowelPlay.alphabetRight.Hide(() => --dirCount);
                   while (dirCount != 0)
-                    yield return (object) null;
+                    yield return null;
                   break;
                 }
                 break;
@@ -458,29 +458,29 @@ namespace Phonics
               // The top bar star animation must finish before saving starts.
               App.Inst.dataMgr.SetStarCount(App.Inst.dataMgr.starCount + 1);
               ++dirCount;
-              this.uiMgr.topMenu.SetStarCount(App.Inst.dataMgr.starCount, false, (Action) (() => --dirCount));
+              this.uiMgr.topMenu.SetStarCount(App.Inst.dataMgr.starCount, false, () => --dirCount);
               while (dirCount != 0)
-                yield return (object) null;
+                yield return null;
               bool reqIsSuccess = false;
               ++dirCount;
-              this.StartCoroutine(this.SaveData(scoreKey, scoreInfo, (Action<bool>) (_isSuccess =>
+              this.StartCoroutine(this.SaveData(scoreKey, scoreInfo, _isSuccess =>
               {
                 --dirCount;
                 reqIsSuccess = _isSuccess;
-              })));
+              }));
               while (dirCount != 0)
-                yield return (object) null;
+                yield return null;
               if (reqIsSuccess)
               {
                 reqIsSuccess = false;
                 ++dirCount;
-                this.StartCoroutine(this.SaveStarCount(App.Inst.dataMgr.starCount, (Action<bool>) (_isSuccess =>
+                this.StartCoroutine(this.SaveStarCount(App.Inst.dataMgr.starCount, _isSuccess =>
                 {
                   --dirCount;
                   reqIsSuccess = _isSuccess;
-                })));
+                }));
                 while (dirCount != 0)
-                  yield return (object) null;
+                  yield return null;
                 if (reqIsSuccess)
                 {
                   // Each count gets its own praise ment. At three, the play button is swapped for
@@ -490,27 +490,27 @@ namespace Phonics
                   {
                     case 1:
                       ++dirCount;
-                      this.PlayMents(this.GetMents(parameter, mentRes.mw_vpv_1_star_list), (Action) (() => --dirCount));
+                      this.PlayMents(this.GetMents(parameter, mentRes.mw_vpv_1_star_list), () => --dirCount);
                       while (dirCount != 0)
-                        yield return (object) null;
+                        yield return null;
                       break;
                     case 2:
                       ++dirCount;
-                      this.PlayMents(this.GetMents(parameter, mentRes.mw_vpv_2_star_list), (Action) (() => --dirCount));
+                      this.PlayMents(this.GetMents(parameter, mentRes.mw_vpv_2_star_list), () => --dirCount);
                       while (dirCount != 0)
-                        yield return (object) null;
+                        yield return null;
                       break;
                     case 3:
                       this.uiMgr.playSound.Hide();
                       ++dirCount;
-                      this.uiMgr.next.Show((Action) (() => --dirCount));
+                      this.uiMgr.next.Show(() => --dirCount);
                       while (dirCount != 0)
-                        yield return (object) null;
+                        yield return null;
                       this.uiMgr.next.nextBtn.isOn = false;
                       ++dirCount;
-                      this.PlayMents(this.GetMents(parameter, mentRes.mw_vpv_3_star_list), (Action) (() => --dirCount));
+                      this.PlayMents(this.GetMents(parameter, mentRes.mw_vpv_3_star_list), () => --dirCount);
                       while (dirCount != 0)
-                        yield return (object) null;
+                        yield return null;
                       break;
                   }
                 }
@@ -521,27 +521,27 @@ namespace Phonics
                 status = SceneBase.Status.FINISH_GO_TO_TITLE;
             }
           }
-          yield return (object) null;
+          yield return null;
         }
         // Teardown order: stop ments and clear every handler first so no click can change status
         // during the fade, fade out, hide everything behind the fader, unload assets, then report.
         this.StopMents();
-        this.uiMgr.next.onClick = (Action<UIWordBookNext.Click>) null;
-        this.uiMgr.recordSound.onClick = (Action<UIWordBookRecordSound.Click>) null;
-        this.uiMgr.playSound.onClick = (Action<UIWordBookPlaySound.Click>) null;
-        this.uiMgr.topMenu.onSpeechSpeedTimer = (Action<UIWordBookTopMenu.SpeechSpeedTimerStatus>) null;
-        this.uiMgr.topMenu.onClick = (Action<UIWordBookTopMenu.Click>) null;
-        App.Inst.uiCommonMgr.messageBox.onClick = (Action<UIMessageBox.Click, string>) null;
-        App.Inst.uiCommonMgr.menuMessageDetail.onClick = (Action<UIMenuMessageDetail.Click>) null;
-        App.Inst.uiCommonMgr.menuMessage.onClick = (Action<UIMenuMessage.Click, UIMenuMessageItem>) null;
-        App.Inst.uiCommonMgr.menuVolume.onVolume = (Action<float>) null;
-        App.Inst.uiCommonMgr.menuVolume.onClick = (Action<UIMenuVolume.Click>) null;
-        App.Inst.uiCommonMgr.menuAbout.onClick = (Action<UIMenuAbout.Click>) null;
-        App.Inst.uiCommonMgr.menuMain.onClick = (Action<UIMenuMain.Click>) null;
+        this.uiMgr.next.onClick = null;
+        this.uiMgr.recordSound.onClick = null;
+        this.uiMgr.playSound.onClick = null;
+        this.uiMgr.topMenu.onSpeechSpeedTimer = null;
+        this.uiMgr.topMenu.onClick = null;
+        App.Inst.uiCommonMgr.messageBox.onClick = null;
+        App.Inst.uiCommonMgr.menuMessageDetail.onClick = null;
+        App.Inst.uiCommonMgr.menuMessage.onClick = null;
+        App.Inst.uiCommonMgr.menuVolume.onVolume = null;
+        App.Inst.uiCommonMgr.menuVolume.onClick = null;
+        App.Inst.uiCommonMgr.menuAbout.onClick = null;
+        App.Inst.uiCommonMgr.menuMain.onClick = null;
         ++dirCount;
-        App.Inst.uiCommonMgr.fader.Show((Action) (() => --dirCount));
+        App.Inst.uiCommonMgr.fader.Show(() => --dirCount);
         while (dirCount != 0)
-          yield return (object) null;
+          yield return null;
         this.uiMgr.vowelPlay.effects.Hide();
         this.uiMgr.vowelPlay.alphabetLeft.Hide();
         this.uiMgr.vowelPlay.alphabetRight.Hide();
