@@ -16,8 +16,7 @@ namespace Phonics
         /// </summary>
         private IEnumerator Sequence_MainWordVowelPlayView(DataMgr.MainWord_VowelPlayViewParameter parameter, string scoreKey, DataMgr.ScoreInfo scoreInfo, Action<SceneBase.Status> onResult)
     {
-      string str = "SceneWordBook.Sequence_MainWordVowelPlayView.0  parameter: " + (parameter?.ToString()) + "  GetRepeatCount: " + scoreInfo.GetRepeatCount().ToString();
-      Debug.Log(str);
+      Debug.Log("SceneWordBook.Sequence_MainWordVowelPlayView.0  parameter: " + (parameter?.ToString()) + "  GetRepeatCount: " + scoreInfo.GetRepeatCount().ToString());
       MentResData mentRes = (App.Inst.tableMgr.Find<MentResDataTable>().Find());
       int dirCount = 0;
       SceneBase.Status status = SceneBase.Status.RUN;
@@ -28,9 +27,7 @@ namespace Phonics
       yield return this.StartCoroutine(parameter.Load(SceneBase._imageAB, SceneBase._voiceAB, _isSuccess => status = _isSuccess ? SceneBase.Status.FINISH_GO_TO_NEXT : SceneBase.Status.FINISH_GO_TO_TITLE));
       if (status != SceneBase.Status.FINISH_GO_TO_NEXT)
       {
-        Action<SceneBase.Status> action = onResult;
-        if (action != null)
-          action(status);
+        onResult?.Invoke(status);
       }
       else
       {
@@ -564,9 +561,7 @@ namespace Phonics
         App.Inst.uiCommonMgr.menuMain.Hide();
         parameter.Unload();
         // Reports the status that ended the loop: next, lobby, curriculum or title.
-        Action<SceneBase.Status> action = onResult;
-        if (action != null)
-          action(status);
+        onResult?.Invoke(status);
       }
     }
   }
