@@ -564,5 +564,12 @@ namespace Phonics
         onResult?.Invoke(status);
       }
     }
+
+        private enum ShowType
+        {
+            INVALID,
+            VOWEL_PLAY,
+            VOWEL_ALPHABET
+        }
   }
 }

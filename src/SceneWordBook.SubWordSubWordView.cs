@@ -753,12 +753,5 @@ namespace Phonics
 
             onResult?.Invoke(status);
         }
-
-        private enum ShowType
-        {
-            INVALID,
-            VOWEL_PLAY,
-            VOWEL_ALPHABET
-        }
     }
 }
