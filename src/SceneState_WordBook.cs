@@ -49,8 +49,7 @@ namespace Phonics
             yield return SceneManager.LoadSceneAsync(scenePath, LoadSceneMode.Additive);
 
             //Sceneの読み込みが終わっているはずなので,削除用に参照保持
-            var t_scnBase = GameObject.FindObjectOfType<SceneBase>(true);
-            App.Inst.SetActivatedSceneMgr(t_scnBase);
+            App.Inst.SetActivatedSceneMgr(GameObject.FindObjectOfType<SceneBase>(true));
 
             ++dirCount;
             App.Inst.GetActivatedScene().Load(()=>
