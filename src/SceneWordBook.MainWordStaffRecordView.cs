@@ -783,9 +783,9 @@ namespace Phonics
                         if (recordAudioClip != null)
                         {
                             this.audioMgr.PlayVoice(recordAudioClip, this._speechSpeed);
-                            playStepRatio = (recordAudioClip.length > 1.0f) ? recordAudioClip.length : 1.0f;
+                            var maxTime = (recordAudioClip.length > 1.0f) ? recordAudioClip.length : 1.0f;
                             var curTime = 0.0f;
-                            while (curTime <= playStepRatio)
+                            while (curTime <= maxTime)
                             {
                                 curTime += Time.deltaTime * this._speechSpeed;
                                 yield return null;
@@ -885,14 +885,14 @@ namespace Phonics
                         }
                         // Holds the grade on screen for about one second. The hold ends early if
                         // status changes.
-                        playStepRatio = 1.0f;
-                        while (playStepRatio > 0.0f)
+                        var waitTime = 1.0f;
+                        while (waitTime > 0.0f)
                         {
                             if (status != Status.RUN)
                             {
                                 break;
                             }
-                            playStepRatio -= Time.deltaTime;
+                            waitTime -= Time.deltaTime;
                             yield return null;
                         }
                         this.uiMgr.staffRecord.graph.recordSoundGraph.ClearWaveAudioInfo();
