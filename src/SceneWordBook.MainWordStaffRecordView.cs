@@ -775,7 +775,7 @@ namespace Phonics
 
                             score = vl.totalScore;
 
-                            Debug.Log("SceneWordBook.Sequence_SubWordStaffRecordView.2.1  recognized  t_recognizedTxt: " + t_recognizedTxt + "  score: " + vl.totalScore + "  recordWord: " + recordWord + "  t_recognizedTxt: " + t_recognizedTxt);
+                            Debug.Log("SceneWordBook.Sequence_MainWordStaffRecordView.2.1  recognized  t_recognizedTxt: " + t_recognizedTxt + "  score: " + vl.totalScore + "  recordWord: " + recordWord + "  t_recognizedTxt: " + t_recognizedTxt);
                         }
 
                         // Plays back the learner's trimmed take before the grade is shown. Clips
@@ -783,9 +783,9 @@ namespace Phonics
                         if (recordAudioClip != null)
                         {
                             this.audioMgr.PlayVoice(recordAudioClip, this._speechSpeed);
-                            playStepRatio = (recordAudioClip.length > 1.0f) ? recordAudioClip.length : 1.0f;
+                            var maxTime = (recordAudioClip.length > 1.0f) ? recordAudioClip.length : 1.0f;
                             var curTime = 0.0f;
-                            while (curTime <= playStepRatio)
+                            while (curTime <= maxTime)
                             {
                                 curTime += Time.deltaTime * this._speechSpeed;
                                 yield return null;
@@ -885,14 +885,14 @@ namespace Phonics
                         }
                         // Holds the grade on screen for about one second. The hold ends early if
                         // status changes.
-                        playStepRatio = 1.0f;
-                        while (playStepRatio > 0.0f)
+                        var waitTime = 1.0f;
+                        while (waitTime > 0.0f)
                         {
                             if (status != Status.RUN)
                             {
                                 break;
                             }
-                            playStepRatio -= Time.deltaTime;
+                            waitTime -= Time.deltaTime;
                             yield return null;
                         }
                         this.uiMgr.staffRecord.graph.recordSoundGraph.ClearWaveAudioInfo();
@@ -981,7 +981,7 @@ namespace Phonics
                                     {
                                         yield return null;
                                     }
-                                    Debug.Log("SceneWordBook.Sequence_BookStaffRecordView.12.1  reqIsSuccess: " + reqIsSuccess);
+                                    Debug.Log("SceneWordBook.Sequence_MainWordStaffRecordView.12.1  reqIsSuccess: " + reqIsSuccess);
                                 }
                             }
                             // reqIsSuccess now reflects the star save when stars were gained, and
