@@ -109,7 +109,7 @@ namespace Phonics
                 {
                     // The payload is the row index as a string, matched by reference. Data not
                     // found in the list gives no callback.
-                    onClick?.Invoke(Click.PLAY_SENTENCE, i.ToString() ?? "");
+                    onClick?.Invoke(Click.PLAY_SENTENCE, i.ToString());
                     return;
                 }
             }
