@@ -79,7 +79,7 @@ namespace Phonics
         {
           // A null clip takes 50 flat points per waveFormUnitSizeScale, so the later clips keep
           // the x position they would have.
-          for (int i = 0; i < 50 * waveFormUnitSizeScale; ++i)
+          for (int i = 0; i < AudioWaveAnalyzer.WAVEFORM_UNIT_SIZE * waveFormUnitSizeScale; ++i)
           {
             if(index == 0)
             {

@@ -56,7 +56,7 @@ namespace Phonics
         }
         // Pads with 50 flat points for each missing unit, so a short recording fills the same
         // width as a full one. E.g. 3 of 5 units adds 100 zero points.
-        for (int i = 0; i < 50 * (totalWaveFormUnitCount - curWaveFormUnitCount); ++i)
+        for (int i = 0; i < AudioWaveAnalyzer.WAVEFORM_UNIT_SIZE * (totalWaveFormUnitCount - curWaveFormUnitCount); ++i)
         {
           if(index == 0)
           {
