@@ -51,24 +51,24 @@ namespace Phonics
 
       // A throwaway RectTransform finds the world-space x distance of half the group's width in
       // this parent's scale. It is destroyed right after.
-      var playLetterGO = new GameObject();
-      var playRectTransform = playLetterGO.AddComponent<RectTransform>();
-      playRectTransform.SetParent(this.transform, false);
-      playRectTransform.anchoredPosition = Vector2.zero;
-      var playPosition = playRectTransform.position;
-      playRectTransform.anchoredPosition = new Vector2(sizeDelta * 0.5f, 0);
-      var offsetPosition = playRectTransform.position;
-      DestroyImmediate(playRectTransform.gameObject);
-      UIWordBookStaffRecordStaffLetter playLetter = null;
+      var centerGO = new GameObject();
+      var center = centerGO.AddComponent<RectTransform>();
+      center.SetParent(this.transform, false);
+      center.anchoredPosition = Vector2.zero;
+      var zeroPosition = center.position;
+      center.anchoredPosition = new Vector2(sizeDelta * 0.5f, 0);
+      var offsetPosition = center.position;
+      DestroyImmediate(center.gameObject);
+      UIWordBookStaffRecordStaffLetter firstLetter = null;
       float offset = 0;
       for (int i = 0; i < letterItems.Count; i++)
       {
         UIWordBookStaffRecordStaffLetter letterItem = letterItems[i];
         if (letterItem != null)
         {
-          if (playLetter == null)
+          if (firstLetter == null)
           {
-            playLetter = letterItem;
+            firstLetter = letterItem;
             // The first real letter fixes the offset that moves the group so it starts at the
             // graph letter's x.
             offset = letterItem.GetPosition().x - graphLetterPosition.x;
@@ -77,7 +77,7 @@ namespace Phonics
           // Moves each letter by that offset and half the group width, so the group is centred on
           // the graph letter. E.g. graph x 100, first letter x 130, half width 20 gives a 50
           // shift, and the first letter ends at 80.
-          position.x -= offset + (offsetPosition.x -  playPosition.x);
+          position.x -= offset + (offsetPosition.x -  zeroPosition.x);
           letterItem.SetPosition(position);
         }
       }
