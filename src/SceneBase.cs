@@ -155,7 +155,7 @@ namespace Phonics
         /// </summary>
         protected IEnumerator SaveData(string key, DataMgr.ScoreInfo scoreInfo, System.Action<bool> onFinished)
         {
-            SaveDataRes SaveDataRes = null;
+            SaveDataRes saveDataRes = null;
             App.Inst.networkMgr.SendAPIReq(new SaveDataReq()
             {
                 authKey = App.Inst.dataMgr.authKey,
@@ -164,14 +164,14 @@ namespace Phonics
 
                 onResult = (_req, _res) =>
                 {
-                    SaveDataRes = _res as SaveDataRes;
+                    saveDataRes = _res as SaveDataRes;
                 },
             });
-            while (SaveDataRes == null)
+            while (saveDataRes == null)
             {
                 yield return null;
             }
-            onFinished?.Invoke(SaveDataRes.IsSuccess());
+            onFinished?.Invoke(saveDataRes.IsSuccess());
         }
 
         /////////////หยุด Sequence ที่ print(a) ต่อไว้ เอาไว้ดูว่า timing มันถึงจุดที่ error เด้งออกมารึยัง////////////////
