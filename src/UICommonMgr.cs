@@ -42,12 +42,12 @@ namespace Phonics
             // The first scaler's reference resolution is taken as the design size for all
             // canvases; at least one CanvasScaler must be a child.
             var canvasScalers = GetComponentsInChildren<CanvasScaler>();
-            var screenRatio = canvasScalers[0].referenceResolution.x / canvasScalers[0].referenceResolution.y;
+            var referenceRatio = canvasScalers[0].referenceResolution.x / canvasScalers[0].referenceResolution.y;
             var systemRatio = (float)Display.main.systemWidth / (float)Display.main.systemHeight;
             // 0 matches width when the display is taller than the design ratio, 1 matches height
             // when it is wider. For example, a 1280x720 reference gives 1.78; a 1080x2340 display
             // gives 0.46, so width is matched.
-            var matchValue = screenRatio >= systemRatio ? 0 : 1;
+            var matchValue = referenceRatio >= systemRatio ? 0 : 1;
 
             foreach (var cs in canvasScalers)
                 cs.matchWidthOrHeight = matchValue;
