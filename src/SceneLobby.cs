@@ -192,7 +192,7 @@ namespace Phonics
         {
             StopMent();
             
-            uiLobbyMgr.curriculums.ClearUnits();
+            uiLobbyMgr.curriculums.ClearCurriculumItems();
         }
 
         private IEnumerator LoadSequence(Action onFinished)

@@ -433,7 +433,7 @@ namespace Phonics
         private void DeleteCurriculums()
         {
             StopMents();
-            uiMgr.curriculums.ClearUnits();
+            uiMgr.curriculums.ClearCurriculumItems();
         }
 
         /// <summary>

@@ -33,7 +33,7 @@ namespace Phonics
 		public Action<Click, UILobbyCurriculumItem> onClick { get; set; }
 
 		/// <summary>
-		/// Shown numbers start at 1 and go back to 1 in ClearUnits.
+		/// Shown numbers start at 1 and go back to 1 in ClearCurriculumItems.
 		/// </summary>
 		private int _wordIndex = 1;
 		private int _bookIndex = 1;
@@ -154,14 +154,14 @@ namespace Phonics
 		/// <summary>
 		/// Destroys every item and resets all three counters so the next list starts at 1.
 		/// </summary>
-		public void ClearUnits ()
+		public void ClearCurriculumItems ()
 		{
-			foreach (UILobbyCurriculumItem _unit in _curriculumItems)
+			foreach (UILobbyCurriculumItem _curriculumItem in _curriculumItems)
 			{
-				_unit.Delete();
+				_curriculumItem.Delete();
 				// Clears the handler so a destroyed item cannot call back into this screen.
-				_unit.onClick = null;
-				Destroy(_unit.gameObject);
+				_curriculumItem.onClick = null;
+				Destroy(_curriculumItem.gameObject);
 			}
 
 			_curriculumItems.Clear();
