@@ -319,7 +319,7 @@ namespace Phonics
 
                                     // This replaces any earlier noticeBox handler, so a click only
                                     // closes the failure notice.
-                                    App.Inst.uiCommonMgr.noticeBox.onClick = delegate (UIMessageBox.Click _msgClick, string a)
+                                    App.Inst.uiCommonMgr.noticeBox.onClick = delegate (UIMessageBox.Click _msgClick, string _msgId)
                                     {
                                         App.Inst.uiCommonMgr.noticeBox.Hide(delegate
                                         {
@@ -339,9 +339,9 @@ namespace Phonics
 
                         });
 
-                        App.Inst.uiCommonMgr.messageBox.onClick = delegate (UIMessageBox.Click _msgClick, string a)
+                        App.Inst.uiCommonMgr.messageBox.onClick = delegate (UIMessageBox.Click _msgClick, string _msgId)
                         {
-                            Debug.Log("ScweneTitle.uiTitleMgr.logIn.onClick.UITitleLogIn.Click.EXIT" + "  _msgClick: " + _msgClick + "  _id: " + a + "  _corLogIn: " + _corLogIn) ;
+                            Debug.Log("ScweneTitle.uiTitleMgr.logIn.onClick.UITitleLogIn.Click.EXIT" + "  _msgClick: " + _msgClick + "  _id: " + _msgId + "  _corLogIn: " + _corLogIn) ;
 
                             AudioController.Play("acti_click");
 
@@ -360,7 +360,7 @@ namespace Phonics
                                     // Quit runs only when the message box passes the id "EXIT". A
                                     // YES with any other id, or with an empty id, just closes the
                                     // box.
-                                    if (string.IsNullOrEmpty(a) == false && a.Equals("EXIT"))
+                                    if (string.IsNullOrEmpty(_msgId) == false && _msgId.Equals("EXIT"))
                                     {
                                         Debug.Log("ScweneTitle.uiTitleMgr.logIn.onClick.UITitleLogIn.Click.EXIT.UIMessageBox.Click.YES");
                                         App.Inst.uiCommonMgr.messageBox.Hide(delegate
