@@ -26,14 +26,12 @@ namespace Phonics
         /// </summary>
         public string GetFromSceneStateNameByParameter()
         {
-            string t_received = (string)this.parameter["from_scene_state_name"];
-            return t_received;
+            return (string)this.parameter["from_scene_state_name"];
         }
 
         public string GetScoreKeyByParameter()
         {
-            string t_received = (string)this.parameter["score_key"];
-            return t_received;
+            return (string)this.parameter["score_key"];
         }
 
         public override void Enter()

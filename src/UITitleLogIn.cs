@@ -117,8 +117,7 @@ namespace Phonics
         {
             id.text = string.Empty;
 
-            var t_userId = PlayerPrefs.GetString("user_id");
-            id.text = t_userId;
+            id.text = PlayerPrefs.GetString("user_id");
         }
 
         //패스워드를 비움
