@@ -1,4 +1,4 @@
-// Stand-in for Unity's AssetBundle, SceneManager and SpriteAtlas. Bundles are plain text files (see DESIGN.md):
+// Stand-in for Unity's AssetBundle, SceneManager and SpriteAtlas. Bundles are plain text files (see README.md):
 // a `.scene` bundle is a stand-in scene file that SceneFile builds; `voices.sound` lists `name [seconds]`, each an
 // AudioClip of silence; `images.image` lists the sprite names of the SpriteAtlas `Atlas`, each a blank Sprite.
 using System;
