@@ -242,7 +242,7 @@ namespace Phonics
         /// </summary>
         private IEnumerator PlaySequence(object parameter)
         {
-            Debug.Log("SceleLobby.PlaySequence.0");
+            Debug.Log("SceneLobby.PlaySequence.0");
             uiLobbyMgr.topMenu.UpdateAppName();
             uiLobbyMgr.topMenu.UpdateUserName();
             uiLobbyMgr.topMenu.UpdateStarCount();
@@ -457,7 +457,7 @@ namespace Phonics
                 //사운드
                 AudioController.Play("acti_click");
                 
-                Debug.Log("SceleLobby.PlaySequence.1.App.Inst.uiCommonMgr.messageBox.onClick  _msgClick: " + _msgClick.ToString() + "  _id: " + _id);
+                Debug.Log("SceneLobby.PlaySequence.1.App.Inst.uiCommonMgr.messageBox.onClick  _msgClick: " + _msgClick.ToString() + "  _id: " + _id);
                 switch (_msgClick)
                 {
                     case UIMessageBox.Click.YES:
@@ -465,7 +465,7 @@ namespace Phonics
                         // UNIT_SCROLL. Any other id just closes the box and the main menu.
                         if (!string.IsNullOrEmpty(_id) && _id.Equals("LOG_OUT"))
                         {
-                            Debug.Log("SceleLobby.PlaySequence.1.App.Inst.uiCommonMgr.messageBox.onClick1.  LOG_OUT");
+                            Debug.Log("SceneLobby.PlaySequence.1.App.Inst.uiCommonMgr.messageBox.onClick1.  LOG_OUT");
                             App.Inst.uiCommonMgr.menuMain.Hide();
                             // The status changes only once the box has finished hiding, so the
                             // lobby leaves after its close animation.
@@ -601,7 +601,7 @@ namespace Phonics
                 }
                 else
                 {
-                    Debug.Log("SceneLobby.PlaySequenc.4  LoadMasterConfig is success.");
+                    Debug.Log("SceneLobby.PlaySequence.4  LoadMasterConfig is success.");
                     _latest_unit = loadPlayLctnRes.playLctn;
                 }
                 

@@ -191,13 +191,13 @@ namespace Phonics
             {
                 AudioController.Play("acti_click");
 
-                Debug.Log("App.Create.1" + "  App.Inst.uiCommonMgr.messageBox.onClick" + "  _msgClick." + _msgClick.ToString());
+                Debug.Log("SceneTitle.PlaySequence.messageBox.onClick" + "  App.Inst.uiCommonMgr.messageBox.onClick" + "  _msgClick." + _msgClick.ToString());
 
                 switch (_msgClick)
                 {
                     case UIMessageBox.Click.YES:
 
-                        Debug.Log("CmdMngr.CallbackNoticeVersionPopup.1" + "  UNITY_STANDALONE(PC & Mac etc).");
+                        Debug.Log("SceneTitle.PlaySequence.messageBox.onClick.YES" + "  UNITY_STANDALONE(PC & Mac etc).");
                         
                         // This condition is always true, so the 32-bit download address is always
                         // the one opened.
@@ -341,7 +341,7 @@ namespace Phonics
 
                         App.Inst.uiCommonMgr.messageBox.onClick = delegate (UIMessageBox.Click _msgClick, string _msgId)
                         {
-                            Debug.Log("ScweneTitle.uiTitleMgr.logIn.onClick.UITitleLogIn.Click.EXIT" + "  _msgClick: " + _msgClick + "  _id: " + _msgId + "  _corLogIn: " + _corLogIn) ;
+                            Debug.Log("SceneTitle.uiTitleMgr.logIn.onClick.UITitleLogIn.Click.EXIT" + "  _msgClick: " + _msgClick + "  _id: " + _msgId + "  _corLogIn: " + _corLogIn) ;
 
                             AudioController.Play("acti_click");
 
@@ -362,7 +362,7 @@ namespace Phonics
                                     // box.
                                     if (string.IsNullOrEmpty(_msgId) == false && _msgId.Equals("EXIT"))
                                     {
-                                        Debug.Log("ScweneTitle.uiTitleMgr.logIn.onClick.UITitleLogIn.Click.EXIT.UIMessageBox.Click.YES");
+                                        Debug.Log("SceneTitle.uiTitleMgr.logIn.onClick.UITitleLogIn.Click.EXIT.UIMessageBox.Click.YES");
                                         App.Inst.uiCommonMgr.messageBox.Hide(delegate
                                         {
                                             Application.Quit();

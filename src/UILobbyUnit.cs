@@ -127,7 +127,7 @@ namespace Phonics
         {
             if(gradeType != GradeType.INVALID)
             {
-                print(string.Format( "UILobbyUnity.AddUnitItemReview.0 gradeType: {0}", gradeType ));
+                print(string.Format( "UILobbyUnit.AddUnitItemReview.0 gradeType: {0}", gradeType ));
             }
 
             GameObject go = Instantiate(this.unitItemReviewPrefab) as GameObject;

@@ -124,7 +124,7 @@ namespace Phonics
         public void ResetPassword()
         {
             password.text = string.Empty;
-            Debug.Log("UITitleLogIn.ResetId.1   t_userPass set empty ");
+            Debug.Log("UITitleLogIn.ResetPassword.1   t_userPass set empty ");
 
         }
 
