@@ -88,26 +88,26 @@ namespace Phonics
 
         private async Task OnPlayVideo(string url) {
 
-            Debug.Log("LearnVODVuplexMngr.OnPlayVideo.0  url: " + url);
+            Debug.Log("UIWordBookVideoPopUp.OnPlayVideo.0  url: " + url);
 
             canvasWebViewPrefab.InitialUrl = url;
 
             // WebView is only usable after initialisation, so the handlers below wait for it.
             await canvasWebViewPrefab.WaitUntilInitialized();
 
-            Debug.Log("LearnVODVuplexMngr.OnPlayVideo.1");
+            Debug.Log("UIWordBookVideoPopUp.OnPlayVideo.1");
 
             canvasWebViewPrefab.WebView.UrlChanged += (sender, eventArgs) => {};
             // Removing before adding keeps one OnUrlChanged subscription per web view.
             canvasWebViewPrefab.WebView.UrlChanged -= OnUrlChanged;
             canvasWebViewPrefab.WebView.UrlChanged += OnUrlChanged;
 
-            Debug.Log("LearnVODVuplexMngr.OnPlayVideo.2");
+            Debug.Log("UIWordBookVideoPopUp.OnPlayVideo.2");
         }
 
 
         void OnUrlChanged(object sender, UrlChangedEventArgs eventArgs) {
-            Debug.Log("LearnVODVuplexMngr.OnUrlChanged  URL changed  eventArgs.Url: " + eventArgs.Url);
+            Debug.Log("UIWordBookVideoPopUp.OnUrlChanged  URL changed  eventArgs.Url: " + eventArgs.Url);
         }
 
 
