@@ -1008,8 +1008,8 @@ namespace Phonics
 
         /// <summary>
         /// spawn_interval_time must be non-null here; only GetSpawnIntervalInfoCount guards against
-        /// null. Any bad part returns null rather than a partial result. Parsing follows the
-        /// current culture's number format.
+        /// null. Any bad part returns null rather than a partial result. Numbers are parsed
+        /// in the invariant culture.
         /// </summary>
         public SpawnIntervalInfo GetSpawnIntervalInfo(int index)
         {
